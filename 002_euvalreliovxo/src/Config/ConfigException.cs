@@ -1,0 +1,37 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace eu.valrelio.vxo.Config
+{
+    public class ConfigException : Exception
+    {
+        #region Private fields
+        /// <summary>
+        /// Defaults to the first MessageID value when a constructor without a message ID is used.
+        /// </summary>
+        private Consts.MessageID messageID;
+        private Exception e;
+        #endregion
+
+        public ConfigException() : base() {}
+
+        public ConfigException(String message) : base(message) {}
+
+        public ConfigException(Consts.MessageID messageID, String message) : base(message) {
+            this.messageID = messageID;
+        }
+
+        public ConfigException(String message, Exception inner) : base(message, inner) {}
+
+        protected ConfigException(SerializationInfo info, StreamingContext context) : base(info, context) {}
+
+        /// <summary>
+        /// Nothing is passed to the base, so Message is the default text and InnerException is
+        /// null; the cause is kept only in the private field.
+        /// </summary>
+        public ConfigException(Consts.MessageID messageID, Exception e) {
+            this.messageID = messageID;
+            this.e = e;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace de.c1.valrelio.jxo.appointment
+{
+	/// <summary>
+	/// Keys of an attendee entry.
+	/// </summary>
+	public enum AttendeeListKey
+	{
+		EMAIL, NAME
+	}
+
+}

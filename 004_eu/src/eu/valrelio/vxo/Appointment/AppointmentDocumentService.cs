@@ -1,0 +1,704 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Microsoft.CSharp.RuntimeBinder;
+using Microsoft.Office.Interop.Outlook;
+using NodaTime;
+using NodaTime.Calendars;
+using Redemption;
+using de.c1.valrelio.jxo.appointment;
+using de.c1.valrelio.jxo.core;
+using de.c1.valrelio.jxo.core.search;
+using log4net;
+using eu.valrelio.vxo;
+using eu.valrelio.vxo.Core;
+using eu.valrelio.vxo.exception;
+using eu.valrelio.vxo.utils;
+using RDOPattern = Redemption.RDORecurrencePattern;
+using OutlookItem = eu.valrelio.vxo.Core.OutlookItem;
+using Type = System.Type;
+
+
+namespace eu.valrelio.vxo.Appointment
+{
+    public partial class AppointmentDocumentService : AbstractDocumentService<AppointmentDocument>
+    {
+        private static readonly ILog logger = LogManager.GetLogger("Appointment");
+
+
+
+        public AppointmentDocumentService()
+        {
+            defaultFolderTypeMap = new Dictionary<OlDefaultFolders, FolderType?>(1);
+            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderCalendar, FolderType.APPOINTMENT);
+        }
+
+        protected override string DefaultFolderType()
+        {
+            return rdoDefaultFolders.olFolderCalendar.ToString();
+        }
+
+        protected override OutlookItem putDocumentValuesIntoItem(AppointmentDocument document, Boolean checkIsNew)
+        {
+            if (document == null)
+            {
+                return null;
+            }
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Putting document values into item...");
+            }
+
+
+            var appointmentItem = (RDOAppointmentItem)getExistingOrNewItem(document, checkIsNew);
+
+            return putPlainDocumentValuesIntoItem(document, new OutlookItem(appointmentItem));
+        }
+
+        protected override OutlookItem putPlainDocumentValuesIntoItem(AppointmentDocument document, OutlookItem outlookItem)
+        {
+            var appointmentItem = (RDOAppointmentItem)outlookItem.InnerObject;
+            putBasicDocumentValuesIntoItem(document, new OutlookItem(appointmentItem));
+
+            var nrae = (NonRecurringAppointmentDocument)document;
+            // get all necessary values from document
+            var docIsRecurring = document.isRecurrence();
+            var docIsRecurrenceExceptionInUse = document.isRecurrenceException();
+
+            bool newItem = appointmentItem.EntryID == null;
+
+            // general properties of appointment
+            setGeneralAppointmentProperties(document, appointmentItem, newItem);
+
+            // values for date and time
+            appointmentItem.Start = nrae.getDtStart();
+            appointmentItem.End = nrae.getDtEnd();
+
+            HashSet<DateTime> havingExceptionDates = null;
+
+            // values for recurrence
+            if (docIsRecurring)
+            {
+                setRecurrenceValues(document, appointmentItem);
+
+                appointmentItem.Save();
+
+                // values for exceptions
+                if (docIsRecurrenceExceptionInUse)
+                {
+                    havingExceptionDates = setRecurrenceExceptionValues(document, appointmentItem);
+                }
+            }
+            else
+            {
+                if (docIsRecurrenceExceptionInUse && !newItem)
+                {
+                    havingExceptionDates = setRecurrenceExceptionValues(document, appointmentItem);
+                }
+            }
+            if ((docIsRecurring || docIsRecurrenceExceptionInUse) && !newItem)
+            {
+                if (havingExceptionDates == null || havingExceptionDates.Count == 0)
+                {
+                    return null;
+                }
+            }
+
+            return new OutlookItem(appointmentItem);
+        }
+
+        private RDOAppointmentItem setGeneralAppointmentProperties(NonRecurringAppointmentDocument nrae, RDOAppointmentItem item, Boolean newItem)
+        {
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Setting general appointment properties ...");
+            }
+
+            // basic values
+            item.Subject = nrae.getSubject();
+            item.Body = nrae.getBody();
+            item.Location = nrae.getLocation();
+
+            item.MeetingStatus = rdoMeetingStatus.olNonMeeting;
+            var recipients = item.Recipients;
+            recipients.Clear();
+            transferRecipients(recipients, item, nrae.getAttendeesOrganizer(), AppointmentRecipientType.ORGANIZER);
+            transferRecipients(recipients, item, nrae.getAttendeesRequired(), AppointmentRecipientType.REQUIRED);
+            transferRecipients(recipients, item, nrae.getAttendeesOptional(), AppointmentRecipientType.OPTIONAL);
+            transferRecipients(recipients, item, nrae.getAttendeesResource(), AppointmentRecipientType.RESOURCE);
+
+            SetImportance(new OutlookItem(item), nrae.getPriority());
+            var reminder = nrae.getReminder();
+            if (reminder >= 0)
+            {
+                item.ReminderSet = true;
+                item.ReminderMinutesBeforeStart = reminder;
+            }
+            else
+            {
+                item.ReminderSet = false;
+            }
+
+            var busyStatus = nrae.getBusyStatus();
+            rdoBusyStatus rdoBusyStatus = rdoBusyStatus.olBusy;
+            if (busyStatus >= AppointmentBusyStatus.FREE && busyStatus <= AppointmentBusyStatus.OUT_OF_OFFICE)
+            {
+                switch (busyStatus)
+                {
+                    case AppointmentBusyStatus.FREE:
+                        rdoBusyStatus = rdoBusyStatus.olFree;
+                        break;
+                    case AppointmentBusyStatus.TENTATIVE:
+                        rdoBusyStatus = rdoBusyStatus.olTentative;
+                        break;
+                    case AppointmentBusyStatus.OUT_OF_OFFICE:
+                        rdoBusyStatus = rdoBusyStatus.olOutOfOffice;
+                        break;
+                }
+            }
+            item.BusyStatus = rdoBusyStatus;
+
+            return item;
+        }
+
+        private RDORecipients transferRecipients(RDORecipients recipients, RDOAppointmentItem item, DTOMapAttendees[] recipientsList, AppointmentRecipientType recipientsType)
+        {
+            if (recipientsList != null)
+            {
+                if (recipientsList.Length > 0)
+                {
+                    foreach (DTOMapAttendees att in recipientsList)
+                    {
+                        var mail = att.getEntries()[0].getValue();
+                        var displaytName = att.getEntries()[1].getValue();
+                        recipients.AddEx(mail, displaytName, "SMTP", (int)recipientsType);
+
+                    }
+                    item.MeetingStatus = rdoMeetingStatus.olMeeting;
+                }
+                if (logger.IsDebugEnabled)
+                {
+                    logger.Debug("Added " + recipientsList.Length + " recipients of type " + recipientsType);
+                }
+            }
+            return recipients;
+        }
+
+        private void setRecurrenceValues(AppointmentDocument appointmentDocument, RDOAppointmentItem appointmentItem)
+        {
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Setting recurrence values ...");
+            }
+
+            RDORecurrencePattern recurrencePattern = appointmentItem.GetRecurrencePattern();
+
+            var rt = appointmentDocument.getRecurrenceType();
+            var startDate = ((NonRecurringAppointmentDocument)appointmentDocument).getDtStart();
+            switch (rt)
+            {
+                case 0:
+                    recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursDaily;
+                    break;
+                case 1:
+                    recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursWeekly;
+                    int currentWeekDay = (int)startDate.DayOfWeek;
+                    int i = (int)Math.Pow(2, currentWeekDay);
+                    recurrencePattern.DayOfWeekMask = i;
+                    break;
+                case 2:
+                    recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursMonthly;
+                    int monthlyDayOfMonth = startDate.Day;
+                    recurrencePattern.DayOfMonth = monthlyDayOfMonth;
+                    break;
+                case 3:
+                    recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursYearly;
+                    int yearlyDayOfMonth = startDate.Day;
+                    recurrencePattern.DayOfMonth = yearlyDayOfMonth;
+                    int month = startDate.Month;
+                    recurrencePattern.MonthOfYear = month;
+                    break;
+            }
+
+            recurrencePattern.Interval = appointmentDocument.getRecurrenceInterval();
+            recurrencePattern.PatternStartDate = appointmentDocument.getDtRecurrenceStart().Date;
+            recurrencePattern.PatternEndDate = appointmentDocument.getDtRecurrenceEnd().Date;
+        }
+
+        /// <returns>A set of the start dates of all occurrences of the appointment</returns>
+        private HashSet<DateTime> setRecurrenceExceptionValues(AppointmentDocument appointmentDocument, RDOAppointmentItem appointmentItem)
+        {
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Setting recurrence exception values ...");
+            }
+
+            RDORecurrencePattern recurrencePattern = appointmentItem.GetRecurrencePattern();
+
+            AppointmentDocument appointmentDocumentOriginal = loadDocument();
+            readRecurrenceExceptions(appointmentDocumentOriginal, recurrencePattern);
+
+            foreach (RecurrenceException recurrenceException in appointmentDocument.getRecurrenceExceptionsValues())
+            {
+                DateTime originalDate = recurrenceException.getDtOriginalDate();
+                if (logger.IsDebugEnabled)
+                {
+                    logger.Debug("Processing element on date " + originalDate.ToString());
+                }
+                var recurrenceExceptionOriginal = appointmentDocumentOriginal.getRecurrenceException(DateTimeUtils.ToString(originalDate));
+                DateTime dateToPick = new DateTime();
+
+                RDOAppointmentItem appointmentException = null;
+
+
+                try
+                {
+
+                    if (recurrenceExceptionOriginal == null)
+                    {
+                        if (logger.IsDebugEnabled)
+                        {
+                            logger.Debug("Exception on this original date does not exsist (" + originalDate + "). Trying as occurrence date.");
+                        }
+
+                        dateToPick = originalDate;
+
+                        int occurrenceIndex = getOccurrenceIndex(recurrencePattern, originalDate);
+                        appointmentException = (RDOAppointmentItem)recurrencePattern.GetOccurence(occurrenceIndex);// as occurrence index in first try with original date
+                    }
+                    else if (recurrenceExceptionOriginal.isDeleted())
+                    {
+                        if (logger.IsDebugEnabled)
+                        {
+                            logger.Debug("Element already deleted on date " + originalDate);
+                        }
+                        recurrenceException.setDeleted(true);
+                    }
+                    else
+                    {
+                        // Modifications require the occurrence date.
+                        dateToPick = recurrenceExceptionOriginal.getNonRecurringDocument().getDtStart();
+                        if (logger.IsDebugEnabled)
+                        {
+                            logger.Debug("Processing date " + dateToPick + " ...");
+                        }
+                        appointmentException = (RDOAppointmentItem)recurrencePattern.GetOccurence(dateToPick);// get by occurrence date
+
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    if (logger.IsWarnEnabled)
+                    {
+                        logger.Warn("Appointment on (" + dateToPick + ") does not exsist.", e);
+                    }
+                }
+
+                if (appointmentException == null)
+                {
+                    if (logger.IsWarnEnabled)
+                    {
+                        logger.Warn("Skipping occurrence on: " + originalDate);
+                    }
+                    continue;
+                }
+
+                StringBuilder msg = new StringBuilder("Found appointment occurrence for date (").Append(originalDate).Append("). ");
+
+                if (recurrenceException.isDeleted())
+                {
+                    if (logger.IsDebugEnabled)
+                    {
+                        logger.Debug(msg.Append("Deleting ...").ToString());
+                    }
+                    appointmentException.Delete();
+                }
+                else
+                {
+                    if (recurrenceException.getNonRecurringDocument() != null)
+                    {
+                        if (logger.IsDebugEnabled)
+                        {
+                            logger.Debug(msg.Append("Copying values...").ToString());
+                        }
+
+                        // the recurrence exception (not done, if deleted)
+                        AppointmentDocument appointmentException2 = copy(appointmentDocument, (NonRecurringAppointmentDocument)recurrenceException.getNonRecurringDocument());
+
+                        setGeneralAppointmentProperties(appointmentException2, appointmentException, true);
+
+                        appointmentException.UserProperties.Add("JxoID", rdoUserPropertyType.olText, true, Type.Missing).Value = appointmentException2.getExternalId();
+                        appointmentException.Start = appointmentException2.getDtStart();
+                        appointmentException.End = appointmentException2.getDtEnd();
+
+                        appointmentException.Save();
+                    }
+                    else
+                    {
+                        if (logger.IsWarnEnabled)
+                        {
+                            logger.Warn("Appointment exception was created, but has no values.");
+                        }
+
+                    }
+
+
+                }
+            }
+            return readOccurrences(appointmentItem, recurrencePattern);
+        }
+
+        private int getOccurrenceIndex(RDORecurrencePattern recurrencePattern, DateTime indexDate)
+        {
+            Period period = null;
+
+            switch (recurrencePattern.RecurrenceType)
+            {
+                case rdoRecurrenceType.olRecursDaily:
+                    period = Period.FromDays(recurrencePattern.Interval);
+                    break;
+                case rdoRecurrenceType.olRecursWeekly:
+                    period = Period.FromWeeks(recurrencePattern.Interval);
+                    break;
+                case rdoRecurrenceType.olRecursMonthly:
+                    period = Period.FromMonths(recurrencePattern.Interval);
+                    break;
+                case rdoRecurrenceType.olRecursYearly:
+                    period = Period.FromYears(recurrencePattern.Interval);
+                    break;
+            }
+
+            var index = 1;
+
+            var start = recurrencePattern.PatternStartDate.Date;
+            var startDate = new LocalDate(start.Year, start.Month, start.Day);
+            var indexLocalDate = new LocalDate(indexDate.Year, indexDate.Month, indexDate.Day);
+            while (startDate.CompareTo(indexLocalDate) < 0 || startDate.Equals(indexLocalDate))
+            {
+                if (startDate.Equals(indexLocalDate))
+                {
+                    return index;
+                }
+                index++;
+                startDate = startDate.Plus(period);
+            }
+            return index;
+        }
+
+        private HashSet<DateTime> readOccurrences(RDOAppointmentItem appointmentItem, RDORecurrencePattern recurrencePattern)
+        {
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Reading occurrences...");
+            }
+            HashSet<DateTime> occurrences = new HashSet<DateTime>();
+
+            Boolean isRecurring = appointmentItem.IsRecurring;
+            int occurrencesCount = recurrencePattern.Occurrences;
+
+            if (isRecurring && occurrencesCount > 0)
+            {
+                if (logger.IsDebugEnabled)
+                {
+                    logger.Debug("Appointment consists of " + occurrencesCount + " occurrences.");
+                }
+                for (int i = 1; i <= occurrencesCount; i++)
+                {
+                    try
+                    {
+                        RDOAppointmentItem occurrence = (RDOAppointmentItem)recurrencePattern.GetOccurence(i);
+                        if (occurrence == null)
+                        {
+                            if (logger.IsDebugEnabled)
+                            {
+                                logger.Debug("Occurrence " + i + " not found.");
+                            }
+                            continue;
+                        }
+                        DateTime ocuDate = occurrence.Start;
+                        if (logger.IsDebugEnabled)
+                        {
+                            logger.Debug("Occurrence " + i + " with start date " + ocuDate);
+                        }
+                        occurrences.Add(ocuDate);
+                    }
+                    catch (System.Exception e)
+                    {
+                        if (logger.IsWarnEnabled)
+                        {
+                            logger.Warn("Error while getting occurrences.", e);
+                        }
+                    }
+                }
+            }
+            return occurrences;
+        }
+
+        private void readRecurrenceExceptions(AppointmentDocument appointmentDocument, RDORecurrencePattern recurrencePattern)
+        {
+            RDOExceptions recurrenceExceptions = recurrencePattern.Exceptions;
+            int noRE = recurrenceExceptions.Count;
+            appointmentDocument.setRecurrenceException(noRE > 0 ? true : false);
+            for (int eNo = 1; eNo <= noRE; eNo++)
+            {
+                RDOException recurrenceException = null;
+                RecurrenceException eo = null;
+
+
+                DateTime odate = new DateTime();
+
+                try
+                {
+                    recurrenceException = recurrenceExceptions.Item(eNo);
+                    if (recurrenceException == null)
+                    {
+                        continue;
+                    }
+
+                    odate = recurrenceException.OriginalDate;
+
+                    eo = appointmentDocument.getRecurrenceException();
+
+                    var isDeleted = recurrenceException.Deleted;
+                    eo.setDeleted(isDeleted);
+
+                    // Store always original date
+                    eo.setDtOriginalDate(odate);
+                    if (!isDeleted)
+                    {
+                        Redemption.RDOMail exceptionAppointment = recurrenceException.Item;
+                        AppointmentDocument exceptionDocument = putItemValuesIntoDocument(new OutlookItem(exceptionAppointment), loadDocument(), false, true);
+                        exceptionDocument.setExternalId(appointmentDocument.getExternalId());
+                        eo.setNonRecurringDocument(exceptionDocument);
+                    }
+                    else
+                    {
+                        eo.setNonRecurringDocument(null);
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    if (logger.IsWarnEnabled)
+                    {
+                        logger.Warn("Could not retrieve appointment exception for " + odate + "\n" + e.Message);
+                    }
+                }
+                if (eo != null)
+                {
+                    appointmentDocument.addRecurrenceException(eo);
+                }
+            }
+        }
+
+        public AppointmentDocument copy(NonRecurringAppointmentDocument original, NonRecurringAppointmentDocument except)
+        {
+            AppointmentDocument copy = new AppointmentDocumentImpl();
+
+            if (except.getAttendeesOptional() != null && !except.getAttendeesOptional().Equals(original.getAttendeesOptional()))
+            {
+                copy.setAttendeesOptional(except.getAttendeesOptional());
+            }
+            else
+            {
+                copy.setAttendeesOptional(original.getAttendeesOptional());
+            }
+            if (except.getAttendeesOrganizer() != null && !except.getAttendeesOrganizer().Equals(original.getAttendeesOrganizer()))
+            {
+                copy.setAttendeesOrganizer(except.getAttendeesOrganizer());
+            }
+            else
+            {
+                copy.setAttendeesOrganizer(original.getAttendeesOrganizer());
+            }
+            if (except.getAttendeesRequired() != null && !except.getAttendeesRequired().Equals(original.getAttendeesRequired()))
+            {
+                copy.setAttendeesRequired(except.getAttendeesRequired());
+            }
+            else
+            {
+                copy.setAttendeesRequired(original.getAttendeesRequired());
+            }
+
+            if (except.getAttendeesResource() != null && !except.getAttendeesResource().Equals(original.getAttendeesResource()))
+            {
+                copy.setAttendeesResource(except.getAttendeesResource());
+            }
+            else
+            {
+                copy.setAttendeesResource(original.getAttendeesResource());
+            }
+            if (except.getBody() != null && !except.getBody().Equals(original.getBody()))
+            {
+                copy.setBody(except.getBody());
+            }
+            else
+            {
+                copy.setBody(original.getBody());
+            }
+            if (!except.getBusyStatus().Equals(original.getBusyStatus()))
+            {
+                copy.setBusyStatus(except.getBusyStatus());
+            }
+            else
+            {
+                copy.setBusyStatus(original.getBusyStatus());
+            }
+
+            if (!except.getDtEnd().Equals(original.getDtEnd()))
+            {
+                copy.setDtEnd(except.getDtEnd());
+            }
+            else
+            {
+                copy.setDtEnd(original.getDtEnd());
+            }
+            if (except.getLocation() != null && !except.getLocation().Equals(original.getLocation()))
+            {
+                copy.setLocation(except.getLocation());
+            }
+            else
+            {
+                copy.setLocation(original.getLocation());
+            }
+            if (except.getPriority() != -1)
+            {
+                if (!except.getPriority().Equals(original.getPriority()))
+                {
+                    copy.setPriority(except.getPriority());
+                }
+                else
+                {
+                    copy.setPriority(original.getPriority());
+                }
+            }
+            else
+            {
+                copy.setPriority(original.getPriority());
+            }
+            if (except.getReminder() != -1)
+            {
+                if (!except.getReminder().Equals(original.getReminder()))
+                {
+                    copy.setReminder(except.getReminder());
+                }
+                else
+                {
+                    copy.setReminder(original.getReminder());
+                }
+            }
+            else
+            {
+                copy.setReminder(original.getReminder());
+            }
+
+            if (!except.getDtStart().Equals(original.getDtStart()))
+            {
+                copy.setDtStart(except.getDtStart());
+            }
+            else
+            {
+                copy.setDtStart(original.getDtStart());
+            }
+            if (except.getSubject() != null && !except.getSubject().Equals(original.getSubject()))
+            {
+                copy.setSubject(except.getSubject());
+            }
+            else
+            {
+                copy.setSubject(original.getSubject());
+            }
+            if (!except.getType().Equals(original.getType()))
+            {
+                copy.setType(except.getType());
+            }
+            else
+            {
+                copy.setType(original.getType());
+            }
+
+            return copy;
+        }
+
+        protected override AppointmentDocument putItemValuesIntoDocument(OutlookItem item, AppointmentDocument document, bool saveAsFile)
+        {
+            return putItemValuesIntoDocument(item, document, saveAsFile, false);
+        }
+
+        /// <summary>
+        /// Create VCalendar file for appointment document.
+        /// </summary>
+        /// <param name="appointmentDocument"></param>
+        /// <returns>VCalendar file path</returns>
+        public string createVCalendarAsFile(AppointmentDocument appointmentDocument)
+        {
+            MemoryStream memStream = createVCalendar(appointmentDocument);
+
+            string fileName = Path.GetTempPath() + string.Format("c{0}.ics", ((NonRecurringAppointmentDocument)appointmentDocument).getDtStart().Ticks / 100000L);
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Using temp file: " + fileName);
+            }
+
+            using (FileStream fileStream = new FileStream(fileName, FileMode.Create))
+            {
+                memStream.WriteTo(fileStream);
+            }
+            return fileName;
+        }
+
+        /// <summary>
+        /// Create byte array for VCalendar data of appointment document.
+        /// </summary>
+        /// <param name="appointmentDocument"></param>
+        /// <returns>VCalendar memory stream</returns>
+        public MemoryStream createVCalendar(AppointmentDocument appointmentDocument)
+        {
+            var memStream = new MemoryStream();
+            var dataStream = new StreamWriter(memStream);
+            dataStream.WriteLine("BEGIN:VCALENDAR");
+            dataStream.WriteLine("PRODID:-//VALRELIO Unternehmensberatung GmbH//VALRELIO//DE");
+            dataStream.WriteLine("BEGIN:VEVENT");
+            dataStream.WriteLine("DTSTART:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtStart(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
+            dataStream.WriteLine("DTEND:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtEnd(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
+            dataStream.WriteLine("LOCATION:" + ((NonRecurringAppointmentDocument)appointmentDocument).getLocation());
+            dataStream.WriteLine("DESCRIPTION;ENCODING=QUOTED-PRINTABLE:" + ((NonRecurringAppointmentDocument)appointmentDocument).getBody());
+            dataStream.WriteLine("SUMMARY:" + ((NonRecurringAppointmentDocument)appointmentDocument).getSubject());
+            dataStream.WriteLine("X-MICROSOFT-CDO-BUSYSTATUS:BUSY");
+            dataStream.WriteLine("PRIORITY:5");
+            dataStream.WriteLine("END:VEVENT");
+            dataStream.WriteLine("END:VCALENDAR");
+            dataStream.Flush();
+            return memStream;
+        }
+
+        // Appointment recipient item types
+        private enum AppointmentRecipientType
+        {
+            ORGANIZER, REQUIRED, OPTIONAL, RESOURCE
+        }
+
+
+
+        protected override OlDefaultFolders[] getDefaultFolderType()
+        {
+            return DEFAULT_FOLDER_TYPE;
+        }
+
+        protected override AppointmentDocument loadDocument()
+        {
+            return new AppointmentDocumentImpl();
+        }
+
+        protected override int getItemType()
+        {
+            return OUTLOOK_ITEM_TYPE;
+        }
+
+        private static OlDefaultFolders[] DEFAULT_FOLDER_TYPE = new OlDefaultFolders[] {
+                             OlDefaultFolders.olFolderCalendar };
+
+        private static int OUTLOOK_ITEM_TYPE = 1;
+
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+
+using de.c1.valrelio.gwc.common.mapped;
+using de.c1.valrelio.jxo.core;
+
+using eu.valrelio.vxo.InternalClasses;
+
+using Type = de.c1.valrelio.gwc.common.mapped.Type;
+
+namespace eu.valrelio.vxo.Communication.CommandProcessor
+{
+    /// <summary>
+    /// Combines two processors: mail files by external id, then Word files by the "filenames" entry
+    /// of the same command data.
+    /// </summary>
+    public class GetMailAndTextFilesCommandProcessor : AbstractCommandProcessor, ICommandProcessor
+    {
+        override protected string getDefaultResponseText()
+        {
+            return "setTimeout('delayedImportClickJxoAction()',800);";
+        }
+
+        override protected Object processCommand(de.c1.valrelio.gwc.common.impl.CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams)
+        {
+            CommandResultWrapper mailFilenameResult = CommandProcessorMapper
+                                                .Get(Type.GET_MAIL_FILES_BY_EXTERNAL_ID)
+                                                .process(cmd, clientResponse, cmdParams);
+            Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary((DTOMapCommonEntry[])cmd.getCommandData());
+            Object filenames = null;
+            mappedCommandData.TryGetValue("filenames", out filenames);
+            
+            // A second command carries only the file names, while type, transaction id and
+            // callback stay those of the original so the response matches the request.
+            de.c1.valrelio.gwc.common.impl.CommandImpl cmd2 = new de.c1.valrelio.gwc.common.impl.CommandImpl();
+            cmd2.setCommandData(filenames);
+            cmd2.setType(cmd.getType());
+            cmd2.setTransactionId(cmd.getTransactionId());
+            cmd2.setJsCallbackFunction(cmd.getJsCallbackFunction());
+
+            CommandResultWrapper textFilenameResult = CommandProcessorMapper
+                                                .Get(Type.GET_TEXT_DOCUMENT_FILES_BY_FILENAMES)
+                                                .process(cmd2, clientResponse, cmdParams);
+
+            // The result is a two-entry map, "mailDocuments" and "textDocuments", each holding the
+            // inner processor's result.
+            return new DTOMapCommonEntry[]
+            {
+                new DTOMapCommonEntry("mailDocuments", mailFilenameResult.CommandResult.getResult()),
+                new DTOMapCommonEntry("textDocuments", textFilenameResult.CommandResult.getResult())
+            };
+        }
+    }
+}

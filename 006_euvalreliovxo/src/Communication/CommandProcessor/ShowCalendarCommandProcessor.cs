@@ -1,0 +1,38 @@
+using System;
+using de.c1.valrelio.gwc.common;
+using de.c1.valrelio.gwc.common.impl;
+using de.c1.valrelio.jxo.customer;
+using eu.valrelio.vxo.InternalClasses;
+using eu.valrelio.vxo.Core;
+using eu.valrelio.vxo.Cust;
+using eu.valrelio.vxo.Address;
+using Microsoft.Office.Interop.Outlook;
+
+namespace eu.valrelio.vxo.Communication.CommandProcessor
+{
+    /// <summary>
+    /// Opens the default calendar folder in an explorer window of the mail client and brings it to
+    /// the front.
+    /// </summary>
+    public class ShowCalendarCommandProcessor : AbstractCommandProcessor, ICommandProcessor
+    {
+        protected override String getDefaultResponseText()
+        {
+            return null;
+        }
+
+		protected override Object processCommand(CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams)
+        {
+           
+            Application app = new Microsoft.Office.Interop.Outlook.Application();
+            MAPIFolder folder = app.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar);
+
+            // Type.Missing leaves the optional display-mode argument at its default.
+            Explorer ex = folder.GetExplorer(Type.Missing);
+            ex.SelectFolder(folder);
+            ex.Activate();
+
+            return "success";
+        }
+    }
+}
