@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using eu.valrelio.vxo.InternalClasses.Consts;
+using static eu.valrelio.vxo.InternalClasses.Consts;
 
 namespace eu.valrelio.vxo.Communication {
     /// <summary>

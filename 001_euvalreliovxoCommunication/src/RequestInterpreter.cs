@@ -111,7 +111,7 @@ namespace eu.valrelio.vxo.Communication {
                     // Create client response.
                     ClientResponse cr;
                     try {
-                        cr = new ClientResponse(InternalStates.ContinueWithScript);
+                        cr = new ClientResponse(InternalStates.SCRIPT);
                         cr.setResponseText(DUMMY_SCRIPT);
 
                         string clientIdUsed = null;
@@ -120,6 +120,7 @@ namespace eu.valrelio.vxo.Communication {
                         // Undefined and Response types don't have a HTTP-client yet.
                         if (MappedType.Undefined.ToString().Equals(typeNumber)) {
                             clientIdUsed = "undefined";
+                            serverUrlUsed = serverUrlValue;
                         } else if (MappedType.Response.ToString().Equals(typeNumber)) {
                             clientIdUsed = clientIdValue;
                             serverUrlUsed = serverUrlValue;
@@ -131,7 +132,7 @@ namespace eu.valrelio.vxo.Communication {
                                 if (logger.IsErrorEnabled) {
                                     logger.Error(msg);
                                 }
-                                cr = new ClientResponse(InternalStates.ContinueWithScript);
+                                cr = new ClientResponse(InternalStates.SCRIPT);
                                 cr.setResponseText(msg);
                                 return cr;
                             }
@@ -175,7 +176,7 @@ namespace eu.valrelio.vxo.Communication {
                         String msg = "Outlook Add-In: Fehler bei der Verarbeitung der Aktion.\n\n";
                         logger.Error(msg, e);
                         msg += e.Message;
-                        cr = new ClientResponse(InternalStates.ContinueWithScript);
+                        cr = new ClientResponse(InternalStates.SCRIPT);
                         cr.setResponseText("commonProcessError('" + HttpUtility.JavaScriptStringEncode(msg) + "');");
                         return cr;
                     }
@@ -185,7 +186,7 @@ namespace eu.valrelio.vxo.Communication {
                     if (logger.IsErrorEnabled) {
                         logger.Error(errorMsg);
                     }
-                    ClientResponse cRes = new ClientResponse(InternalStates.ContinueWithScript);
+                    ClientResponse cRes = new ClientResponse(InternalStates.SCRIPT);
                     cRes.setResponseText(errorMsg);
                     return cRes;
             }
@@ -228,7 +229,7 @@ namespace eu.valrelio.vxo.Communication {
                 cp = CommandProcessorMapper.Get(cmd.getType());
             } catch (Exception e) {
                 logger.Error("Command processor for command type '" + cmd.getType() + "' is not supported.", e);
-                throw new CommunicationException(Consts.MessageID.COMMAND_PROCESSOR_NOT_SUPPOERTED_EXC, e);
+                throw new CommunicationException(Consts.MessageID.CP_PROCESSOR_NOT_SUPPORTED_ERROR, e);
             }
 
             try {
@@ -236,7 +237,7 @@ namespace eu.valrelio.vxo.Communication {
                 return cp.process(cmd, cr, cmdParams);
             } catch (Exception e) {
                 logger.Error(logMsg + "failed.", e);
-                throw new CommunicationException(Consts.MessageID.COMMAND_PROCESSOR_PROCESS_EXC, e);
+                throw new CommunicationException(Consts.MessageID.CP_PROCESSING_COMMAND_ERROR, e);
             }            
         }
         

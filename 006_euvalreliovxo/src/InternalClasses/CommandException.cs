@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using de.c1.valrelio.gwc.common.impl;
-using eu.valrelio.vxo.InternalClasses.Commands.Asynchronous.ClosingJobs;
 
 namespace eu.valrelio.vxo.InternalClasses
 {

@@ -6,7 +6,6 @@ using eu.valrelio.vxo.Communication.CommandProcessor;
 using log4net;
 using log4net.Config;
 
-using de.c1.valrelio.gwc.common.alias;
 using de.c1.valrelio.gwc.common.impl;
 using de.c1.valrelio.gwc.common.mapped;
 using eu.valrelio.vxo.InternalClasses;
@@ -44,6 +43,12 @@ namespace eu.valrelio.vxo.InternalClasses
             { de.c1.valrelio.gwc.common.mapped.Type.SHOW_MAIL, "eu.valrelio.vxo.Communication.CommandProcessor.GetMailsCommandProcessor" },
             { de.c1.valrelio.gwc.common.mapped.Type.SHOW_MAIL_WITH_ATTACHMENTS, "eu.valrelio.vxo.Communication.CommandProcessor.GetMailsByExternalIdSetWithFileCommandProcessor" },
             { de.c1.valrelio.gwc.common.mapped.Type.GET_ALL_CONTACTS, "eu.valrelio.vxo.Communication.CommandProcessor.GetContactsCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.GET_NON_PRIVATE_CONTACTS, "eu.valrelio.vxo.Communication.CommandProcessor.GetContactsCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.GET_PRIVATE_CONTACTS, "eu.valrelio.vxo.Communication.CommandProcessor.GetContactsCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.GET_EMAILS, "eu.valrelio.vxo.Communication.CommandProcessor.GetMailsCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.GET_UNREAD_EMAILS, "eu.valrelio.vxo.Communication.CommandProcessor.GetMailsCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.MAP, "eu.valrelio.vxo.Communication.CommandProcessor.SyncAppointmentsAndTasksCommandProcessor" },
+            { de.c1.valrelio.gwc.common.mapped.Type.MAP_MAP, "eu.valrelio.vxo.Communication.CommandProcessor.SyncAppointmentsAndTasksCommandProcessor" },
             { de.c1.valrelio.gwc.common.mapped.Type.SELECT_CONTACTS, "eu.valrelio.vxo.Communication.CommandProcessor.MarkContactsUnimportedCommandProcessor" },
             { de.c1.valrelio.gwc.common.mapped.Type.SHOW_MAIL_DOCUMENTS, "eu.valrelio.vxo.Communication.CommandProcessor.ShowMailDocumentCommandProcessor" },
             { de.c1.valrelio.gwc.common.mapped.Type.SHOW_TEXT_DOCUMENTS, "eu.valrelio.vxo.Communication.CommandProcessor.ShowTextDocumentCommandProcessor" },

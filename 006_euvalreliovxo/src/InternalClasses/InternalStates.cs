@@ -9,6 +9,9 @@ namespace eu.valrelio.vxo.InternalClasses
         HTML = 2,
         AVAIL = 3,
         SCRIPT = 4,
-        LOGOUT = 5
+        LOGOUT = 5,
+        Heartbeat = 6,
+        StopHttpServer = 7,
+        Undefined = 8
     }
 }

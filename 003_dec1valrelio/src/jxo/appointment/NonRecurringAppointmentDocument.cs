@@ -2,6 +2,7 @@ namespace de.c1.valrelio.jxo.appointment
 {
 	using NonRecurringDocument = de.c1.valrelio.jxo.core.NonRecurringDocument;
 	using ATMCDocument = de.c1.valrelio.jxo.core.ATMCDocument;
+	using DTOMapAttendees = de.c1.valrelio.jxo.core.DTOMapAttendees;
 
 	/// <summary>
 	/// Single appointment or one occurrence; dates cross the interface as local date-times.

@@ -32,7 +32,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     logger.Debug( "Successfully processed command: " + cmd.getType().ToString() );
                 }
                 cmdRes.setResult( cmdResVal );
-                cmdRes.setState( ResultState.SUCCESSFUL );
+                cmdRes.setState( ResultState.COMPLETED );
             }
             catch ( Exception e )
             {
@@ -46,7 +46,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 cef.setMessage( msg );
 
                 cmdRes.setResult( cef );
-                cmdRes.setState( ResultState.ERROR );
+                cmdRes.setState( ResultState.FAILURE );
             }
             cmdRes.setType( cmd.getType() );
             cmdRes.setTransactionId( "0" );

@@ -5,7 +5,6 @@ using log4net;
 
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
-using de.c1.valrelio.gwc.common.alias.dto;
 using de.c1.valrelio.jxo.core;
 using de.c1.valrelio.jxo.mail;
 using de.c1.valrelio.jxo.text;

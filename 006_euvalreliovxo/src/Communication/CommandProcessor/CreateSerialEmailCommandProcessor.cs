@@ -4,6 +4,7 @@ using de.c1.valrelio.jxo;
 using de.c1.valrelio.jxo.core;
 using de.c1.valrelio.jxo.mail;
 using eu.valrelio.vxo.InternalClasses;
+using eu.valrelio.vxo.Mail;
 
 namespace eu.valrelio.vxo.Communication.CommandProcessor
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
-using de.c1.valrelio.gwc.common.alias;
-using de.c1.valrelio.gwc.common.alias.dto;
 using de.c1.valrelio.jxo.core;
 using de.c1.valrelio.jxo.text;
 using de.c1.valrelio.jxo.core.dataproc;

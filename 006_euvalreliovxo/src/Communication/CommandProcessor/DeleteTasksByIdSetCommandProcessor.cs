@@ -4,8 +4,6 @@ using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
 using eu.valrelio.vxo.InternalClasses;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.Cust;
-using de.c1.valrelio.jxo.customer;
 using eu.valrelio.vxo.Task;
 using de.c1.valrelio.jxo.task;
 

@@ -43,7 +43,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             {
                 String message = "Command data value must not be NULL or EMPTY.";
                 logger.Error(message);
-                throw new CommandException(cmd, Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, message);
+                throw new CommandException(cmd, InternalClasses.Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, message);
             }
 
             Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary(commandData);
@@ -71,13 +71,13 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             // Any other command type leaves documents null and ends in the exception below.
             switch (cmd.getType())
             {
-                case (Type.GET_ALL_EXPORTS): 
+                case (Type.GET_ALL_CONTACTS): 
                     documents = importAllGWKontakte(configurationPart, folders, ignoreExternalId);
                     break;
-                case (Type.GET_NON_PRIVATE_EXPORTS): 
+                case (Type.GET_NON_PRIVATE_CONTACTS): 
                     documents = importGWKontakteWithPrivateFlag(configurationPart, folders, false, ignoreExternalId);
                     break;
-                case (Type.GET_PRIVATE_EXPORTS) :
+                case (Type.GET_PRIVATE_CONTACTS) :
                     documents = importGWKontakteWithPrivateFlag(configurationPart, folders, true, ignoreExternalId);
                     break;
             }
@@ -95,7 +95,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         {
             SearchList sl = new SearchListImpl(cp);
             // "All" exports are those with PRIORITY equal to 1.
-            sl.Add(SearchUtils.getSearchCriteria(cp, "PRIORITY", Operator.EQUAL, 1));
+            sl.Add(SearchUtils.getSearchCriteria(cp, "PRIORITY", Operator.EQUALS, 1));
 
             addIgnoreExtIdsFilter(cp, ignoreExternalId, sl);
 
@@ -105,7 +105,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         private List<ContactDocument> importGWKontakteWithPrivateFlag(ConfigurationPart cp, List<String> folders, Boolean isPrivate, Boolean ignoreExternalId)
         {
             SearchList sl = new SearchListImpl(cp);
-            sl.Add(SearchUtils.getSearchCriteria(cp, "IS_PRIVATE", Operator.EQUAL, isPrivate));
+            sl.Add(SearchUtils.getSearchCriteria(cp, "IS_PRIVATE", Operator.EQUALS, isPrivate));
 
             addIgnoreExtIdsFilter(cp, ignoreExternalId, sl);
 

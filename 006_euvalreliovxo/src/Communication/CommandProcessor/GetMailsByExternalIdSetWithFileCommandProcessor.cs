@@ -6,7 +6,7 @@ using de.c1.valrelio.gwc.common.impl;
 using de.c1.valrelio.jxo.mail;
 using de.c1.valrelio.jxo.core;
 using eu.valrelio.vxo.InternalClasses;
-using eu.valrelio.vxo.InternalClasses.Consts;
+using static eu.valrelio.vxo.InternalClasses.Consts;
 using eu.valrelio.vxo.Core;
 using eu.valrelio.vxo.Core.Search;
 using eu.valrelio.vxo.Mail;

@@ -9,7 +9,7 @@ using eu.valrelio.vxo.Core.Search;
 using eu.valrelio.vxo.Mail;
 using eu.valrelio.vxo.Task;
 using eu.valrelio.vxo.utils;
-using eu.valrelio.vxo.InternalClasses.Consts;
+using static eu.valrelio.vxo.InternalClasses.Consts;
 using eu.valrelio.vxo.InternalClasses;
 using de.c1.valrelio.jxo.core;
 
@@ -83,10 +83,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 				// For any other command type no case matches and the result list stays null.
 				switch (type)
 				{
-					case de.c1.valrelio.gwc.common.mapped.Type.AVAIL_EMAIL_IDS_ON:
+					case de.c1.valrelio.gwc.common.mapped.Type.GET_EMAILS:
 						resultList = getMailsByIntervall(startDate, endDate, customerMailAddresses, folders);
 						break;
-					case de.c1.valrelio.gwc.common.mapped.Type.AVAIL_EMAIL_IDS_LATEST:
+					case de.c1.valrelio.gwc.common.mapped.Type.GET_UNREAD_EMAILS:
 						resultList = getUnreadMailsByIntervall(startDate, endDate, customerMailAddresses, folders);
 						break;
 				}
@@ -132,14 +132,14 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 			SearchList searchList = new SearchListImpl(configPart);
 
 			// open bracket
-			searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.OPEN_BRACKET));
+			searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.LEFT_PARENTHESIS));
 
-            searchList.Add(SearchUtils.getSearchCriteria(configPart, "DATETIME_RECEIVED", Operator.GREATER_THAN_OR_EQUAL, startDate));
+            searchList.Add(SearchUtils.getSearchCriteria(configPart, "DATETIME_RECEIVED", Operator.GREATER_OR_EQUALS, startDate));
             searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.AND));
-            searchList.Add(SearchUtils.getSearchCriteria(configPart, "DATETIME_RECEIVED", Operator.LESS_THAN_OR_EQUAL, endDate));
+            searchList.Add(SearchUtils.getSearchCriteria(configPart, "DATETIME_RECEIVED", Operator.LESS_OR_EQUALS, endDate));
 
             // close bracket
-            searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.CLOSE_BRACKET));
+            searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.RIGHT_PARENTHESIS));
 
             // The AND is added only together with its condition so the list never holds a dangling
             // operator.
@@ -147,14 +147,14 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             {
                 searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.AND));
 
-                searchList.Add(SearchUtils.getSearchCriteria(configPart, "IS_UNREAD", Operator.EQUAL_TO, unread));
+                searchList.Add(SearchUtils.getSearchCriteria(configPart, "IS_UNREAD", Operator.EQUALS, unread));
             }
 
 			if (customerMailAddresses != null && customerMailAddresses.Count > 0)
 			{
 				searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.AND));
 
-				searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.OPEN_BRACKET));
+				searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.LEFT_PARENTHESIS));
 			
 				var addressEnumerator = customerMailAddresses.GetEnumerator();
 				// The walk stops at the first null address, so a null entry ends the sender group
@@ -164,7 +164,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 				while (addressEnumerator.Current != null)
 				{
 					var cma = addressEnumerator.Current;
-					searchList.Add(SearchUtils.getSearchCriteria(configPart, "SENDER", Operator.EQUAL_TO, cma));
+					searchList.Add(SearchUtils.getSearchCriteria(configPart, "SENDER", Operator.EQUALS, cma));
 					
 					addressEnumerator.MoveNext();
 					if (addressEnumerator.Current != null)
@@ -173,7 +173,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 					}
 				}
 
-				searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.CLOSE_BRACKET));
+				searchList.Add(SearchUtils.getSearchCriteria(LogicalOperator.RIGHT_PARENTHESIS));
 			}
 	
 			return findMailDocuments(searchList, folders, mailDocumentService);

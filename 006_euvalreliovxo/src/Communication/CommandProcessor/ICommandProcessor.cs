@@ -1,7 +1,7 @@
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
 using eu.valrelio.vxo.InternalClasses;
-using eu.valrelio.vxo.InternalClasses.Consts;
+using static eu.valrelio.vxo.InternalClasses.Consts;
 using eu.valrelio.vxo.utils;
 
 namespace eu.valrelio.vxo.Communication.CommandProcessor

@@ -1,10 +1,8 @@
 using System;
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
-using de.c1.valrelio.jxo.invoice;
 using eu.valrelio.vxo.InternalClasses;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.Invoice;
 
 namespace eu.valrelio.vxo.Communication.CommandProcessor
 {

@@ -1,11 +1,8 @@
 using System;
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
-using de.c1.valrelio.jxo.customer;
 using eu.valrelio.vxo.InternalClasses;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.Cust;
-using eu.valrelio.vxo.Address;
 using Microsoft.Office.Interop.Outlook;
 
 namespace eu.valrelio.vxo.Communication.CommandProcessor

@@ -1,12 +1,10 @@
 using System;
 using de.c1.valrelio.gwc.common;
 using de.c1.valrelio.gwc.common.impl;
-using de.c1.valrelio.jxo.customer;
 using de.c1.valrelio.jxo.appointment;
 using eu.valrelio.vxo.InternalClasses;
 using eu.valrelio.vxo.Core;
 using eu.valrelio.vxo.Core.Search;
-using eu.valrelio.vxo.Cust;
 using eu.valrelio.vxo.Appointment;
 
 namespace eu.valrelio.vxo.Communication.CommandProcessor

@@ -39,7 +39,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             {
                 String message = "Command data value must not be NULL or EMPTY.";
                 logger.Error(message);
-                throw new CommandException(cmd, Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, message);
+                throw new CommandException(cmd, InternalClasses.Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, message);
             }
 
             List<ContactDocument> contacts =

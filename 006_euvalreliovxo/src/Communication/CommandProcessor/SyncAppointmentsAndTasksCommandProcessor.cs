@@ -45,7 +45,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
                 throw new CommandException(
                     cmd,
-                    Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR,
+                    InternalClasses.Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR,
                     msg);
             }
 

@@ -13,7 +13,6 @@ using de.c1.valrelio.jxo.core.search;
 using log4net;
 using eu.valrelio.vxo;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.exception;
 using eu.valrelio.vxo.utils;
 using RDOPattern = Redemption.RDORecurrencePattern;
 using OutlookItem = eu.valrelio.vxo.Core.OutlookItem;
@@ -31,7 +30,7 @@ namespace eu.valrelio.vxo.Appointment
         public AppointmentDocumentService()
         {
             defaultFolderTypeMap = new Dictionary<OlDefaultFolders, FolderType?>(1);
-            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderCalendar, FolderType.APPOINTMENT);
+            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderCalendar, FolderType.CALENDAR);
         }
 
         protected override string DefaultFolderType()
@@ -142,7 +141,7 @@ namespace eu.valrelio.vxo.Appointment
 
             var busyStatus = nrae.getBusyStatus();
             rdoBusyStatus rdoBusyStatus = rdoBusyStatus.olBusy;
-            if (busyStatus >= AppointmentBusyStatus.FREE && busyStatus <= AppointmentBusyStatus.OUT_OF_OFFICE)
+            if (busyStatus >= AppointmentBusyStatus.FREE && busyStatus <= AppointmentBusyStatus.OOF)
             {
                 switch (busyStatus)
                 {
@@ -152,7 +151,7 @@ namespace eu.valrelio.vxo.Appointment
                     case AppointmentBusyStatus.TENTATIVE:
                         rdoBusyStatus = rdoBusyStatus.olTentative;
                         break;
-                    case AppointmentBusyStatus.OUT_OF_OFFICE:
+                    case AppointmentBusyStatus.OOF:
                         rdoBusyStatus = rdoBusyStatus.olOutOfOffice;
                         break;
                 }
@@ -278,7 +277,7 @@ namespace eu.valrelio.vxo.Appointment
                     else
                     {
                         // Modifications require the occurrence date.
-                        dateToPick = recurrenceExceptionOriginal.getNonRecurringDocument().getDtStart();
+                        dateToPick = ((NonRecurringAppointmentDocument)recurrenceExceptionOriginal.getNonRecurringDocument()).getDtStart();
                         if (logger.IsDebugEnabled)
                         {
                             logger.Debug("Processing date " + dateToPick + " ...");

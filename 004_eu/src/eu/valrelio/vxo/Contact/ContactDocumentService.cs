@@ -31,8 +31,8 @@ namespace eu.valrelio.vxo.Contact
         {
             //Fill in Outlook type to default folder type
             defaultFolderTypeMap = new Dictionary<OlDefaultFolders, FolderType?>(1);
-            // Sized for one entry; only the contacts folder is mapped to FolderType.Contact.
-            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderContacts, FolderType.Contact);
+            // Sized for one entry; only the contacts folder is mapped to FolderType.CONTACTS.
+            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderContacts, FolderType.CONTACTS);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 using de.c1.valrelio.jxo.core.search;
 using de.c1.valrelio.jxo.core;
 using eu.valrelio.vxo.Common;
-using Consts = eu.valrelio.vxo.Common.Consts;
+using Consts = eu.valrelio.vxo.Core.Consts;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
@@ -20,7 +20,7 @@ namespace eu.valrelio.vxo.Core {
     /// Base class of the document services which store documents
     /// as Outlook items using the Redemption API.
     /// </summary>
-    public abstract partial class AbstractDocumentService<T> where T : ATMCDocument {
+    public abstract partial class AbstractDocumentService<T> where T : class, ATMCDocument {
 
 	    /// <summary>
 	    /// log4net logger instance for this class.
@@ -494,7 +494,7 @@ namespace eu.valrelio.vxo.Core {
 						    // may itself be null.
 						    if (!folderType.HasValue) {
 							    // get default types
-							    searchFolder.setFolderType(FolderType.USER);
+							    searchFolder.setFolderType(FolderType.OTHER);
 						    } else {
 							    // overwrite default types
 							    searchFolder.setFolderType(folderType);
@@ -1215,6 +1215,17 @@ namespace eu.valrelio.vxo.Core {
             // read or filtered on.
             int jxoID = utils.GetIDsFromNames(GetProperty("MAPIOBJECT", item.InnerObject), "{00020329-0000-0000-C000-000000000046}", "JxoID", true);
             utils.HrSetOneProp(GetProperty("MAPIOBJECT", item.InnerObject), jxoID, externalId, false);
+        }
+
+        /// <summary>
+        /// Get the external Id of an {@link OutlookItem}.
+        /// </summary>
+        /// <param name="item">to read from</param>
+        /// <returns>the external id, or null if none is set</returns>
+        public string GetExternalIdFromItem(OutlookItem item) {
+            IMAPIUtils utils = (IMAPIUtils)RedemptionLoader.new_MAPIUtils();
+            int jxoID = utils.GetIDsFromNames(GetProperty("MAPIOBJECT", item.InnerObject), "{00020329-0000-0000-C000-000000000046}", "JxoID", true);
+            return (string)utils.HrGetOneProp(GetProperty("MAPIOBJECT", item.InnerObject), jxoID);
         }
 
 	    protected static object GetProperty(string propertyName, Object instance) {

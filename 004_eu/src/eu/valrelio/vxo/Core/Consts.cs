@@ -54,10 +54,10 @@ namespace eu.valrelio.vxo.Core
             {
                 return new Dictionary<Redemption.rdoBusyStatus, AppointmentBusyStatus>()
                 {
-                    { Redemption.rdoBusyStatus.olFree, AppointmentBusyStatus.BUSY_STATUS_FREE },
-                    { Redemption.rdoBusyStatus.olTentative, AppointmentBusyStatus.BUSY_STATUS_TENTATIVE },
-                    { Redemption.rdoBusyStatus.olBusy, AppointmentBusyStatus.BUSY_STATUS_BUSY },
-                    { Redemption.rdoBusyStatus.olOutOfOffice, AppointmentBusyStatus.BUSY_STATUS_OUT_OF_OFFICE }
+                    { Redemption.rdoBusyStatus.olFree, AppointmentBusyStatus.FREE },
+                    { Redemption.rdoBusyStatus.olTentative, AppointmentBusyStatus.TENTATIVE },
+                    { Redemption.rdoBusyStatus.olBusy, AppointmentBusyStatus.BUSY },
+                    { Redemption.rdoBusyStatus.olOutOfOffice, AppointmentBusyStatus.OOF }
                 };
             }
         }

@@ -52,9 +52,9 @@ namespace eu.valrelio.vxo.Mail
             // Maps each default Outlook folder of this service to the folder type used for mail.
             defaultFolderTypeMap = new Dictionary<OlDefaultFolders, FolderType?>(3)
                                        {
-                                           {OlDefaultFolders.olFolderSentMail, FolderType.OutSentItemsFolder},
-                                           {OlDefaultFolders.olFolderInbox, FolderType.InInBoxFolder},
-                                           {OlDefaultFolders.olFolderDrafts, FolderType.OutDraftFolder},
+                                           {OlDefaultFolders.olFolderSentMail, FolderType.SENT_MAIL},
+                                           {OlDefaultFolders.olFolderInbox, FolderType.INBOX},
+                                           {OlDefaultFolders.olFolderDrafts, FolderType.DRAFTS},
                                        };
         }
 
@@ -238,6 +238,84 @@ namespace eu.valrelio.vxo.Mail
                 }
             }
             return new OutlookItem(mailItem);
+        }
+
+        /// <summary>
+        /// Transfers the values of a mail item into a mail document; with saveAsFile the mail is
+        /// also saved as a .msg file in the temp folder and the document gets its name.
+        /// </summary>
+        protected override MailDocument putItemValuesIntoDocument(OutlookItem item, MailDocument document, bool saveAsFile)
+        {
+            if (logger.IsDebugEnabled)
+            {
+                logger.Debug("Putting item values into document...");
+            }
+            var mailImpl = (MailDocumentImpl)putBasicItemValuesIntoDocument(item, document);
+            var mailItem = (RDOMail)item.InnerObject;
+
+            var recipients = new Dictionary<MailRecipientType, List<string>>();
+            RDORecipients rdoRecipients = mailItem.Recipients;
+            for (int i = 1; i <= rdoRecipients.Count; i++)
+            {
+                var recipient = rdoRecipients.Item(i);
+                var type = (MailRecipientType)recipient.Type;
+                if (!recipients.ContainsKey(type))
+                {
+                    recipients.Add(type, new List<string>());
+                }
+                recipients[type].Add(recipient.Address);
+            }
+            mailImpl.setRecipientsTo(getRecipients(recipients, MailRecipientType.TO));
+            mailImpl.setRecipientsCc(getRecipients(recipients, MailRecipientType.CC));
+            mailImpl.setRecipientsBcc(getRecipients(recipients, MailRecipientType.BCC));
+            mailImpl.setRecipientsOriginator(getRecipients(recipients, MailRecipientType.ORIGINATOR));
+
+            mailImpl.setSubject(mailItem.Subject);
+            // The HTML body is preferred, as the write direction writes HTML.
+            mailImpl.setBody(!String.IsNullOrEmpty(mailItem.HTMLBody) ? mailItem.HTMLBody : mailItem.Body);
+            mailImpl.setPriority(mailItem.Importance);
+            mailImpl.setUnread(mailItem.UnRead);
+            mailImpl.setSender(mailItem.SenderEmailAddress);
+            mailImpl.setSent(mailItem.Sent);
+            if (mailItem.ReceivedTime != default(DateTime))
+            {
+                mailImpl.setDtDateTimeReceived(mailItem.ReceivedTime);
+            }
+            if (mailItem.SentOn != default(DateTime))
+            {
+                mailImpl.setDtDateTimeSent(mailItem.SentOn);
+            }
+
+            var attachments = mailItem.Attachments;
+            if (attachments.Count > 0)
+            {
+                var attachmentNames = new string[attachments.Count];
+                for (int i = 1; i <= attachments.Count; i++)
+                {
+                    attachmentNames[i - 1] = attachments.Item(i).FileName;
+                }
+                mailImpl.setAttachmentNames(attachmentNames);
+            }
+
+            if (saveAsFile)
+            {
+                string filename = CommonUtils.FilenameForMSGFile(Consts.Outlook.StandardDocumentFilenamePattern,
+                                                                 Consts.Outlook.StandardDocumentFilenameExtension);
+                if (logger.IsDebugEnabled)
+                {
+                    logger.Debug("Saving mail as file " + filename);
+                }
+                mailItem.SaveAs(filename, Type.Missing);
+                mailImpl.setFilename(filename);
+                mailImpl.setLastModified(File.GetLastWriteTime(filename).ToFileTime());
+            }
+            return mailImpl;
+        }
+
+        private static string[] getRecipients(Dictionary<MailRecipientType, List<string>> recipients, MailRecipientType type)
+        {
+            List<string> list;
+            return recipients.TryGetValue(type, out list) ? list.ToArray() : null;
         }
 
         /// <summary>
@@ -582,6 +660,30 @@ namespace eu.valrelio.vxo.Mail
                 TextDocumentService.releaseWordApplication(wordApplication);
             }
             return result;
+        }
+
+        /// <summary>
+        /// Merges the template with the data row and returns the merged document as HTML.
+        /// </summary>
+        private string createBody(Microsoft.Office.Interop.Word.Application application, string templateFilename, DataGrid dataSourceRow)
+        {
+            TextDocumentService.ExecuteMailMerge(application, templateFilename, dataSourceRow);
+            // The merge result is Word's active document; it is saved as HTML into a temp file.
+            Microsoft.Office.Interop.Word.Document merged = application.ActiveDocument;
+            string htmlFilename = Path.GetTempPath() + "vxo_" + Guid.NewGuid().ToString() + ".htm";
+            try
+            {
+                merged.SaveAs(htmlFilename, Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatFilteredHTML);
+                merged.Close(0, Type.Missing, Type.Missing);
+                return File.ReadAllText(htmlFilename, Encoding.Default);
+            }
+            finally
+            {
+                if (File.Exists(htmlFilename))
+                {
+                    File.Delete(htmlFilename);
+                }
+            }
         }
 
         #endregion serial E-mail

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Office.Interop.Outlook;
-using de.c1.valrelio.jxo.core.exceptions;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.Core.Consts;
+using MessageID = eu.valrelio.vxo.Core.Consts.MessageID;
 using de.c1.valrelio.jxo.core.search;
 using de.c1.valrelio.jxo.task;
 
-using de.c1.valrelio.jxo.notes;
 
 namespace eu.valrelio.vxo.Task {
     public class TaskDocumentService : AbstractDocumentService<TaskDocument> {
@@ -22,7 +20,7 @@ namespace eu.valrelio.vxo.Task {
 
         public TaskDocumentService() {
             defaultFolderTypeMap = new Dictionary<OlDefaultFolders, FolderType?>();
-            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderTasks, FolderType.TASK_FOLDER);
+            defaultFolderTypeMap.Add(OlDefaultFolders.olFolderTasks, FolderType.TASKS);
 
             
         }

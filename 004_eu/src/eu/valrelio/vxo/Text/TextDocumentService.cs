@@ -1,6 +1,6 @@
 using de.c1.valrelio.jxo.core;
 using eu.valrelio.vxo.Core;
-using eu.valrelio.vxo.Core.Consts;
+using MessageID = eu.valrelio.vxo.Core.Consts.MessageID;
 
 using System;
 using System.Collections.Generic;

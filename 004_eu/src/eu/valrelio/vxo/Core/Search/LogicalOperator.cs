@@ -5,6 +5,8 @@ namespace eu.valrelio.vxo.Core.Search
         /// <summary>
         /// NONE is declared first, so it is the default value 0.
         /// </summary>
-        NONE, AND, OR, NOT, LEFT_PARENTHESIS, RIGHT_PARENTHESIS
+        NONE, AND, OR, NOT, LEFT_PARENTHESIS, RIGHT_PARENTHESIS,
+        /// <summary>GROUP is followed by its link and its join operator, see SearchListImpl.toQueryString.</summary>
+        GROUP, CLOSE_GROUP
     }
 }

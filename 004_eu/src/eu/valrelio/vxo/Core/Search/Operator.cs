@@ -5,6 +5,6 @@ namespace eu.valrelio.vxo.Core.Search
         /// <summary>
         /// NONE is value 0, the default for an unset operator.
         /// </summary>
-        NONE, EQUALS, CONTAINS, GREATER_THAN, LESS_THAN, GREATER_OR_EQUALS, LESS_OR_EQUALS
+        NONE, EQUALS, CONTAINS, GREATER_THAN, LESS_THAN, GREATER_OR_EQUALS, LESS_OR_EQUALS, UNEQUAL
     }
 }
