@@ -1,0 +1,36 @@
+using Xunit;
+
+public class SessionTests
+{
+    [Fact]
+    public void LoginRegistersTheSessionAndAnswersWithClientIdVersionAndFolders()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            string result = addIn.Login("login-ok");
+            Assert.Contains("<state>COMPLETED</state>", result);
+            Assert.Contains("<value>1.7.13</value>", result);
+            foreach (string list in new[] { "mailFolders", "appointmentFolders", "taskFolders", "contactFolders" })
+            {
+                Assert.Contains("<searchFoldersKey>" + list + "</searchFoldersKey>", result);
+            }
+            Assert.Contains("<folderName>Contacts</folderName>", result);
+
+            Assert.Equal("var anyValue = null;", addIn.Run("login-ok", "logout", AddIn.Command("LOGOUT", null)));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("logout"));
+            Assert.Equal("alert('Invalid session');", addIn.Run("login-ok", "after-logout", AddIn.Command("LOGOUT", null)));
+        }
+    }
+
+    [Fact]
+    public void LoginRefusesAVersionOutsideTheRange()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            string result = addIn.Login("login-old", "1.9.0");
+            Assert.Contains("<state>FAILURE</state>", result);
+            Assert.Contains("Ihre Anwendung verlangt die Add-In-Version [1.9.0]", result);
+            Assert.Equal("alert('Invalid session');", addIn.Run("login-old", "no-session", AddIn.Command("LOGOUT", null)));
+        }
+    }
+}
