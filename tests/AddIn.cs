@@ -6,6 +6,10 @@ using System.Text;
 using AppServerStandIn;
 using eu.valrelio.vxo.Communication;
 using eu.valrelio.vxo.InternalClasses;
+using Xunit;
+
+// The add-in's Outlook store and sessions are one per process, as in Outlook.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// The add-in's request path joined with the application server stand-in, as the browser and the
@@ -36,15 +40,19 @@ public sealed class AddIn : IDisposable
                + "</type></de.c1.valrelio.gwc.common.impl.CommandImpl>";
     }
 
-    /// <summary>A map command data element: entries are key and value XML (with its class attribute).</summary>
+    /// <summary>A map command data element: entries are key and value XML (a value element with its class attribute).</summary>
     public static string Map(params string[] keysAndValues)
     {
         StringBuilder sb = new StringBuilder("<commandData class=\"map\">");
         for (int i = 0; i < keysAndValues.Length; i += 2)
         {
-            sb.Append("<commonEntry><mapEntryKey class=\"string\">").Append(keysAndValues[i]).Append("</mapEntryKey>")
-              .Append(keysAndValues[i + 1].Replace("<value", "<mapEntryValue").Replace("</value>", "</mapEntryValue>"))
-              .Append("</commonEntry>");
+            string value = keysAndValues[i + 1];
+            sb.Append("<commonEntry><mapEntryKey class=\"string\">").Append(keysAndValues[i]).Append("</mapEntryKey>");
+            if (value.Length > 0)
+            {
+                sb.Append("<mapEntryValue").Append(value.Substring(6, value.Length - 14)).Append("</mapEntryValue>");
+            }
+            sb.Append("</commonEntry>");
         }
         return sb.Append("</commandData>").ToString();
     }

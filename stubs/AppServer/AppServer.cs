@@ -100,7 +100,7 @@ namespace AppServerStandIn
             catch (Exception e)
             {
                 response.StatusCode = e is FileNotFoundException || e is DirectoryNotFoundException ? 404 : 500;
-                Console.Error.WriteLine(e);
+                Console.Error.WriteLine(e.Message);
             }
             response.Close();
         }

@@ -309,7 +309,8 @@ namespace Redemption
                 string pattern = "^" + Regex.Escape(Convert.ToString(value)).Replace("%", ".*").Replace("_", ".") + "$";
                 return Regex.IsMatch(Convert.ToString(actual) ?? "", pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
             }
-            return RDOStore.Test(RDOStore.Compare(actual, value), op);
+            // As in a MAPI restriction, an item without the property matches no comparison on it.
+            return actual != null && RDOStore.Test(RDOStore.Compare(actual, value), op);
         }
 
         private static object Literal(string t)

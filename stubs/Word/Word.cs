@@ -16,17 +16,17 @@ namespace System.Runtime.CompilerServices
 
 namespace Microsoft.Office.Core
 {
-    public enum MsoEncoding { msoEncodingUTF8 = 65001, msoEncodingAutoDetect = 50001 }
+    public enum MsoEncoding { msoEncodingAutoDetect = 50001 }
 }
 
 namespace Microsoft.Office.Interop.Word
 {
-    public enum WdSaveFormat { wdFormatDocument = 0, wdFormatTemplate = 1, wdFormatText = 2, wdFormatFilteredHTML = 10, wdFormatXMLDocument = 12, wdFormatXMLTemplate = 14, wdFormatDocumentDefault = 16 }
-    public enum WdOpenFormat { wdOpenFormatAuto = 0, wdOpenFormatText = 4 }
-    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdSaveChanges = -1, wdPromptToSaveChanges = -2 }
+    public enum WdSaveFormat { wdFormatFilteredHTML = 10, wdFormatXMLTemplate = 14 }
+    public enum WdOpenFormat { wdOpenFormatAuto = 0 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdSaveChanges = -1 }
     public enum WdMergeSubType { wdMergeSubTypeOther = 0 }
-    public enum WdMailMergeMainDocType { wdNotAMergeDocument = -1, wdFormLetters = 0 }
-    public enum WdMailMergeDestination { wdSendToNewDocument = 0, wdSendToPrinter = 1, wdSendToEmail = 2, wdSendToFax = 3 }
+    public enum WdMailMergeMainDocType { wdFormLetters = 0 }
+    public enum WdMailMergeDestination { wdSendToNewDocument = 0 }
 
     /// <summary>`new Application()` yields a COM wrapper (as Word's would), so Marshal.FinalReleaseComObject accepts it.</summary>
     [ComImport, Guid("5E0C7A31-8B2D-4F96-A1C4-3D7E9B20F601"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), CoClass(typeof(ApplicationClass))]
@@ -48,9 +48,7 @@ namespace Microsoft.Office.Interop.Word
     [ComImport, Guid("5E0C7A31-8B2D-4F96-A1C4-3D7E9B20F604"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface _Document
     {
-        string Name { get; }
         string FullName { get; }
-        Range Content { get; }
         MailMerge MailMerge { get; }
         void SaveAs([Optional] object FileName, [Optional] object FileFormat);
         void Close([Optional] object SaveChanges, [Optional] object OriginalFormat, [Optional] object RouteDocument);
@@ -91,14 +89,29 @@ namespace Microsoft.Office.Interop.Word
         private readonly Documents documents;
         private int counter;
 
-        public ApplicationObject() { documents = new Documents(this); }
+        // Word runs as a process named WINWORD, which the add-in looks for.
+        private readonly System.Diagnostics.Process process;
+
+        public ApplicationObject()
+        {
+            documents = new Documents(this);
+            string exe = Path.Combine(Path.GetTempPath(), "WINWORD");
+            if (!File.Exists(exe))
+            {
+                File.Copy("/bin/sleep", exe, true);
+            }
+            process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(exe, "infinity")
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+            // Word that was left open for the user ends with the program that started it.
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (!process.HasExited) process.Kill(); };
+        }
 
         public Documents Documents { get { return documents; } }
         public Document ActiveDocument
         {
             get
             {
-                if (documents.Count == 0) throw WordStandIn.Error("This command is not available because no document is open.");
+                if (documents.List.Count == 0) throw WordStandIn.Error("This command is not available because no document is open.");
                 return documents.Active.Wrapper();
             }
         }
@@ -110,6 +123,10 @@ namespace Microsoft.Office.Interop.Word
             foreach (DocumentObject document in documents.List.ToArray())
             {
                 document.Close(SaveChanges, null, null);
+            }
+            if (!process.HasExited)
+            {
+                process.Kill();
             }
         }
 
@@ -127,17 +144,6 @@ namespace Microsoft.Office.Interop.Word
         internal Documents(ApplicationObject application) { this.application = application; }
 
         internal DocumentObject Active { get { return List[List.Count - 1]; } }
-        public int Count { get { return List.Count; } }
-
-        public Document this[object Index]
-        {
-            get
-            {
-                DocumentObject document = Index is int ? List[(int)Index - 1] : List.FirstOrDefault(d => d.Name == Index.ToString() || d.FullName == Index.ToString());
-                if (document == null) throw WordStandIn.Error("The requested member of the collection does not exist.");
-                return document.Wrapper();
-            }
-        }
 
         /// <summary>A new unsaved document holding the text of the given template (none: empty).</summary>
         public Document Add([Optional] object Template, [Optional] object NewTemplate, [Optional] object DocumentType, [Optional] object Visible)
@@ -218,7 +224,6 @@ namespace Microsoft.Office.Interop.Word
 
         public string Name { get { return name; } }
         public string FullName { get { return path ?? name; } }
-        public Range Content { get { return new Range(() => Text, value => Text = value); } }
         public MailMerge MailMerge { get { return mailMerge; } }
 
         /// <summary>Writes the text; as filtered HTML one paragraph a line.</summary>
@@ -277,20 +282,9 @@ namespace Microsoft.Office.Interop.Word
 
     public class Range
     {
-        private readonly Func<string> get;
-        private readonly Action<string> set;
+        internal Range(string text) { Text = text; }
 
-        internal Range(Func<string> get, Action<string> set)
-        {
-            this.get = get;
-            this.set = set;
-        }
-
-        public string Text
-        {
-            get { return get(); }
-            set { if (set != null) set(value); }
-        }
+        public string Text { get; private set; }
     }
 
     public class MailMerge
@@ -371,7 +365,7 @@ namespace Microsoft.Office.Interop.Word
             }
             List<string> names = dataSource.Names.ToList();
             int first = Math.Max(1, dataSource.FirstRecord);
-            int last = dataSource.LastRecord < 1 ? dataSource.RecordCount : Math.Min(dataSource.LastRecord, dataSource.RecordCount);
+            int last = dataSource.LastRecord < 1 ? dataSource.Rows.Count : Math.Min(dataSource.LastRecord, dataSource.Rows.Count);
             var letters = new List<string>();
             for (int record = first; record <= last; record++)
             {
@@ -413,8 +407,6 @@ namespace Microsoft.Office.Interop.Word
         public string Name { get; private set; }
         public int FirstRecord { get; set; }
         public int LastRecord { get; set; }
-        public int RecordCount { get { return Rows.Count; } }
-        public MailMergeFieldNames FieldNames { get { return new MailMergeFieldNames(Names); } }
 
         internal void Open(string name, string[] names, List<string[]> rows)
         {
@@ -447,23 +439,6 @@ namespace Microsoft.Office.Interop.Word
         internal MailMergeField(string code) { this.code = code; }
 
         /// <summary>The field code: the text between the braces.</summary>
-        public Range Code { get { return new Range(() => code, null); } }
-    }
-
-    public class MailMergeFieldNames
-    {
-        private readonly string[] names;
-
-        internal MailMergeFieldNames(string[] names) { this.names = names; }
-
-        public int Count { get { return names.Length; } }
-        public MailMergeFieldName this[int Index] { get { return new MailMergeFieldName(names[Index - 1]); } }
-    }
-
-    public class MailMergeFieldName
-    {
-        internal MailMergeFieldName(string name) { Name = name; }
-
-        public string Name { get; private set; }
+        public Range Code { get { return new Range(code); } }
     }
 }
