@@ -1,0 +1,312 @@
+using System;
+using System.Text.RegularExpressions;
+using eu.valrelio.vxo.utils;
+using Xunit;
+
+public class AppointmentTaskTests
+{
+    private const string AppointmentKey = "de.c1.valrelio.jxo.appointment.AppointmentDocument";
+    private const string TaskKey = "de.c1.valrelio.jxo.task.TaskDocument";
+
+    /// <summary>A local time of day in 2031 in the documents' date form.</summary>
+    private static string D(int month, int day, int hour, int minute = 0)
+    {
+        return DateTimeUtils.ToString(new DateTime(2031, month, day, hour, minute, 0));
+    }
+
+    private static string Appointment(string extId, string start, string end, string subject, string more = "")
+    {
+        return "<de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl><externalId>" + extId + "</externalId><start>" + start
+               + "</start><end>" + end + "</end><subject>" + subject + "</subject>" + more + "</de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl>";
+    }
+
+    private static string Task(string extId, string subject, string due, int priority, string more = "")
+    {
+        return "<de.c1.valrelio.jxo.task.TaskDocumentImpl><externalId>" + extId + "</externalId><subject>" + subject + "</subject><dueDate>"
+               + due + "</dueDate><priority>" + priority + "</priority>" + more + "</de.c1.valrelio.jxo.task.TaskDocumentImpl>";
+    }
+
+    /// <summary>A single document or list as command data: its root element becomes commandData with a class attribute.</summary>
+    private static string Data(string document)
+    {
+        string name = document.Substring(1, document.IndexOf('>') - 1);
+        return "<commandData class=\"" + name + "\">" + document.Substring(name.Length + 2, document.Length - 2 * name.Length - 5) + "</commandData>";
+    }
+
+    private static string List(params string[] items)
+    {
+        return "<value class=\"list\">" + string.Join("", items) + "</value>";
+    }
+
+    private static string Strings(params string[] ids)
+    {
+        return "<commandData class=\"list\"><string>" + string.Join("</string><string>", ids) + "</string></commandData>";
+    }
+
+    /// <summary>A map as a value inside another map, or as one item of a list (element name map).</summary>
+    private static string InnerMap(string map, string element = "value")
+    {
+        return map.Replace("<commandData class=\"map\">", "<" + element + (element == "value" ? " class=\"map\">" : ">")).Replace("</commandData>", "</" + element + ">");
+    }
+
+    private static string Read(AddIn addIn, string session, string type, string jobId, params string[] ids)
+    {
+        addIn.Run(session, jobId, AddIn.Command(type, Strings(ids)));
+        return addIn.Result(jobId);
+    }
+
+    private static string IdOf(string result)
+    {
+        return Regex.Match(result, "<id>([^<]*)</id>").Groups[1].Value;
+    }
+
+    [Fact]
+    public void SaveAppointmentsStoresAttendeesAndARecurrenceWithExceptions()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("sa");
+            string attendee = "<de.c1.valrelio.jxo.core.DTOMapAttendees><map><attendeesEntry><attendeeListKey>EMAIL</attendeeListKey><value>bob@example.org</value></attendeesEntry>"
+                              + "<attendeesEntry><attendeeListKey>NAME</attendeeListKey><value>Bob</value></attendeesEntry></map></de.c1.valrelio.jxo.core.DTOMapAttendees>";
+            Assert.Equal("var anyValue = null;", addIn.Run("sa", "sa1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-meet", D(3, 4, 10), D(3, 4, 11), "Planning",
+                "<location>Room 4</location><attendeesRequired>" + attendee + "</attendeesRequired><priority>2</priority><reminder>15</reminder><busyStatus>TENTATIVE</busyStatus>")))));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sa1"));
+
+            string exceptions = "<recurrenceExceptions><map><recurrenceExceptionEntry><key>" + D(4, 2, 9) + "</key><recurrenceExceptionValue class=\"de.c1.valrelio.jxo.core.RecurrenceExceptionImpl\">"
+                                + "<deleted>true</deleted><originalDate>" + D(4, 2, 9) + "</originalDate></recurrenceExceptionValue></recurrenceExceptionEntry>"
+                                + "<recurrenceExceptionEntry><key>" + D(4, 3, 9) + "</key><recurrenceExceptionValue class=\"de.c1.valrelio.jxo.core.RecurrenceExceptionImpl\">"
+                                + "<nonRecurringDocument class=\"de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl\"><start>" + D(4, 3, 14) + "</start><end>" + D(4, 3, 14, 30)
+                                + "</end><subject>Standup moved</subject></nonRecurringDocument><originalDate>" + D(4, 3, 9) + "</originalDate></recurrenceExceptionValue></recurrenceExceptionEntry></map></recurrenceExceptions>";
+            addIn.Run("sa", "sa2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-daily", D(4, 1, 9), D(4, 1, 9, 30), "Standup",
+                "<recurrence>true</recurrence><recurrenceType>0</recurrenceType><recurrenceStart>" + D(4, 1, 0) + "</recurrenceStart><recurrenceEnd>" + D(4, 5, 0)
+                + "</recurrenceEnd><recurrenceException>true</recurrenceException>" + exceptions))));
+            Assert.Contains("<state>COMPLETED</state>", addIn.Result("sa2"));
+
+            string read = Read(addIn, "sa", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sa3", "sa-meet", "sa-daily");
+            Assert.Contains("<attendeesRequired>\n          <de.c1.valrelio.jxo.core.DTOMapAttendees>\n            <map>\n              <attendeesEntry>\n                <attendeeListKey>EMAIL</attendeeListKey>\n                <value>bob@example.org</value>", read.Replace("\r", ""));
+            Assert.Contains("<busyStatus>TENTATIVE</busyStatus>", read);
+            Assert.Contains("<appointmentType>MEETING</appointmentType>", read);
+            Assert.Contains("<reminder>15</reminder>", read);
+            Assert.Contains("<key>" + D(4, 2, 9) + "</key>", read);
+            Assert.Contains("<start>" + D(4, 3, 14) + "</start>", read);
+            Assert.Contains("<subject>Standup moved</subject>", read);
+            Assert.Equal(2, Regex.Matches(read, "<deleted>").Count);
+
+            addIn.Run("sa", "sa4", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-bad", "tomorrow", D(3, 4, 11), "Bad"))));
+            Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("sa4"));
+            Assert.Contains("<state>FAILURE</state>", addIn.Result("sa4"));
+        }
+    }
+
+    [Fact]
+    public void SaveTasksStoresDueDatePriorityAndStatus()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("st");
+            addIn.Run("st", "st1", AddIn.Command("SAVE_TASKS", Data(Task("st-report", "Report", D(5, 10, 0), 2,
+                "<startDate>" + D(5, 1, 0) + "</startDate><status>1</status><percentComplete>40</percentComplete>"))));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("st1"));
+            string read = Read(addIn, "st", "READ_TASKS_BY_EXTERNAL_ID_SET", "st2", "st-report");
+            Assert.Contains("<dueDate>" + D(5, 10, 0) + "</dueDate>", read);
+            Assert.Contains("<priority>2</priority>", read);
+            Assert.Contains("<status>1</status>", read);
+            Assert.Contains("<percentComplete>40</percentComplete>", read);
+
+            addIn.Run("st", "st3", AddIn.Command("SAVE_TASKS", Data(Task("st-bad", "Bad", "soon", 1))));
+            Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("st3"));
+        }
+    }
+
+    [Fact]
+    public void ReadByExternalIdSetAnswersAnEmptyMapForUnknownIdsAndRefusesMissingData()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("rd");
+            foreach (string type in new[] { "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "READ_TASKS_BY_EXTERNAL_ID_SET" })
+            {
+                Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("rd", type + "1", AddIn.Command(type, Strings("rd-none"))));
+                Assert.Contains("<result class=\"map\" />", addIn.Result(type + "1"));
+                addIn.Run("rd", type + "2", AddIn.Command(type, null));
+                Assert.Contains("Command data value must not be NULL.", addIn.Result(type + "2"));
+            }
+        }
+    }
+
+    [Fact]
+    public void SyncAppointmentsAddsUpdatesAndDeletes()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("sy");
+            addIn.Run("sy", "sy1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sy-old", D(6, 1, 8), D(6, 1, 9), "Old"))));
+            addIn.Run("sy", "sy2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sy-gone", D(6, 2, 8), D(6, 2, 9), "Gone"))));
+            string gone = IdOf(Read(addIn, "sy", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sy3", "sy-gone"));
+
+            addIn.Run("sy", "sy4", AddIn.Command("SYNC_APPOINTMENTS", AddIn.Map(
+                "createOrUpdate", List(Appointment("sy-old", D(6, 1, 12), D(6, 1, 13), "Moved"), Appointment("sy-new", D(6, 3, 8), D(6, 3, 9), "New")),
+                "toDelete", List("<de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl><id>" + gone + "</id><externalId>sy-gone</externalId></de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl>"))));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sy4"));
+
+            string read = Read(addIn, "sy", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sy5", "sy-old", "sy-new", "sy-gone");
+            Assert.Contains("<start>" + D(6, 1, 12) + "</start>", read);
+            Assert.Contains("<subject>Moved</subject>", read);
+            Assert.Contains("<subject>New</subject>", read);
+            Assert.DoesNotContain("sy-gone", read);
+
+            addIn.Run("sy", "sy6", AddIn.Command("SYNC_APPOINTMENTS", "<commandData class=\"map\"></commandData>"));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("sy6"));
+        }
+    }
+
+    [Fact]
+    public void SyncTasksAddsUpdatesAndDeletes()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("sk");
+            addIn.Run("sk", "sk1", AddIn.Command("SAVE_TASKS", Data(Task("sk-old", "Old", D(7, 1, 0), 0))));
+            addIn.Run("sk", "sk2", AddIn.Command("SAVE_TASKS", Data(Task("sk-gone", "Gone", D(7, 2, 0), 1))));
+            string gone = IdOf(Read(addIn, "sk", "READ_TASKS_BY_EXTERNAL_ID_SET", "sk3", "sk-gone"));
+
+            addIn.Run("sk", "sk4", AddIn.Command("SYNC_TASKS", AddIn.Map(
+                "createOrUpdate", List(Task("sk-old", "Updated", D(7, 5, 0), 2), Task("sk-new", "New", D(7, 6, 0), 0)),
+                "toDelete", List("<de.c1.valrelio.jxo.task.TaskDocumentImpl><id>" + gone + "</id><externalId>sk-gone</externalId></de.c1.valrelio.jxo.task.TaskDocumentImpl>"))));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sk4"));
+
+            string read = Read(addIn, "sk", "READ_TASKS_BY_EXTERNAL_ID_SET", "sk5", "sk-old", "sk-new", "sk-gone");
+            Assert.Contains("<subject>Updated</subject>", read);
+            Assert.Contains("<dueDate>" + D(7, 5, 0) + "</dueDate>", read);
+            Assert.Contains("<subject>New</subject>", read);
+            Assert.DoesNotContain("sk-gone", read);
+
+            addIn.Run("sk", "sk6", AddIn.Command("SYNC_TASKS", null));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("sk6"));
+        }
+    }
+
+    [Fact]
+    public void DeleteAppointmentsRemovesWholeAppointmentsOrSingleOccurrences()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("da");
+            addIn.Run("da", "da1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("da-one", D(8, 1, 8), D(8, 1, 9), "One"))));
+            addIn.Run("da", "da2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("da-daily", D(8, 4, 9), D(8, 4, 10), "Daily",
+                "<recurrence>true</recurrence><recurrenceType>0</recurrenceType><recurrenceStart>" + D(8, 4, 0) + "</recurrenceStart><recurrenceEnd>" + D(8, 8, 0) + "</recurrenceEnd>"))));
+
+            addIn.Run("da", "da3", AddIn.Command("DELETE_APPOINTMENTS_BY_EXTERNAL_ID_SET", AddIn.Map("da-one", "", "da-daily", List("<string>" + D(8, 6, 9) + "</string>"))));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("da3"));
+
+            string read = Read(addIn, "da", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "da4", "da-one", "da-daily");
+            Assert.DoesNotContain("da-one", read);
+            Assert.Contains("<subject>Daily</subject>", read);
+            Assert.Contains("<key>" + D(8, 6, 9) + "</key>", read);
+            Assert.Contains("<deleted>true</deleted>", read);
+
+            addIn.Run("da", "da5", AddIn.Command("DELETE_APPOINTMENTS_BY_EXTERNAL_ID_SET", null));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("da5"));
+        }
+    }
+
+    [Fact]
+    public void DeleteTasksByIdSetRemovesTheTasksAndSkipsUnknownIds()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("dt");
+            addIn.Run("dt", "dt1", AddIn.Command("SAVE_TASKS", Data(Task("dt-a", "A", D(9, 1, 0), 1))));
+            addIn.Run("dt", "dt2", AddIn.Command("SAVE_TASKS", Data(Task("dt-b", "B", D(9, 2, 0), 1))));
+            addIn.Run("dt", "dt3", AddIn.Command("DELETE_TASKS_BY_ID_SET", Strings("dt-a", "dt-unknown")));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("dt3"));
+            string read = Read(addIn, "dt", "READ_TASKS_BY_EXTERNAL_ID_SET", "dt4", "dt-a", "dt-b");
+            Assert.DoesNotContain("dt-a", read);
+            Assert.Contains("dt-b", read);
+
+            // Without data the code deletes nothing and still answers success.
+            addIn.Run("dt", "dt5", AddIn.Command("DELETE_TASKS_BY_ID_SET", null));
+            Assert.Contains("<state>COMPLETED</state>", addIn.Result("dt5"));
+            Assert.Contains("dt-b", Read(addIn, "dt", "READ_TASKS_BY_EXTERNAL_ID_SET", "dt6", "dt-b"));
+        }
+    }
+
+    [Theory]
+    [InlineData("READ_APPOINTMENTS_AND_TASKS")]
+    [InlineData("READ_APPOINTMENTS_AND_TASKS_BY_EXTERNAL_ID_SET")]
+    [InlineData("SYNC_APPOINTMENTS_AND_TASKS")]
+    public void AppointmentsAndTasksCommandsTakeADeleteMap(string type)
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            string s = "at-" + type;
+            addIn.Login(s);
+            addIn.Run(s, "at1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment(s + "-a", D(10, 1, 8), D(10, 1, 9), "A"))));
+            addIn.Run(s, "at2", AddIn.Command("SAVE_TASKS", Data(Task(s + "-t", "T", D(10, 2, 0), 1))));
+
+            Assert.Equal("setTimeout('delayedClickJxoAction()',800);", addIn.Run(s, "at3", AddIn.Command(type, AddIn.Map(
+                AppointmentKey, InnerMap(AddIn.Map(s + "-a", "")), TaskKey, List("<string>" + s + "-t</string>")))));
+            string result = addIn.Result("at3").Replace("\r", "");
+            Assert.Contains(AppointmentKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>" + s + "-a</string>", result);
+            Assert.Contains(TaskKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>" + s + "-t</string>", result);
+            Assert.Contains("<result class=\"map\" />", Read(addIn, s, "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "at4", s + "-a"));
+            Assert.Contains("<result class=\"map\" />", Read(addIn, s, "READ_TASKS_BY_EXTERNAL_ID_SET", "at5", s + "-t"));
+
+            addIn.Run(s, "at6", AddIn.Command(type, null));
+            Assert.Contains("Command data value must not be NULL.", addIn.Result("at6"));
+        }
+    }
+
+    [Fact]
+    public void MapSavesAppointmentsAndTasksAndAnswersTheirEntryIds()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("mp");
+            addIn.Run("mp", "mp1", AddIn.Command("MAP", AddIn.Map(
+                AppointmentKey, List(Appointment("mp-a", D(11, 1, 8), D(11, 1, 9), "Map A")), TaskKey, List(Task("mp-t", "Map T", D(11, 2, 0), 2)))));
+            string result = addIn.Result("mp1");
+            string appointment = Read(addIn, "mp", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "mp2", "mp-a");
+            string task = Read(addIn, "mp", "READ_TASKS_BY_EXTERNAL_ID_SET", "mp3", "mp-t");
+            Assert.Contains("<subject>Map A</subject>", appointment);
+            Assert.Contains("<priority>2</priority>", task);
+            Assert.Contains("<string>" + IdOf(appointment) + "</string>", result);
+            Assert.Contains("<string>" + IdOf(task) + "</string>", result);
+
+            addIn.Run("mp", "mp4", AddIn.Command("MAP", null));
+            Assert.Contains("Command data value must not be NULL.", addIn.Result("mp4"));
+        }
+    }
+
+    [Fact]
+    public void MapMapSavesTheFirstMapAndDeletesTheSecond()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("mm");
+            addIn.Run("mm", "mm1", AddIn.Command("SAVE_TASKS", Data(Task("mm-old", "Old", D(12, 1, 0), 1))));
+            string save = InnerMap(AddIn.Map(AppointmentKey, List(Appointment("mm-a", D(12, 2, 8), D(12, 2, 9), "MM A"))), "map");
+            string delete = InnerMap(AddIn.Map(TaskKey, List("<string>mm-old</string>")), "map");
+            addIn.Run("mm", "mm2", AddIn.Command("MAP_MAP", "<commandData class=\"list\">" + save + delete + "</commandData>"));
+            string result = addIn.Result("mm2");
+            Assert.Contains("<string>mm-old</string>", result);
+            Assert.Contains("<string>" + IdOf(Read(addIn, "mm", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "mm3", "mm-a")) + "</string>", result);
+            Assert.Contains("<result class=\"map\" />", Read(addIn, "mm", "READ_TASKS_BY_EXTERNAL_ID_SET", "mm4", "mm-old"));
+
+            addIn.Run("mm", "mm5", AddIn.Command("MAP_MAP", null));
+            Assert.Contains("Command data value must not be NULL.", addIn.Result("mm5"));
+        }
+    }
+
+    [Fact]
+    public void ShowCalendarSelectsTheCalendarInAnExplorer()
+    {
+        using (AddIn addIn = new AddIn())
+        {
+            addIn.Login("sc");
+            addIn.Run("sc", "sc1", AddIn.Command("SHOW_CALENDAR", null));
+            Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sc1"));
+            Assert.Equal("Calendar", Microsoft.Office.Interop.Outlook.Explorer.LastActivated.CurrentFolder.Name);
+        }
+    }
+}
