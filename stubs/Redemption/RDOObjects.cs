@@ -323,6 +323,7 @@ namespace Redemption
         public virtual void Save()
         {
             LastModificationTime = DateTime.Now;
+            if (ReceivedTime == default(DateTime)) ReceivedTime = LastModificationTime; // the store stamps the delivery time of a new item
             if (Master != null)
             {
                 Master.recurrence.SetException(OriginalDate, false, this);
@@ -388,7 +389,7 @@ namespace Redemption
             sb.Append("Subject: ").Append(Subject).Append("\r\nFrom: ").Append(SenderEmailAddress)
               .Append("\r\nTo: ").Append(To).Append("\r\nCC: ").Append(CC).Append("\r\nDate: ").Append(SentOn.ToString("s"))
               .Append("\r\n\r\n").Append(HTMLBody ?? Body);
-            File.WriteAllText(Path, sb.ToString(), Encoding.UTF8);
+            File.WriteAllText(Path, sb.ToString());
             lock (RDOStore.Sync) RDOStore.SavedFiles.Add(Path);
         }
 

@@ -104,7 +104,7 @@ namespace eu.valrelio.vxo.Mail
                     //nach dem Senden direkt wieder falls vorhanden unter neuem Namen Speicherpfad speichern.
                     if (!String.IsNullOrEmpty(mailImpl.getFilename()))
                     {
-                        ((MailItem)(object)item).SaveAs(mailImpl.getFilename(), Type.Missing);
+                        ((MailItem)item.InnerObject).SaveAs(mailImpl.getFilename(), Type.Missing);
                         mailImpl.setLastModified(File.GetLastWriteTime(mailImpl.getFilename())
                                                .ToFileTime());
                     }
