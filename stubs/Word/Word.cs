@@ -103,7 +103,9 @@ namespace Microsoft.Office.Interop.Word
             process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(exe, "infinity")
                 { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
             // Word that was left open for the user ends with the program that started it.
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (!process.HasExited) process.Kill(); };
+            EventHandler end = (sender, e) => { if (!process.HasExited) process.Kill(); };
+            AppDomain.CurrentDomain.ProcessExit += end;
+            AppDomain.CurrentDomain.DomainUnload += end;
         }
 
         public Documents Documents { get { return documents; } }
