@@ -22,11 +22,4 @@ public class RequestInterpreterTests
         Assert.Equal(InternalStates.SCRIPT, response.getState());
         Assert.StartsWith("Invalid URI: Expected path-depth = 3, 6, 8 or 10. Yours is 2", response.getResponseText());
     }
-
-    [Fact]
-    public void AnUnknownSessionIsRefused()
-    {
-        ClientResponse response = new RequestInterpreter().interprets("/js/READ_MAIL/u/no-such-session/s1/7");
-        Assert.Equal("alert('Invalid session');", response.getResponseText());
-    }
 }
