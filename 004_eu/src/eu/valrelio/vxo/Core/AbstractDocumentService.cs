@@ -489,7 +489,7 @@ namespace eu.valrelio.vxo.Core {
 					    if ((int)itemType == (int)searchFolder.getItemType().Value) {
 						    FolderType? folderType = null;
 						    folderIdTypeMap.TryGetValue(searchFolder.getFolderId(), out folderType);
-						    // A folder that is not one of the default folders is tagged USER; a
+						    // A folder that is not one of the default folders is tagged OTHER; a
 						    // default folder gets the type mapped in defaultFolderTypeMap, which
 						    // may itself be null.
 						    if (!folderType.HasValue) {
