@@ -65,11 +65,11 @@ public sealed class AddIn : IDisposable
         return new RequestInterpreter().interprets("/js/" + type + "/alice/" + session + "/srv1/" + jobId).getResponseText();
     }
 
-    /// <summary>LOGIN through a Response call that carries the client id and the server URL.</summary>
+    /// <summary>CLIENT_LOGIN through a Response call that carries the client id and the server URL.</summary>
     public string Login(string session, string version = "1.7.13")
     {
         string jobId = "login-" + session;
-        File.WriteAllText(Path.Combine(Folder, "commands", jobId + ".xml"), Command("LOGIN",
+        File.WriteAllText(Path.Combine(Folder, "commands", jobId + ".xml"), Command("CLIENT_LOGIN",
             "<commandData class=\"de.c1.valrelio.gwc.common.impl.AuthParamsImpl\"><versionInfo><versionInfoEntry><versionInfoKey>addinVersion</versionInfoKey><value>"
             + version + "</value></versionInfoEntry></versionInfo><serverUrl>" + ServerUrl + "</serverUrl></commandData>"));
         string url = Convert.ToBase64String(Encoding.UTF8.GetBytes(ServerUrl));

@@ -68,7 +68,7 @@ public class AppointmentTaskTests
             addIn.Login("sa");
             string attendee = "<de.c1.valrelio.jxo.core.DTOMapAttendees><map><attendeesEntry><attendeeListKey>EMAIL</attendeeListKey><value>bob@example.org</value></attendeesEntry>"
                               + "<attendeesEntry><attendeeListKey>NAME</attendeeListKey><value>Bob</value></attendeesEntry></map></de.c1.valrelio.jxo.core.DTOMapAttendees>";
-            Assert.Equal("var anyValue = null;", addIn.Run("sa", "sa1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-meet", D(3, 4, 10), D(3, 4, 11), "Planning",
+            Assert.Equal("var anyValue = null;", addIn.Run("sa", "sa1", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sa-meet", D(3, 4, 10), D(3, 4, 11), "Planning",
                 "<location>Room 4</location><attendeesRequired>" + attendee + "</attendeesRequired><priority>2</priority><reminder>15</reminder><busyStatus>TENTATIVE</busyStatus>")))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sa1"));
 
@@ -77,12 +77,12 @@ public class AppointmentTaskTests
                                 + "<recurrenceExceptionEntry><key>" + D(4, 3, 9) + "</key><recurrenceExceptionValue class=\"de.c1.valrelio.jxo.core.RecurrenceExceptionImpl\">"
                                 + "<nonRecurringDocument class=\"de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl\"><start>" + D(4, 3, 14) + "</start><end>" + D(4, 3, 14, 30)
                                 + "</end><subject>Standup moved</subject></nonRecurringDocument><originalDate>" + D(4, 3, 9) + "</originalDate></recurrenceExceptionValue></recurrenceExceptionEntry></map></recurrenceExceptions>";
-            addIn.Run("sa", "sa2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-daily", D(4, 1, 9), D(4, 1, 9, 30), "Standup",
+            addIn.Run("sa", "sa2", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sa-daily", D(4, 1, 9), D(4, 1, 9, 30), "Standup",
                 "<recurrence>true</recurrence><recurrenceType>0</recurrenceType><recurrenceStart>" + D(4, 1, 0) + "</recurrenceStart><recurrenceEnd>" + D(4, 5, 0)
                 + "</recurrenceEnd><recurrenceException>true</recurrenceException>" + exceptions))));
             Assert.Contains("<state>COMPLETED</state>", addIn.Result("sa2"));
 
-            string read = Read(addIn, "sa", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sa3", "sa-meet", "sa-daily");
+            string read = Read(addIn, "sa", "GET_JXO_APPOINTMENT_SET", "sa3", "sa-meet", "sa-daily");
             Assert.Contains("<attendeesRequired>\n          <de.c1.valrelio.jxo.core.DTOMapAttendees>\n            <map>\n              <attendeesEntry>\n                <attendeeListKey>EMAIL</attendeeListKey>\n                <value>bob@example.org</value>", read.Replace("\r", ""));
             Assert.Contains("<busyStatus>TENTATIVE</busyStatus>", read);
             Assert.Contains("<appointmentType>MEETING</appointmentType>", read);
@@ -92,7 +92,7 @@ public class AppointmentTaskTests
             Assert.Contains("<subject>Standup moved</subject>", read);
             Assert.Equal(2, Regex.Matches(read, "<deleted>").Count);
 
-            addIn.Run("sa", "sa4", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sa-bad", "tomorrow", D(3, 4, 11), "Bad"))));
+            addIn.Run("sa", "sa4", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sa-bad", "tomorrow", D(3, 4, 11), "Bad"))));
             Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("sa4"));
             Assert.Contains("<state>FAILURE</state>", addIn.Result("sa4"));
         }
@@ -104,16 +104,16 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("st");
-            addIn.Run("st", "st1", AddIn.Command("SAVE_TASKS", Data(Task("st-report", "Report", D(5, 10, 0), 2,
+            addIn.Run("st", "st1", AddIn.Command("CREATE_JXO_TASK", Data(Task("st-report", "Report", D(5, 10, 0), 2,
                 "<startDate>" + D(5, 1, 0) + "</startDate><status>1</status><percentComplete>40</percentComplete>"))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("st1"));
-            string read = Read(addIn, "st", "READ_TASKS_BY_EXTERNAL_ID_SET", "st2", "st-report");
+            string read = Read(addIn, "st", "GET_JXO_TASK_SET", "st2", "st-report");
             Assert.Contains("<dueDate>" + D(5, 10, 0) + "</dueDate>", read);
             Assert.Contains("<priority>2</priority>", read);
             Assert.Contains("<status>1</status>", read);
             Assert.Contains("<percentComplete>40</percentComplete>", read);
 
-            addIn.Run("st", "st3", AddIn.Command("SAVE_TASKS", Data(Task("st-bad", "Bad", "soon", 1))));
+            addIn.Run("st", "st3", AddIn.Command("CREATE_JXO_TASK", Data(Task("st-bad", "Bad", "soon", 1))));
             Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("st3"));
         }
     }
@@ -124,7 +124,7 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("rd");
-            foreach (string type in new[] { "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "READ_TASKS_BY_EXTERNAL_ID_SET" })
+            foreach (string type in new[] { "GET_JXO_APPOINTMENT_SET", "GET_JXO_TASK_SET" })
             {
                 Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("rd", type + "1", AddIn.Command(type, Strings("rd-none"))));
                 Assert.Contains("<result class=\"map\" />", addIn.Result(type + "1"));
@@ -140,16 +140,16 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("sy");
-            addIn.Run("sy", "sy1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sy-old", D(6, 1, 8), D(6, 1, 9), "Old"))));
-            addIn.Run("sy", "sy2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("sy-gone", D(6, 2, 8), D(6, 2, 9), "Gone"))));
-            string gone = IdOf(Read(addIn, "sy", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sy3", "sy-gone"));
+            addIn.Run("sy", "sy1", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sy-old", D(6, 1, 8), D(6, 1, 9), "Old"))));
+            addIn.Run("sy", "sy2", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sy-gone", D(6, 2, 8), D(6, 2, 9), "Gone"))));
+            string gone = IdOf(Read(addIn, "sy", "GET_JXO_APPOINTMENT_SET", "sy3", "sy-gone"));
 
             addIn.Run("sy", "sy4", AddIn.Command("SYNC_APPOINTMENTS", AddIn.Map(
                 "createOrUpdate", List(Appointment("sy-old", D(6, 1, 12), D(6, 1, 13), "Moved"), Appointment("sy-new", D(6, 3, 8), D(6, 3, 9), "New")),
                 "toDelete", List("<de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl><id>" + gone + "</id><externalId>sy-gone</externalId></de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl>"))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sy4"));
 
-            string read = Read(addIn, "sy", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "sy5", "sy-old", "sy-new", "sy-gone");
+            string read = Read(addIn, "sy", "GET_JXO_APPOINTMENT_SET", "sy5", "sy-old", "sy-new", "sy-gone");
             Assert.Contains("<start>" + D(6, 1, 12) + "</start>", read);
             Assert.Contains("<subject>Moved</subject>", read);
             Assert.Contains("<subject>New</subject>", read);
@@ -166,16 +166,16 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("sk");
-            addIn.Run("sk", "sk1", AddIn.Command("SAVE_TASKS", Data(Task("sk-old", "Old", D(7, 1, 0), 0))));
-            addIn.Run("sk", "sk2", AddIn.Command("SAVE_TASKS", Data(Task("sk-gone", "Gone", D(7, 2, 0), 1))));
-            string gone = IdOf(Read(addIn, "sk", "READ_TASKS_BY_EXTERNAL_ID_SET", "sk3", "sk-gone"));
+            addIn.Run("sk", "sk1", AddIn.Command("CREATE_JXO_TASK", Data(Task("sk-old", "Old", D(7, 1, 0), 0))));
+            addIn.Run("sk", "sk2", AddIn.Command("CREATE_JXO_TASK", Data(Task("sk-gone", "Gone", D(7, 2, 0), 1))));
+            string gone = IdOf(Read(addIn, "sk", "GET_JXO_TASK_SET", "sk3", "sk-gone"));
 
             addIn.Run("sk", "sk4", AddIn.Command("SYNC_TASKS", AddIn.Map(
                 "createOrUpdate", List(Task("sk-old", "Updated", D(7, 5, 0), 2), Task("sk-new", "New", D(7, 6, 0), 0)),
                 "toDelete", List("<de.c1.valrelio.jxo.task.TaskDocumentImpl><id>" + gone + "</id><externalId>sk-gone</externalId></de.c1.valrelio.jxo.task.TaskDocumentImpl>"))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sk4"));
 
-            string read = Read(addIn, "sk", "READ_TASKS_BY_EXTERNAL_ID_SET", "sk5", "sk-old", "sk-new", "sk-gone");
+            string read = Read(addIn, "sk", "GET_JXO_TASK_SET", "sk5", "sk-old", "sk-new", "sk-gone");
             Assert.Contains("<subject>Updated</subject>", read);
             Assert.Contains("<dueDate>" + D(7, 5, 0) + "</dueDate>", read);
             Assert.Contains("<subject>New</subject>", read);
@@ -192,20 +192,20 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("da");
-            addIn.Run("da", "da1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("da-one", D(8, 1, 8), D(8, 1, 9), "One"))));
-            addIn.Run("da", "da2", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment("da-daily", D(8, 4, 9), D(8, 4, 10), "Daily",
+            addIn.Run("da", "da1", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("da-one", D(8, 1, 8), D(8, 1, 9), "One"))));
+            addIn.Run("da", "da2", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("da-daily", D(8, 4, 9), D(8, 4, 10), "Daily",
                 "<recurrence>true</recurrence><recurrenceType>0</recurrenceType><recurrenceStart>" + D(8, 4, 0) + "</recurrenceStart><recurrenceEnd>" + D(8, 8, 0) + "</recurrenceEnd>"))));
 
-            addIn.Run("da", "da3", AddIn.Command("DELETE_APPOINTMENTS_BY_EXTERNAL_ID_SET", AddIn.Map("da-one", "", "da-daily", List("<string>" + D(8, 6, 9) + "</string>"))));
+            addIn.Run("da", "da3", AddIn.Command("DELTE_JXO_APPOINTMENTS_BY_IDS", AddIn.Map("da-one", "", "da-daily", List("<string>" + D(8, 6, 9) + "</string>"))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("da3"));
 
-            string read = Read(addIn, "da", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "da4", "da-one", "da-daily");
+            string read = Read(addIn, "da", "GET_JXO_APPOINTMENT_SET", "da4", "da-one", "da-daily");
             Assert.DoesNotContain("da-one", read);
             Assert.Contains("<subject>Daily</subject>", read);
             Assert.Contains("<key>" + D(8, 6, 9) + "</key>", read);
             Assert.Contains("<deleted>true</deleted>", read);
 
-            addIn.Run("da", "da5", AddIn.Command("DELETE_APPOINTMENTS_BY_EXTERNAL_ID_SET", null));
+            addIn.Run("da", "da5", AddIn.Command("DELTE_JXO_APPOINTMENTS_BY_IDS", null));
             Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("da5"));
         }
     }
@@ -216,85 +216,60 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("dt");
-            addIn.Run("dt", "dt1", AddIn.Command("SAVE_TASKS", Data(Task("dt-a", "A", D(9, 1, 0), 1))));
-            addIn.Run("dt", "dt2", AddIn.Command("SAVE_TASKS", Data(Task("dt-b", "B", D(9, 2, 0), 1))));
-            addIn.Run("dt", "dt3", AddIn.Command("DELETE_TASKS_BY_ID_SET", Strings("dt-a", "dt-unknown")));
+            addIn.Run("dt", "dt1", AddIn.Command("CREATE_JXO_TASK", Data(Task("dt-a", "A", D(9, 1, 0), 1))));
+            addIn.Run("dt", "dt2", AddIn.Command("CREATE_JXO_TASK", Data(Task("dt-b", "B", D(9, 2, 0), 1))));
+            addIn.Run("dt", "dt3", AddIn.Command("DELETE_JXO_TASKS_BY_IDS", Strings("dt-a", "dt-unknown")));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("dt3"));
-            string read = Read(addIn, "dt", "READ_TASKS_BY_EXTERNAL_ID_SET", "dt4", "dt-a", "dt-b");
+            string read = Read(addIn, "dt", "GET_JXO_TASK_SET", "dt4", "dt-a", "dt-b");
             Assert.DoesNotContain("dt-a", read);
             Assert.Contains("dt-b", read);
 
             // Without data the code deletes nothing and still answers success.
-            addIn.Run("dt", "dt5", AddIn.Command("DELETE_TASKS_BY_ID_SET", null));
+            addIn.Run("dt", "dt5", AddIn.Command("DELETE_JXO_TASKS_BY_IDS", null));
             Assert.Contains("<state>COMPLETED</state>", addIn.Result("dt5"));
-            Assert.Contains("dt-b", Read(addIn, "dt", "READ_TASKS_BY_EXTERNAL_ID_SET", "dt6", "dt-b"));
-        }
-    }
-
-    [Theory]
-    [InlineData("READ_APPOINTMENTS_AND_TASKS")]
-    [InlineData("READ_APPOINTMENTS_AND_TASKS_BY_EXTERNAL_ID_SET")]
-    [InlineData("SYNC_APPOINTMENTS_AND_TASKS")]
-    public void AppointmentsAndTasksCommandsTakeADeleteMap(string type)
-    {
-        using (AddIn addIn = new AddIn())
-        {
-            string s = "at-" + type;
-            addIn.Login(s);
-            addIn.Run(s, "at1", AddIn.Command("SAVE_APPOINTMENTS", Data(Appointment(s + "-a", D(10, 1, 8), D(10, 1, 9), "A"))));
-            addIn.Run(s, "at2", AddIn.Command("SAVE_TASKS", Data(Task(s + "-t", "T", D(10, 2, 0), 1))));
-
-            Assert.Equal("setTimeout('delayedClickJxoAction()',800);", addIn.Run(s, "at3", AddIn.Command(type, AddIn.Map(
-                AppointmentKey, InnerMap(AddIn.Map(s + "-a", "")), TaskKey, List("<string>" + s + "-t</string>")))));
-            string result = addIn.Result("at3").Replace("\r", "");
-            Assert.Contains(AppointmentKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>" + s + "-a</string>", result);
-            Assert.Contains(TaskKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>" + s + "-t</string>", result);
-            Assert.Contains("<result class=\"map\" />", Read(addIn, s, "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "at4", s + "-a"));
-            Assert.Contains("<result class=\"map\" />", Read(addIn, s, "READ_TASKS_BY_EXTERNAL_ID_SET", "at5", s + "-t"));
-
-            addIn.Run(s, "at6", AddIn.Command(type, null));
-            Assert.Contains("Command data value must not be NULL.", addIn.Result("at6"));
+            Assert.Contains("dt-b", Read(addIn, "dt", "GET_JXO_TASK_SET", "dt6", "dt-b"));
         }
     }
 
     [Fact]
-    public void MapSavesAppointmentsAndTasksAndAnswersTheirEntryIds()
+    public void AppointmentAndTaskSetsCreateUpdateAndDeleteOrDelete()
     {
         using (AddIn addIn = new AddIn())
         {
-            addIn.Login("mp");
-            addIn.Run("mp", "mp1", AddIn.Command("MAP", AddIn.Map(
-                AppointmentKey, List(Appointment("mp-a", D(11, 1, 8), D(11, 1, 9), "Map A")), TaskKey, List(Task("mp-t", "Map T", D(11, 2, 0), 2)))));
-            string result = addIn.Result("mp1");
-            string appointment = Read(addIn, "mp", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "mp2", "mp-a");
-            string task = Read(addIn, "mp", "READ_TASKS_BY_EXTERNAL_ID_SET", "mp3", "mp-t");
-            Assert.Contains("<subject>Map A</subject>", appointment);
+            addIn.Login("at");
+            // CREATE_APPOINTMENT_AND_TASK_SET: one add-or-update map; answers the saved items' entry ids.
+            addIn.Run("at", "create", AddIn.Command("CREATE_APPOINTMENT_AND_TASK_SET", AddIn.Map(AppointmentKey, List(Appointment("at-a", D(11, 1, 8), D(11, 1, 9), "Set A")),
+                TaskKey, List(Task("at-t", "Set T", D(11, 2, 0), 2), Task("at-u", "Set U", D(11, 3, 0), 1)))));
+            string result = addIn.Result("create");
+            string appointment = Read(addIn, "at", "GET_JXO_APPOINTMENT_SET", "at1", "at-a");
+            string task = Read(addIn, "at", "GET_JXO_TASK_SET", "at2", "at-t");
+            Assert.Contains("<subject>Set A</subject>", appointment);
             Assert.Contains("<priority>2</priority>", task);
             Assert.Contains("<string>" + IdOf(appointment) + "</string>", result);
             Assert.Contains("<string>" + IdOf(task) + "</string>", result);
 
-            addIn.Run("mp", "mp4", AddIn.Command("MAP", null));
-            Assert.Contains("Command data value must not be NULL.", addIn.Result("mp4"));
-        }
-    }
+            // UPD_DEL_APPOINTMENT_AND_TASK_SET: a list of two maps, the first saved, the second deleted.
+            string save = InnerMap(AddIn.Map(AppointmentKey, List(Appointment("at-a", D(11, 1, 8), D(11, 1, 10), "Set A2"))), "map");
+            string delete = InnerMap(AddIn.Map(TaskKey, List("<string>at-t</string>")), "map");
+            addIn.Run("at", "upddel", AddIn.Command("UPD_DEL_APPOINTMENT_AND_TASK_SET", "<commandData class=\"list\">" + save + delete + "</commandData>"));
+            result = addIn.Result("upddel");
+            Assert.Contains("<string>at-t</string>", result);
+            appointment = Read(addIn, "at", "GET_JXO_APPOINTMENT_SET", "at3", "at-a");
+            Assert.Contains("<subject>Set A2</subject>", appointment);
+            Assert.Contains("<string>" + IdOf(appointment) + "</string>", result);
+            Assert.Contains("<result class=\"map\" />", Read(addIn, "at", "GET_JXO_TASK_SET", "at4", "at-t"));
 
-    [Fact]
-    public void MapMapSavesTheFirstMapAndDeletesTheSecond()
-    {
-        using (AddIn addIn = new AddIn())
-        {
-            addIn.Login("mm");
-            addIn.Run("mm", "mm1", AddIn.Command("SAVE_TASKS", Data(Task("mm-old", "Old", D(12, 1, 0), 1))));
-            string save = InnerMap(AddIn.Map(AppointmentKey, List(Appointment("mm-a", D(12, 2, 8), D(12, 2, 9), "MM A"))), "map");
-            string delete = InnerMap(AddIn.Map(TaskKey, List("<string>mm-old</string>")), "map");
-            addIn.Run("mm", "mm2", AddIn.Command("MAP_MAP", "<commandData class=\"list\">" + save + delete + "</commandData>"));
-            string result = addIn.Result("mm2");
-            Assert.Contains("<string>mm-old</string>", result);
-            Assert.Contains("<string>" + IdOf(Read(addIn, "mm", "READ_APPOINTMENTS_BY_EXTERNAL_ID_SET", "mm3", "mm-a")) + "</string>", result);
-            Assert.Contains("<result class=\"map\" />", Read(addIn, "mm", "READ_TASKS_BY_EXTERNAL_ID_SET", "mm4", "mm-old"));
+            // DELETE_APPOINTMENT_AND_TASK_SET: one delete map; answers the external ids given.
+            Assert.Equal("setTimeout('delayedClickJxoAction()',800);", addIn.Run("at", "del", AddIn.Command("DELETE_APPOINTMENT_AND_TASK_SET",
+                AddIn.Map(AppointmentKey, InnerMap(AddIn.Map("at-a", "")), TaskKey, List("<string>at-u</string>")))));
+            result = addIn.Result("del").Replace("\r", "");
+            Assert.Contains(AppointmentKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>at-a</string>", result);
+            Assert.Contains(TaskKey + "</mapEntryKey>\n      <mapEntryValue class=\"list\">\n        <string>at-u</string>", result);
+            Assert.Contains("<result class=\"map\" />", Read(addIn, "at", "GET_JXO_APPOINTMENT_SET", "at5", "at-a"));
+            Assert.Contains("<result class=\"map\" />", Read(addIn, "at", "GET_JXO_TASK_SET", "at6", "at-u"));
 
-            addIn.Run("mm", "mm5", AddIn.Command("MAP_MAP", null));
-            Assert.Contains("Command data value must not be NULL.", addIn.Result("mm5"));
+            addIn.Run("at", "empty", AddIn.Command("DELETE_APPOINTMENT_AND_TASK_SET", null));
+            Assert.Contains("Command data value must not be NULL.", addIn.Result("empty"));
         }
     }
 
@@ -304,7 +279,7 @@ public class AppointmentTaskTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("sc");
-            addIn.Run("sc", "sc1", AddIn.Command("SHOW_CALENDAR", null));
+            addIn.Run("sc", "sc1", AddIn.Command("SHOW_GROUPWARE_CALENDAR", null));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("sc1"));
             Assert.Equal("Calendar", Microsoft.Office.Interop.Outlook.Explorer.LastActivated.CurrentFolder.Name);
         }

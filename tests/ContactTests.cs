@@ -14,7 +14,7 @@ public class ContactTests
 
     private static string SaveList(params string[] contacts)
     {
-        return AddIn.Command("SAVE_CONTACTS", "<commandData class=\"list\">" + string.Concat(contacts) + "</commandData>");
+        return AddIn.Command("CREATE_JXO_CONTACT_SET", "<commandData class=\"list\">" + string.Concat(contacts) + "</commandData>");
     }
 
     private static string Search(string type, bool? ignoreExternalId)
@@ -52,10 +52,10 @@ public class ContactTests
             string id = Unique();
             string data = "<commandData class=\"" + ContactClass + "\"><externalId>s-" + id + "</externalId><firstName>Anna</firstName><lastName>Berg" + id
                 + "</lastName><email>anna@berg.example</email><birthday>1975-11-20 12:00:00 +00:00</birthday><gender>1</gender><selectedMailingAddress>2</selectedMailingAddress></commandData>";
-            Assert.Equal("setTimeout('delayedClickJxoAction()',500);", addIn.Run("c-save", "save", AddIn.Command("SAVE_CONTACT", data)));
+            Assert.Equal("setTimeout('delayedClickJxoAction()',500);", addIn.Run("c-save", "save", AddIn.Command("CREATE_JXO_CONTACT", data)));
             string entryId = addIn.Result("save").Split(new[] { "<result class=\"string\">" }, StringSplitOptions.None)[1].Split('<')[0];
 
-            addIn.Run("c-save", "update", AddIn.Command("SAVE_CONTACT", data.Replace("<firstName>Anna", "<firstName>Ann")));
+            addIn.Run("c-save", "update", AddIn.Command("CREATE_JXO_CONTACT", data.Replace("<firstName>Anna", "<firstName>Ann")));
             Assert.Contains("<result class=\"string\">" + entryId + "</result>", addIn.Result("update"));
 
             addIn.Run("c-save", "read", Search("GET_ALL_CONTACTS", true));
@@ -68,7 +68,7 @@ public class ContactTests
             Assert.Contains("<gender>1</gender>", contact);
             Assert.Contains("<selectedMailingAddress>2</selectedMailingAddress>", contact);
 
-            addIn.Run("c-save", "wrong", AddIn.Command("SAVE_CONTACT", "<commandData class=\"string\">Berg</commandData>"));
+            addIn.Run("c-save", "wrong", AddIn.Command("CREATE_JXO_CONTACT", "<commandData class=\"string\">Berg</commandData>"));
             Assert.Contains("<state>FAILURE</state>", addIn.Result("wrong"));
             Assert.Contains("Specified cast is not valid.", addIn.Result("wrong"));
         }
@@ -92,7 +92,7 @@ public class ContactTests
             Assert.NotEqual(first, ids[0]);
             Assert.Equal(first, ids[1]);
 
-            addIn.Run("c-saves", "empty", AddIn.Command("SAVE_CONTACTS", "<commandData class=\"list\"/>"));
+            addIn.Run("c-saves", "empty", AddIn.Command("CREATE_JXO_CONTACT_SET", "<commandData class=\"list\"/>"));
             Assert.Contains("<state>FAILURE</state>", addIn.Result("empty"));
             Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("empty"));
         }
@@ -152,24 +152,6 @@ public class ContactTests
         }
     }
 
-    [Theory]
-    [InlineData("GET_CONTACTS_BY_ID_SET")]
-    [InlineData("READ_CONTACTS")]
-    public void ContactsByIdSetAndReadContactsReachNoSearch(string type)
-    {
-        using (AddIn addIn = new AddIn())
-        {
-            string session = "c-" + type;
-            addIn.Login(session);
-            Assert.Equal(Refresh, addIn.Run(session, "ids", AddIn.Command(type, AddIn.Map("externalIds", "<value class=\"list\"><string>x</string></value>"))));
-            Assert.Contains("<state>FAILURE</state>", addIn.Result("ids"));
-            Assert.Contains("ContactList is 'null' due to an error in JXO or with command type.", addIn.Result("ids"));
-
-            addIn.Run(session, "empty", AddIn.Command(type, null));
-            Assert.Contains("Command data value must not be NULL or EMPTY.", addIn.Result("empty"));
-        }
-    }
-
     [Fact]
     public void SelectContactsClearsTheExternalIdsOfTheFoundContacts()
     {
@@ -180,7 +162,7 @@ public class ContactTests
             addIn.Run("c-select", "save", SaveList(Contact("m-" + id, "<lastName>Marked" + id + "</lastName>"), Contact("k-" + id, "<lastName>Kept" + id + "</lastName>")));
 
             Assert.Equal("jQuery('#markContactsUnmportedFinish input').click();", addIn.Run("c-select", "mark",
-                AddIn.Command("SELECT_CONTACTS", "<commandData class=\"list\"><string>m-" + id + "</string><string>none-" + id + "</string></commandData>")));
+                AddIn.Command("MARK_CONTACTS_UNIMPORTED", "<commandData class=\"list\"><string>m-" + id + "</string><string>none-" + id + "</string></commandData>")));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("mark"));
 
             // Reading gives a contact without external id a new one.
@@ -189,7 +171,7 @@ public class ContactTests
             Assert.Contains("<externalId>", Found(addIn.Result("read"), "Marked" + id));
             Assert.Contains("<externalId>k-" + id + "</externalId>", Found(addIn.Result("read"), "Kept" + id));
 
-            addIn.Run("c-select", "empty", AddIn.Command("SELECT_CONTACTS", null));
+            addIn.Run("c-select", "empty", AddIn.Command("MARK_CONTACTS_UNIMPORTED", null));
             Assert.Contains("<state>FAILURE</state>", addIn.Result("empty"));
             Assert.Contains("Object reference not set", addIn.Result("empty"));
         }

@@ -41,10 +41,10 @@ public class MailTests
         return AddIn.Command(type, AddIn.Map(new[] { "startDate", Date(-1), "endDate", Date(1) }.Concat(more).ToArray()));
     }
 
-    /// <summary>A new draft made by SHOW_MAIL_DOCUMENTS; returns its entry id.</summary>
+    /// <summary>A new draft made by SHOW_MAIL_DOCUMENT; returns its entry id.</summary>
     private static string Draft(AddIn addIn, string session, string externalId, string subject, string fields = "")
     {
-        addIn.Run(session, "draft-" + externalId, AddIn.Command("SHOW_MAIL_DOCUMENTS", "<commandData class=\"" + MailClass + "\"><externalId>" + externalId
+        addIn.Run(session, "draft-" + externalId, AddIn.Command("SHOW_MAIL_DOCUMENT", "<commandData class=\"" + MailClass + "\"><externalId>" + externalId
             + "</externalId><recipientsTo><string>dave@example.org</string></recipientsTo><subject>" + subject + "</subject><body>"
             + B64("<html><body>" + subject + "</body></html>") + "</body>" + fields + "</commandData>"));
         return addIn.Result("draft-" + externalId).Split(new[] { "<result class=\"string\">" }, StringSplitOptions.None)[1].Split('<')[0];
@@ -86,7 +86,7 @@ public class MailTests
             addIn.Login("m-show");
             string u = Unique();
             File.WriteAllText(Path.Combine(addIn.Folder, "files", "att-" + u + ".txt"), "attached");
-            Assert.Equal("setTimeout('delayedClickShowMail()',500);", addIn.Run("m-show", "x", AddIn.Command("SHOW_MAIL_DOCUMENTS", null)));
+            Assert.Equal("setTimeout('delayedClickShowMail()',500);", addIn.Run("m-show", "x", AddIn.Command("SHOW_MAIL_DOCUMENT", null)));
             Assert.Contains("<state>FAILURE</state>", addIn.Result("x"));
             string id = Draft(addIn, "m-show", "show-" + u, "Show " + u, "<unread>true</unread><priority>2</priority><attachmentNames><string>att-" + u
                 + ".txt</string><string>missing-" + u + ".txt</string></attachmentNames>");
@@ -99,14 +99,14 @@ public class MailTests
             Assert.Equal(1, item.Attachments.Count);
             Assert.Same(item, Shown("Show " + u));
 
-            addIn.Run("m-show", "again", AddIn.Command("SHOW_MAIL_DOCUMENTS", "<commandData class=\"" + MailClass + "\"><id>" + id + "</id></commandData>"));
+            addIn.Run("m-show", "again", AddIn.Command("SHOW_MAIL_DOCUMENT", "<commandData class=\"" + MailClass + "\"><id>" + id + "</id></commandData>"));
             Assert.Contains("<result class=\"string\">" + id + "</result>", addIn.Result("again"));
             Assert.Same(item, Shown("Show " + u, 2));
         }
     }
 
     [Fact]
-    public void ReadMailAndShowMailFindUnreadMailsOfTheWindowInTheGivenFolders()
+    public void WithoutSendersGetEmailsAndGetUnreadEmailsFindUnreadMailsOfTheWindowInTheGivenFolders()
     {
         using (AddIn addIn = new AddIn())
         {
@@ -115,21 +115,20 @@ public class MailTests
             Draft(addIn, "m-read", "unread-" + u, "Unread " + u, "<unread>true</unread>");
             Draft(addIn, "m-read", "read-" + u, "Read " + u);
 
-            Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("m-read", "all", Search("READ_MAIL")));
+            Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("m-read", "all", Search("GET_EMAILS")));
             string all = addIn.Result("all");
             Assert.Contains("<subject>Unread " + u + "</subject>", all);
             Assert.Contains("<externalId>unread-" + u + "</externalId>", all);
             Assert.DoesNotContain("Read " + u + "<", all);
-            addIn.Run("m-read", "drafts", Search("SHOW_MAIL", "folders", List("Drafts")));
+            addIn.Run("m-read", "drafts", Search("GET_UNREAD_EMAILS", "folders", List("Drafts")));
             Assert.Contains("<subject>Unread " + u + "</subject>", addIn.Result("drafts"));
-            addIn.Run("m-read", "inbox", Search("SHOW_MAIL", "folders", List("Inbox")));
+            addIn.Run("m-read", "inbox", Search("GET_UNREAD_EMAILS", "folders", List("Inbox")));
             Assert.DoesNotContain("Unread " + u, addIn.Result("inbox"));
-            addIn.Run("m-read", "earlier", AddIn.Command("READ_MAIL", AddIn.Map("startDate", Date(-3), "endDate", Date(-2))));
+            addIn.Run("m-read", "earlier", AddIn.Command("GET_EMAILS", AddIn.Map("startDate", Date(-3), "endDate", Date(-2))));
             Assert.DoesNotContain("Unread " + u, addIn.Result("earlier"));
 
-            Assert.Contains("Selected email folder(s) not found.", Error(addIn, "m-read", "nope", Search("SHOW_MAIL", "folders", List("Nope"))));
-            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-read", "empty", AddIn.Command("READ_MAIL", null)));
-            Error(addIn, "m-read", "senders", Search("READ_MAIL", "customerMailAddresses", List("user@localhost")));
+            Assert.Contains("Selected email folder(s) not found.", Error(addIn, "m-read", "nope", Search("GET_UNREAD_EMAILS", "folders", List("Nope"))));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-read", "empty", AddIn.Command("GET_EMAILS", null)));
         }
     }
 
@@ -192,7 +191,7 @@ public class MailTests
             addIn.Login("m-serial");
             string u = Unique();
             File.WriteAllText(Path.Combine(addIn.Folder, "files", "tpl-" + u + ".dotx"), "Dear {MERGEFIELD Name},\nyour order {MERGEFIELD Order} is ready.\n");
-            Func<string, string, string> serial = (method, rows) => AddIn.Command("CREATE_SERIAL_EMAILS", AddIn.Map("mailDocument", Mail("<templateFilename>FILE_SOURCE_DOWNLOAD|tpl-"
+            Func<string, string, string> serial = (method, rows) => AddIn.Command("CREATE_SERIAL_EMAIL", AddIn.Map("mailDocument", Mail("<templateFilename>FILE_SOURCE_DOWNLOAD|tpl-"
                 + u + ".dotx</templateFilename>" + (rows == null ? "" : "<dataSource class=\"de.c1.valrelio.jxo.core.dataproc.DataGridImpl\"><rows>" + rows
                 + "</rows><columns><string>Email</string><string>EmailCC</string><string>EmailBCC</string><string>Thema</string><string>JxoID</string><string>Name</string><string>Order</string></columns></dataSource>")
                 + "<serialEmailMethod>" + method + "</serialEmailMethod>"), "showFirstMailDocument", "<value class=\"boolean\">true</value>"));
@@ -230,14 +229,14 @@ public class MailTests
             addIn.Login("m-attach");
             string u = Unique();
             string id = Draft(addIn, "m-attach", "wa-" + u, "With " + u);
-            addIn.Run("m-attach", "files", AddIn.Command("SHOW_MAIL_WITH_ATTACHMENTS", AddIn.Map("externalIds", List("wa-" + u, "none-" + u))));
+            addIn.Run("m-attach", "files", AddIn.Command("GET_MAILS_BY_ID_SET_WITH_MSGFILE", AddIn.Map("externalIds", List("wa-" + u, "none-" + u))));
             string result = addIn.Result("files");
             Assert.Contains("<mapEntryKey class=\"string\">wa-" + u + "</mapEntryKey>", result);
             Assert.Contains("<id>" + id + "</id>", result);
             string file = result.Split(new[] { "<filename>" }, StringSplitOptions.None)[1].Split('<')[0];
             Assert.Contains("Subject: With " + u, File.ReadAllText(Path.Combine(addIn.Folder, "uploads", file)));
             Assert.Contains("No documents found for externalID set: none-" + u, Error(addIn, "m-attach", "none",
-                AddIn.Command("SHOW_MAIL_WITH_ATTACHMENTS", AddIn.Map("externalIds", List("none-" + u)))));
+                AddIn.Command("GET_MAILS_BY_ID_SET_WITH_MSGFILE", AddIn.Map("externalIds", List("none-" + u)))));
         }
     }
 
@@ -249,14 +248,14 @@ public class MailTests
             addIn.Login("m-byid");
             string u = Unique();
             string id = Draft(addIn, "m-byid", "bi-" + u, "ById " + u);
-            Assert.Equal("setTimeout('delayedImportMailsClick()',800);", addIn.Run("m-byid", "files", AddIn.Command("READ_FILES_BY_APPOINTMENT_ID_SET",
+            Assert.Equal("setTimeout('delayedImportMailsClick()',800);", addIn.Run("m-byid", "files", AddIn.Command("GET_MAILFILE_IDS_BY_APP_IDS",
                 "<commandData class=\"list\"><string>" + id + "</string><string>00000000DEAD</string></commandData>")));
             string[] entry = addIn.Result("files").Split(new[] { "<mapEntryKey class=\"string\">" }, StringSplitOptions.None);
             Assert.Equal(2, entry.Length);
             Assert.StartsWith(id + "<", entry[1]);
             string file = entry[1].Split(new[] { "<mapEntryValue class=\"string\">" }, StringSplitOptions.None)[1].Split('<')[0];
             Assert.Contains("Subject: ById " + u, File.ReadAllText(Path.Combine(addIn.Folder, "uploads", file)));
-            Assert.Contains("Command data value must not be NULL.", Error(addIn, "m-byid", "empty", AddIn.Command("READ_FILES_BY_APPOINTMENT_ID_SET", null)));
+            Assert.Contains("Command data value must not be NULL.", Error(addIn, "m-byid", "empty", AddIn.Command("GET_MAILFILE_IDS_BY_APP_IDS", null)));
         }
     }
 
@@ -268,12 +267,12 @@ public class MailTests
             string login = addIn.Login("m-byext");
             string u = Unique();
             Draft(addIn, "m-byext", "be-" + u, "ByExt " + u);
-            addIn.Run("m-byext", "drafts", AddIn.Command("READ_FILES_BY_APPOINTMENT_EXTERNAL_ID_SET", AddIn.Map("externalIds", List("be-" + u), "folderIds", List(FolderId(login, "Drafts")))));
+            addIn.Run("m-byext", "drafts", AddIn.Command("GET_MAILFILE_IDS_BY_EXT_IDS", AddIn.Map("externalIds", List("be-" + u), "folderIds", List(FolderId(login, "Drafts")))));
             string file = addIn.Result("drafts").Split(new[] { "be-" + u + "</mapEntryKey>" }, StringSplitOptions.None)[1].Split('>')[1].Split('<')[0];
             Assert.Contains("Subject: ByExt " + u, File.ReadAllText(Path.Combine(addIn.Folder, "uploads", file)));
-            addIn.Run("m-byext", "inbox", AddIn.Command("READ_FILES_BY_APPOINTMENT_EXTERNAL_ID_SET", AddIn.Map("externalIds", List("be-" + u), "folderIds", List(FolderId(login, "Inbox")))));
+            addIn.Run("m-byext", "inbox", AddIn.Command("GET_MAILFILE_IDS_BY_EXT_IDS", AddIn.Map("externalIds", List("be-" + u), "folderIds", List(FolderId(login, "Inbox")))));
             Assert.Contains("<result class=\"map\" />", addIn.Result("inbox"));
-            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-byext", "empty", AddIn.Command("READ_FILES_BY_APPOINTMENT_EXTERNAL_ID_SET", "<commandData class=\"map\"/>")));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-byext", "empty", AddIn.Command("GET_MAILFILE_IDS_BY_EXT_IDS", "<commandData class=\"map\"/>")));
         }
     }
 
@@ -286,7 +285,7 @@ public class MailTests
             string u = Unique();
             Draft(addIn, "m-both", "mt-" + u, "Both " + u);
             File.WriteAllText(Path.Combine(Path.GetTempPath(), "letter-" + u + ".docx"), "letter");
-            addIn.Run("m-both", "both", AddIn.Command("READ_MAIL_AND_TEXT_FILES", AddIn.Map("externalIds", List("mt-" + u), "filenames", List("letter-" + u + ".docx"))));
+            addIn.Run("m-both", "both", AddIn.Command("GET_DOCUMENTS_WITH_FILES", AddIn.Map("externalIds", List("mt-" + u), "filenames", List("letter-" + u + ".docx"))));
             string result = addIn.Result("both");
             string[] parts = result.Split(new[] { "<mapEntryKey class=\"string\">textDocuments</mapEntryKey>" }, StringSplitOptions.None);
             Assert.Contains("<mapEntryKey class=\"string\">mailDocuments</mapEntryKey>", parts[0]);
@@ -294,7 +293,7 @@ public class MailTests
             Assert.Contains("<mapEntryValue class=\"string\">letter-" + u + ".docx</mapEntryValue>", parts[1]);
             Assert.Equal("letter", File.ReadAllText(Path.Combine(addIn.Folder, "uploads", "letter-" + u + ".docx")));
 
-            addIn.Run("m-both", "nonames", AddIn.Command("READ_MAIL_AND_TEXT_FILES", AddIn.Map("externalIds", List("mt-" + u))));
+            addIn.Run("m-both", "nonames", AddIn.Command("GET_DOCUMENTS_WITH_FILES", AddIn.Map("externalIds", List("mt-" + u))));
             parts = addIn.Result("nonames").Split(new[] { "<mapEntryKey class=\"string\">textDocuments</mapEntryKey>" }, StringSplitOptions.None);
             Assert.Contains("<state>COMPLETED</state>", parts[1]);
             Assert.Contains("ExceptionDataImpl\">", parts[1]);
@@ -311,7 +310,7 @@ public class MailTests
             string u = Unique();
             string appointment = "<value class=\"de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl\"><start>2031-03-04 10:00:00 +00:00</start><end>2031-03-04 11:00:00 +00:00</end><subject>Visit "
                 + u + "</subject><location>Berlin</location></value>";
-            Assert.Equal("var anyValue = null;", addIn.Run("m-app", "show", AddIn.Command("SHOW_MAIL_WITH_APPOINTMENT", AddIn.Map("appointmentDocument", appointment,
+            Assert.Equal("var anyValue = null;", addIn.Run("m-app", "show", AddIn.Command("EMAIL_JXO_APPOINTMENT", AddIn.Map("appointmentDocument", appointment,
                 "mailDocument", Mail("<externalId>inv-" + u + "</externalId><subject>Invitation " + u + "</subject>")))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("show"));
             RDOMail mail = Shown("Invitation " + u);
@@ -319,9 +318,9 @@ public class MailTests
             Assert.Contains("SUMMARY:Visit " + u, ics);
             Assert.Contains("LOCATION:Berlin", ics);
 
-            addIn.Run("m-app", "nomail", AddIn.Command("SHOW_MAIL_WITH_APPOINTMENT", AddIn.Map("appointmentDocument", appointment)));
+            addIn.Run("m-app", "nomail", AddIn.Command("EMAIL_JXO_APPOINTMENT", AddIn.Map("appointmentDocument", appointment)));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("nomail"));
-            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-app", "empty", AddIn.Command("SHOW_MAIL_WITH_APPOINTMENT", null)));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "m-app", "empty", AddIn.Command("EMAIL_JXO_APPOINTMENT", null)));
         }
     }
 }

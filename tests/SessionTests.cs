@@ -16,9 +16,9 @@ public class SessionTests
             }
             Assert.Contains("<folderName>Contacts</folderName>", result);
 
-            Assert.Equal("var anyValue = null;", addIn.Run("login-ok", "logout", AddIn.Command("LOGOUT", null)));
+            Assert.Equal("var anyValue = null;", addIn.Run("login-ok", "logout", AddIn.Command("CLIENT_LOGOUT", null)));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("logout"));
-            Assert.Equal("alert('Invalid session');", addIn.Run("login-ok", "after-logout", AddIn.Command("LOGOUT", null)));
+            Assert.Equal("alert('Invalid session');", addIn.Run("login-ok", "after-logout", AddIn.Command("CLIENT_LOGOUT", null)));
         }
     }
 
@@ -30,7 +30,7 @@ public class SessionTests
             string result = addIn.Login("login-old", "1.9.0");
             Assert.Contains("<state>FAILURE</state>", result);
             Assert.Contains("Ihre Anwendung verlangt die Add-In-Version [1.9.0]", result);
-            Assert.Equal("alert('Invalid session');", addIn.Run("login-old", "no-session", AddIn.Command("LOGOUT", null)));
+            Assert.Equal("alert('Invalid session');", addIn.Run("login-old", "no-session", AddIn.Command("CLIENT_LOGOUT", null)));
         }
     }
 }

@@ -30,7 +30,7 @@ public class TextDocumentTests
 
     private static string Letters(string filename, string template, string grid)
     {
-        return AddIn.Command("CREATE_SERIAL_LETTERS", AddIn.Map("textDocument", Text("<filename>" + filename + "</filename><templateFilename>" + template
+        return AddIn.Command("CREATE_SERIAL_LETTER", AddIn.Map("textDocument", Text("<filename>" + filename + "</filename><templateFilename>" + template
             + "</templateFilename>" + grid + "<openMethod>1</openMethod>"), "showFirstMailDocument", "<value class=\"boolean\">true</value>"));
     }
 
@@ -87,7 +87,7 @@ public class TextDocumentTests
             template = Template(addIn, "missing-" + u + ".dotx", "Dear {MERGEFIELD Name},\n{MERGEFIELD Missing}\n");
             Assert.Contains("Merge-Feldern [MERGEFIELD Missing]", Error(addIn, "t-letters", "missing", Letters(Path.Combine(addIn.Folder, "m.docx"), template, grid)));
             Assert.False(File.Exists(Path.Combine(addIn.Folder, "m.docx")));
-            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-letters", "empty", AddIn.Command("CREATE_SERIAL_LETTERS", "<commandData class=\"map\"/>")));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-letters", "empty", AddIn.Command("CREATE_SERIAL_LETTER", "<commandData class=\"map\"/>")));
             Clean(u);
         }
     }
@@ -153,7 +153,7 @@ public class TextDocumentTests
             File.WriteAllText(file, "a letter");
             long lastModified = File.GetLastWriteTimeUtc(file).ToFileTimeUtc();
 
-            Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("t-read", "read", AddIn.Command("READ_TEXTDOCUMENT", "<commandData class=\"string\">" + file + "</commandData>")));
+            Assert.Equal("setTimeout('delayedClick()',800);", addIn.Run("t-read", "read", AddIn.Command("GET_TEXT_DOCUMENT_BY_FILENAME", "<commandData class=\"string\">" + file + "</commandData>")));
             string result = addIn.Result("read");
             Assert.Contains("<result class=\"" + TextClass + "\">", result);
             Assert.Equal("read.docx", Values(result, "filename")[0]);
@@ -161,9 +161,9 @@ public class TextDocumentTests
             Assert.Equal("a letter", File.ReadAllText(Path.Combine(addIn.Folder, "uploads", "read.docx")));
             Assert.False(File.Exists(file));
 
-            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-read", "empty", AddIn.Command("READ_TEXTDOCUMENT", null)));
+            Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-read", "empty", AddIn.Command("GET_TEXT_DOCUMENT_BY_FILENAME", null)));
             Assert.Contains("Command data value must denote a file in the temp folder.", Error(addIn, "t-read", "outside",
-                AddIn.Command("READ_TEXTDOCUMENT", "<commandData class=\"string\">" + Path.Combine(Path.GetTempPath(), "..", "etc", "hosts") + "</commandData>")));
+                AddIn.Command("GET_TEXT_DOCUMENT_BY_FILENAME", "<commandData class=\"string\">" + Path.Combine(Path.GetTempPath(), "..", "etc", "hosts") + "</commandData>")));
         }
     }
 
@@ -179,7 +179,7 @@ public class TextDocumentTests
             File.WriteAllText(first, "one");
             File.WriteAllText(second, "two");
 
-            Assert.Equal("setTimeout('delayedImportClickJxoAction()',800);", addIn.Run("t-reads", "reads", AddIn.Command("READ_TEXTDOCUMENTS",
+            Assert.Equal("setTimeout('delayedImportClickJxoAction()',800);", addIn.Run("t-reads", "reads", AddIn.Command("GET_TEXT_DOCUMENTS_BY_FILENAMES",
                 "<commandData class=\"list\"><string>" + first + "</string><string>elsewhere/second-" + u + "</string></commandData>")));
             string result = addIn.Result("reads");
             Assert.Equal(new[] { first, second }, Values(result, "mapEntryKey class=\"string\""));
@@ -187,7 +187,7 @@ public class TextDocumentTests
             Assert.Equal("two", File.ReadAllText(Path.Combine(addIn.Folder, "uploads", "second-" + u + ".docx")));
             Assert.False(File.Exists(first) || File.Exists(second));
 
-            Assert.Contains("Command data value must not be NULL.", Error(addIn, "t-reads", "empty", AddIn.Command("READ_TEXTDOCUMENTS", null)));
+            Assert.Contains("Command data value must not be NULL.", Error(addIn, "t-reads", "empty", AddIn.Command("GET_TEXT_DOCUMENTS_BY_FILENAMES", null)));
         }
     }
 
@@ -201,19 +201,19 @@ public class TextDocumentTests
             string template = Path.Combine(addIn.Folder, "offer.dotx");
             File.WriteAllText(template, "Offer {MERGEFIELD Name}\n");
             string shown = Path.Combine(Path.GetTempPath(), "shown-" + u + ".docx");
-            Func<string, string> show = fields => AddIn.Command("SHOW_TEXT_DOCUMENTS", "<commandData class=\"" + TextClass + "\">" + fields + "</commandData>");
+            Func<string, string, string> show = (type, fields) => AddIn.Command(type, "<commandData class=\"" + TextClass + "\">" + fields + "</commandData>");
             try
             {
-                Assert.Equal("var anyValue = null;", addIn.Run("t-show", "new", show("<filename>dir/shown-" + u + ".doc</filename><templateFilename>" + template
+                Assert.Equal("var anyValue = null;", addIn.Run("t-show", "new", show("SHOW_NEW_TEXT_DOCUMENT", "<filename>dir/shown-" + u + ".doc</filename><templateFilename>" + template
                     + "</templateFilename><openMethod>1</openMethod>")));
                 Assert.Contains("<result class=\"string\">success</result>", addIn.Result("new"));
                 Assert.Equal("Offer {MERGEFIELD Name}\n", File.ReadAllText(shown));
                 Assert.True(File.Exists(Path.Combine(addIn.Folder, "JxoTemp_offer.dotx")));
 
-                addIn.Run("t-show", "open", show("<filename>shown-" + u + ".docx</filename><openMethod>2</openMethod>"));
+                addIn.Run("t-show", "open", show("SHOW_LOADED_TEXT_DOCUMENT", "<filename>shown-" + u + ".docx</filename><openMethod>2</openMethod>"));
                 Assert.Contains("<state>COMPLETED</state>", addIn.Result("open"));
                 Assert.Contains("<message>TEXT_DOCUMENT_OPEN_AS_EXISTING_ERROR</message>", Error(addIn, "t-show", "gone",
-                    show("<filename>gone-" + u + ".docx</filename><openMethod>2</openMethod>")));
+                    show("SHOW_LOADED_TEXT_DOCUMENT", "<filename>gone-" + u + ".docx</filename><openMethod>2</openMethod>")));
             }
             finally
             {
@@ -228,7 +228,7 @@ public class TextDocumentTests
         using (AddIn addIn = new AddIn())
         {
             addIn.Login("t-scan");
-            Assert.Contains("<message>SCAN_IMAGE_DIALOG_CANCELED</message>", Error(addIn, "t-scan", "noscanner", AddIn.Command("SCAN_IMAGE", null)));
+            Assert.Contains("<message>SCAN_IMAGE_DIALOG_CANCELED</message>", Error(addIn, "t-scan", "noscanner", AddIn.Command("ACQUIRE_DOCUMENT", null)));
 
             string image = Path.Combine(addIn.Folder, "page.png");
             using (Bitmap bitmap = new Bitmap(120, 80))
@@ -242,7 +242,7 @@ public class TextDocumentTests
             Environment.SetEnvironmentVariable("VENTA_SCANNER_IMAGE", image);
             try
             {
-                Assert.Equal("var anyValue = null;", addIn.Run("t-scan", "scan", AddIn.Command("SCAN_IMAGE", null)));
+                Assert.Equal("var anyValue = null;", addIn.Run("t-scan", "scan", AddIn.Command("ACQUIRE_DOCUMENT", null)));
             }
             finally
             {

@@ -32,7 +32,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
         protected override object processCommand( CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams )
         {
-            CommandResultWrapper cmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_EMAILS ).process( cmd, clientResponse, cmdParams );
+            CommandResultWrapper cmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_EMAIL ).process( cmd, clientResponse, cmdParams );
             var dictionary = CommandUtils.GetDictionary( (DTOMapCommonEntry[]) cmd.getCommandData() );
             object value = null;
             dictionary.TryGetValue( "mailDocument", out value );
@@ -48,7 +48,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
             textDocument.setTemplateFilename( mailDocument.getTemplateFilename() );
             
-            CommandResultWrapper textCmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_LETTERS ).process( cmd, clientResponse, cmdParams );
+            CommandResultWrapper textCmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_LETTER ).process( cmd, clientResponse, cmdParams );
             return new DTOMapCommonEntry[] { new DTOMapCommonEntry( "mailDocuments", cmdResWrap.CommandResult.getResult() ), new DTOMapCommonEntry( "textDocuments", textCmdResWrap.CommandResult.getResult() ) };
         }
     }

@@ -24,7 +24,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         override protected Object processCommand(de.c1.valrelio.gwc.common.impl.CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams)
         {
             CommandResultWrapper mailFilenameResult = CommandProcessorMapper
-                                                .Get(Type.READ_FILES_BY_APPOINTMENT_EXTERNAL_ID_SET)
+                                                .Get(Type.GET_MAILFILE_IDS_BY_EXT_IDS)
                                                 .process(cmd, clientResponse, cmdParams);
             Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary((DTOMapCommonEntry[])cmd.getCommandData());
             Object filenames = null;
@@ -39,7 +39,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             cmd2.setJsCallbackFunction(cmd.getJsCallbackFunction());
 
             CommandResultWrapper textFilenameResult = CommandProcessorMapper
-                                                .Get(Type.READ_TEXTDOCUMENTS)
+                                                .Get(Type.GET_TEXT_DOCUMENTS_BY_FILENAMES)
                                                 .process(cmd2, clientResponse, cmdParams);
 
             // The result is a two-entry map, "mailDocuments" and "textDocuments", each holding the

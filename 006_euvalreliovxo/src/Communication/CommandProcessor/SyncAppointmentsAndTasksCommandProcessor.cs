@@ -57,14 +57,14 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             DTOMapCommonEntry[] deleteArr = null;
 
             //This first one goes magically.
-            if (cmd.getType() == de.c1.valrelio.gwc.common.mapped.Type.MAP_MAP)
+            if (cmd.getType() == de.c1.valrelio.gwc.common.mapped.Type.UPD_DEL_APPOINTMENT_AND_TASK_SET)
             {
-                // For MAP_MAP the data is a two-element array: index 0 holds the add-or-update
+                // For UPD_DEL_APPOINTMENT_AND_TASK_SET the data is a two-element array: index 0 holds the add-or-update
                 // entries, index 1 the deletions.
                 addOrUpdateArr = (DTOMapCommonEntry[])((Object[])ret)[0];
                 deleteArr = (DTOMapCommonEntry[])((Object[])ret)[1];
             } //The next
-            else if (cmd.getType() == de.c1.valrelio.gwc.common.mapped.Type.MAP)
+            else if (cmd.getType() == de.c1.valrelio.gwc.common.mapped.Type.CREATE_APPOINTMENT_AND_TASK_SET)
             {
                 //We got one hashmap for createOrUpdate documents.
                 addOrUpdateArr = (DTOMapCommonEntry[])ret;
