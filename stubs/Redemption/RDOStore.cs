@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -35,6 +36,32 @@ namespace Redemption
             RDOFolder sync = Add(20, "Sync Issues", 0, Root);
             Add(19, "Conflicts", 0, sync); Add(21, "Local Failures", 0, sync); Add(22, "Server Failures", 0, sync);
             Add(18, "All Public Folders", 0, new RDOFolder("Public Folders", 0, null));
+            Deliver(Environment.GetEnvironmentVariable("VENTA_INBOX"));
+        }
+
+        /// <summary>
+        /// Puts each file of the folder into the Inbox as an unread mail, read from the text form that
+        /// RDOMail.SaveAs writes (Subject, From, To, CC and Date lines, a blank line, the body).
+        /// </summary>
+        private static void Deliver(string folder)
+        {
+            if (string.IsNullOrEmpty(folder)) return;
+            foreach (string file in Directory.GetFiles(folder).OrderBy(f => f, StringComparer.Ordinal))
+            {
+                string[] parts = File.ReadAllText(file).Replace("\r\n", "\n").Split(new[] { "\n\n" }, 2, StringSplitOptions.None);
+                Dictionary<string, string> headers = parts[0].Split('\n').Where(l => l.Contains(":"))
+                    .ToDictionary(l => l.Substring(0, l.IndexOf(':')), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
+                Func<string, string> header = name => headers.ContainsKey(name) ? headers[name] : "";
+                RDOMail mail = GetDefaultFolder(6).Items.Add();
+                mail.Subject = header("Subject");
+                mail.SenderEmailAddress = mail.SenderName = header("From");
+                foreach (string to in header("To").Split(';').Where(a => a.Trim().Length > 0)) mail.Recipients.AddEx(to.Trim(), null, "SMTP", 1);
+                foreach (string cc in header("CC").Split(';').Where(a => a.Trim().Length > 0)) mail.Recipients.AddEx(cc.Trim(), null, "SMTP", 2);
+                mail.SentOn = mail.ReceivedTime = DateTime.Parse(header("Date"), CultureInfo.InvariantCulture);
+                mail.Sent = mail.UnRead = true;
+                mail.Body = parts.Length > 1 ? parts[1] : "";
+                mail.Save();
+            }
         }
 
         private static RDOFolder Add(int id, string name, int type, RDOFolder parent)
