@@ -4,7 +4,7 @@ namespace de.c1.valrelio.jxo.core
 	/// <summary>
 	/// Adds identity, owner, folder and privacy fields to a document.
 	/// </summary>
-	public class ATMCDocumentImpl : DocumentImpl
+	public class ATMCDocumentImpl : DocumentImpl, ATMCDocument
 	{
 		private string id;
 		private string externalId;

@@ -126,11 +126,8 @@ namespace de.c1.valrelio.jxo.core.search
 		{this.syncState= syncState;
 		}
 
-		/// <summary>
-		/// An array field prints its type name here, not the path segments.
-		/// </summary>
 		public override string ToString()
-		{return GetType().Name + "[" + folderName + "; ItemType: " + itemType + "; FolderType: " + folderType + "; Default: " + defaultFolder + "; Path: " + folderPath + "]";
+		{return GetType().Name + "[" + folderName + "; ItemType: " + itemType + "; FolderType: " + folderType + "; Default: " + defaultFolder + "; Path: " + (folderPath == null ? "null" : string.Join("\\", folderPath)) + "]";
 		}
 	}
 }
