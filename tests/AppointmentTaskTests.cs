@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using eu.valrelio.vxo.utils;
+using Redemption;
 using Xunit;
 
 public class AppointmentTaskTests
@@ -91,6 +93,8 @@ public class AppointmentTaskTests
             Assert.Contains("<start>" + D(4, 3, 14) + "</start>", read);
             Assert.Contains("<subject>Standup moved</subject>", read);
             Assert.Equal(2, Regex.Matches(read, "<deleted>").Count);
+            RDOAppointmentItem series = RDOStore.GetDefaultFolder(9).Items.Cast<RDOAppointmentItem>().Single(a => a.Subject == "Standup");
+            Assert.Equal("sa-daily", RDOStore.GetNamedValue(series.GetRecurrencePattern().GetOccurence(new DateTime(2031, 4, 3, 14, 0, 0)), "JxoID"));
 
             addIn.Run("sa", "sa4", AddIn.Command("CREATE_JXO_APPOINTMENT", Data(Appointment("sa-bad", "tomorrow", D(3, 4, 11), "Bad"))));
             Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("sa4"));

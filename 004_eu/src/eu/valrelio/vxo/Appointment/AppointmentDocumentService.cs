@@ -372,6 +372,8 @@ namespace eu.valrelio.vxo.Appointment
 
             var start = recurrencePattern.PatternStartDate.Date;
             var startDate = new LocalDate(start.Year, start.Month, start.Day);
+            var patternStartDate = startDate;
+            var offset = Period.Zero;
             var indexLocalDate = new LocalDate(indexDate.Year, indexDate.Month, indexDate.Day);
             while (startDate.CompareTo(indexLocalDate) < 0 || startDate.Equals(indexLocalDate))
             {
@@ -380,7 +382,8 @@ namespace eu.valrelio.vxo.Appointment
                     return index;
                 }
                 index++;
-                startDate = startDate.Plus(period);
+                offset = offset + period;
+                startDate = patternStartDate.Plus(offset);
             }
             return index;
         }
@@ -494,6 +497,14 @@ namespace eu.valrelio.vxo.Appointment
         {
             AppointmentDocument copy = new AppointmentDocumentImpl();
 
+            if (except.getExternalId() != null)
+            {
+                copy.setExternalId(except.getExternalId());
+            }
+            else
+            {
+                copy.setExternalId(original.getExternalId());
+            }
             if (except.getAttendeesOptional() != null && !except.getAttendeesOptional().Equals(original.getAttendeesOptional()))
             {
                 copy.setAttendeesOptional(except.getAttendeesOptional());
@@ -660,15 +671,40 @@ namespace eu.valrelio.vxo.Appointment
             dataStream.WriteLine("BEGIN:VEVENT");
             dataStream.WriteLine("DTSTART:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtStart(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
             dataStream.WriteLine("DTEND:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtEnd(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
-            dataStream.WriteLine("LOCATION:" + ((NonRecurringAppointmentDocument)appointmentDocument).getLocation());
-            dataStream.WriteLine("DESCRIPTION;ENCODING=QUOTED-PRINTABLE:" + ((NonRecurringAppointmentDocument)appointmentDocument).getBody());
-            dataStream.WriteLine("SUMMARY:" + ((NonRecurringAppointmentDocument)appointmentDocument).getSubject());
+            dataStream.WriteLine("LOCATION:" + escapeText(((NonRecurringAppointmentDocument)appointmentDocument).getLocation()));
+            dataStream.WriteLine("DESCRIPTION;ENCODING=QUOTED-PRINTABLE;CHARSET=UTF-8:" + quotedPrintable(((NonRecurringAppointmentDocument)appointmentDocument).getBody()));
+            dataStream.WriteLine("SUMMARY:" + escapeText(((NonRecurringAppointmentDocument)appointmentDocument).getSubject()));
             dataStream.WriteLine("X-MICROSOFT-CDO-BUSYSTATUS:BUSY");
             dataStream.WriteLine("PRIORITY:5");
             dataStream.WriteLine("END:VEVENT");
             dataStream.WriteLine("END:VCALENDAR");
             dataStream.Flush();
             return memStream;
+        }
+
+        /// <summary>
+        /// Escapes backslashes, semicolons, commas and line breaks of a calendar text value.
+        /// </summary>
+        private static string escapeText(string text)
+        {
+            return text == null ? null : text.Replace("\\", "\\\\").Replace(";", "\\;").Replace(",", "\\,").Replace("\r\n", "\\n").Replace("\n", "\\n");
+        }
+
+        /// <summary>
+        /// Encodes a text value as quoted-printable UTF-8: printable ASCII but '=' stays, every other byte becomes =XX.
+        /// </summary>
+        private static string quotedPrintable(string text)
+        {
+            if (text == null)
+            {
+                return null;
+            }
+            var encoded = new StringBuilder();
+            foreach (byte b in Encoding.UTF8.GetBytes(text))
+            {
+                encoded.Append(b >= 32 && b < 127 && b != '=' ? ((char)b).ToString() : "=" + b.ToString("X2"));
+            }
+            return encoded.ToString();
         }
 
         // Appointment recipient item types
