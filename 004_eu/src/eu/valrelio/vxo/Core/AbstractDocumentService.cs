@@ -1131,8 +1131,9 @@ namespace eu.valrelio.vxo.Core {
 					    string appId = axso.utils.HrArrayToString(rowArray[0]);
 					    RDOMail item = axso.rdoSession.GetMessageFromID(appId, Type.Missing, Type.Missing);
 					    // continue jumps past the GetRow call at the end of the loop body, so
-					    // rowArray is not advanced on this path.
+					    // rowArray is advanced here first.
 					    if(item == null) {
+						    rowArray = table.GetRow();
 						    continue;
 					    }
 					    OutlookItem mailItem = new OutlookItem(item);

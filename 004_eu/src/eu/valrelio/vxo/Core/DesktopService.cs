@@ -220,6 +220,11 @@ namespace eu.valrelio.vxo.Core
                 {
                     fileStream.Close();
                 }
+                // The images of pages not reached after a failed page are deleted too.
+                foreach (string scanResult_imageFileName in scanResult_filenames)
+                {
+                    File.Delete(scanResult_imageFileName);
+                }
             }
 
             return scanResult_filename;
