@@ -3,6 +3,8 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using eu.valrelio.vxo.Common;
+using Microsoft.Win32;
 using Redemption;
 using Xunit;
 
@@ -102,6 +104,26 @@ public class MailTests
             addIn.Run("m-show", "again", AddIn.Command("SHOW_MAIL_DOCUMENT", "<commandData class=\"" + MailClass + "\"><id>" + id + "</id></commandData>"));
             Assert.Contains("<result class=\"string\">" + id + "</result>", addIn.Result("again"));
             Assert.Same(item, Shown("Show " + u, 2));
+
+            // The user's default signature is added to a body unless the document asks for none.
+            string profile = @"Software\Microsoft\Office\16.0\Outlook\Profiles\Outlook\9375CFF0413111d3B88A00104B2A6676";
+            string signature = CommonUtils.UserAppDataDir() + @"Microsoft\Signatures\Venta-" + u + ".htm";
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(profile + @"\0001"))
+            {
+                key.SetValue("New Signature", "Venta-" + u);
+            }
+            Directory.CreateDirectory(CommonUtils.UserAppDataDir());
+            File.WriteAllText(signature, "<html>\n<body>\n<p>Regards " + u + "</p>\n</body>\n</html>\n");
+            try
+            {
+                Assert.Contains("Regards " + u, RDOStore.GetMessage(Draft(addIn, "m-show", "sig-" + u, "Signed " + u)).HTMLBody);
+                Assert.DoesNotContain("Regards " + u, RDOStore.GetMessage(Draft(addIn, "m-show", "nosig-" + u, "Unsigned " + u, "<withSignature>false</withSignature>")).HTMLBody);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(profile, false);
+                File.Delete(signature);
+            }
         }
     }
 
@@ -309,14 +331,15 @@ public class MailTests
             addIn.Login("m-app");
             string u = Unique();
             string appointment = "<value class=\"de.c1.valrelio.jxo.appointment.AppointmentDocumentImpl\"><start>2031-03-04 10:00:00 +00:00</start><end>2031-03-04 11:00:00 +00:00</end><subject>Visit "
-                + u + "</subject><location>Berlin</location></value>";
+                + u + "</subject><location>Berlin; Hall 2, Gate B</location><body>Agenda:\n1. Prices = net</body></value>";
             Assert.Equal("var anyValue = null;", addIn.Run("m-app", "show", AddIn.Command("EMAIL_JXO_APPOINTMENT", AddIn.Map("appointmentDocument", appointment,
                 "mailDocument", Mail("<externalId>inv-" + u + "</externalId><subject>Invitation " + u + "</subject>")))));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("show"));
             RDOMail mail = Shown("Invitation " + u);
             string ics = Encoding.UTF8.GetString(mail.Attachments.Item(1).Data);
             Assert.Contains("SUMMARY:Visit " + u, ics);
-            Assert.Contains("LOCATION:Berlin", ics);
+            Assert.Contains("LOCATION:Berlin\\; Hall 2\\, Gate B", ics);
+            Assert.Contains("DESCRIPTION;ENCODING=QUOTED-PRINTABLE;CHARSET=UTF-8:Agenda:=0A1. Prices =3D net", ics);
 
             addIn.Run("m-app", "nomail", AddIn.Command("EMAIL_JXO_APPOINTMENT", AddIn.Map("appointmentDocument", appointment)));
             Assert.Contains("<result class=\"string\">success</result>", addIn.Result("nomail"));

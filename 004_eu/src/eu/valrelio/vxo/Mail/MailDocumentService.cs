@@ -85,6 +85,19 @@ namespace eu.valrelio.vxo.Mail
                 if (item != null)
                 {
                     var mailImpl = (MailDocumentImpl)document;
+                    // The id is taken from the saved item before Send, as a submitted item can no
+                    // longer be read. A caller reading the result gets this EntryID.
+                    ((RDOMail)item.InnerObject).Save();
+                    document.setId(item.EntryID);
+
+                    //vor dem Senden falls vorhanden unter dem Speicherpfad speichern.
+                    if (!String.IsNullOrEmpty(mailImpl.getFilename()))
+                    {
+                        ((MailItem)item.InnerObject).SaveAs(mailImpl.getFilename(), Type.Missing);
+                        mailImpl.setLastModified(File.GetLastWriteTime(mailImpl.getFilename())
+                                               .ToFileTime());
+                    }
+
                     // The item is sent before the Outlook namespace is opened.
                     // SendAndReceive(false) then starts a send/receive without showing progress,
                     // so the item leaves the outbox promptly.
@@ -94,19 +107,14 @@ namespace eu.valrelio.vxo.Mail
                     // GetActiveObject throws and the send is reported as failed.
                     var outlookApp = Marshal.GetActiveObject("Outlook.Application") as Application;
                     NameSpace outlookNs = outlookApp.GetNamespace("MAPI");
-                    outlookNs.SendAndReceive(false);
-                    Marshal.ReleaseComObject(outlookNs);
-
-                    // The id is set from the item after Send. A caller reading the result gets
-                    // this EntryID.
-                    document.setId(item.EntryID);
-
-                    //nach dem Senden direkt wieder falls vorhanden unter neuem Namen Speicherpfad speichern.
-                    if (!String.IsNullOrEmpty(mailImpl.getFilename()))
+                    try
                     {
-                        ((MailItem)item.InnerObject).SaveAs(mailImpl.getFilename(), Type.Missing);
-                        mailImpl.setLastModified(File.GetLastWriteTime(mailImpl.getFilename())
-                                               .ToFileTime());
+                        outlookNs.SendAndReceive(false);
+                    }
+                    finally
+                    {
+                        Marshal.ReleaseComObject(outlookNs);
+                        Marshal.ReleaseComObject(outlookApp);
                     }
 
                     if (logger.IsDebugEnabled)
@@ -180,7 +188,7 @@ namespace eu.valrelio.vxo.Mail
                 }
                 //HTML ignoring the end of the body tag
 
-                var htmlSignature = getHtmlSignatureFromOLConfig(mailItem.Session.OutlookVersion);
+                var htmlSignature = jxoWithSignature ? getHtmlSignatureFromOLConfig(mailItem.Session.OutlookVersion) : null;
 
                 var bodySb = new StringBuilder();
                 // The signature is merged into the body only when both exist. A body without a
