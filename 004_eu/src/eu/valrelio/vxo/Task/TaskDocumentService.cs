@@ -183,9 +183,7 @@ namespace eu.valrelio.vxo.Task {
                     taskItem.GetRecurrencePattern();
                 Redemption.rdoRecurrenceType otReccurenceType = recurrencePattern.RecurrenceType;
                 int reccurenceTypeEnum = -1;
-                // Only daily, weekly, monthly and yearly patterns map back to a code; MonthNth and
-                // YearNth become -1, which the write direction ignores and so keeps the item's
-                // type.
+                // Each pattern maps back to the code the write direction takes for it.
                 switch (otReccurenceType) {
                     case Redemption.rdoRecurrenceType.olRecursDaily: reccurenceTypeEnum = 0;
                         break;
@@ -193,7 +191,11 @@ namespace eu.valrelio.vxo.Task {
                         break;
                     case Redemption.rdoRecurrenceType.olRecursMonthly: reccurenceTypeEnum = 2;
                         break;
+                    case Redemption.rdoRecurrenceType.olRecursMonthNth: reccurenceTypeEnum = 3;
+                        break;
                     case Redemption.rdoRecurrenceType.olRecursYearly: reccurenceTypeEnum = 5;
+                        break;
+                    case Redemption.rdoRecurrenceType.olRecursYearNth: reccurenceTypeEnum = 6;
                         break;
                 }
                 taskDoc.setRecurrenceType(reccurenceTypeEnum);
