@@ -71,7 +71,7 @@ public class TextDocumentTests
             string u = Unique();
             string template = Template(addIn, "tpl-" + u + ".dotx", "Dear {MERGEFIELD Name},\n{MERGEFIELD Extra}\nyour order {MERGEFIELD Order} is ready.\n");
             string letter = Path.Combine(addIn.Folder, "letter.docx");
-            string grid = Grid("Name|Order|Extra|JxoID", "Gina|A1||a-" + u, "Hank|B2|x;y|b-" + u);
+            string grid = Grid("Name|Order|Extra|JxoID", "Gina|A1||a-" + u, "Hank|B2|x;\"y\"\nz|b-" + u);
 
             Assert.Equal("setTimeout('delayedClickJxoAction()',800);", addIn.Run("t-letters", "letters", Letters(letter, template, grid)));
             string result = addIn.Result("letters");
@@ -79,13 +79,13 @@ public class TextDocumentTests
             string[] files = Values(result, "filename");
             Assert.Equal(new[] { Path.Combine(addIn.Folder, "letter_a-" + u + ".docx"), Path.Combine(addIn.Folder, "letter_b-" + u + ".docx") }, files);
             Assert.Equal("Dear Gina,\nyour order A1 is ready.\n", File.ReadAllText(files[0]));
-            Assert.Equal("Dear Hank,\nx;y\nyour order B2 is ready.\n", File.ReadAllText(files[1]));
+            Assert.Equal("Dear Hank,\nx;\"y\"\nz\nyour order B2 is ready.\n", File.ReadAllText(files[1]));
             Assert.Equal(File.ReadAllText(files[0]) + "\f" + File.ReadAllText(files[1]), File.ReadAllText(letter));
             Assert.Equal(File.GetLastWriteTimeUtc(files[1]).ToFileTimeUtc().ToString(), Values(result, "lastModified")[1]);
             Assert.DoesNotContain("<dataSource", result);
 
-            template = Template(addIn, "missing-" + u + ".dotx", "Dear {MERGEFIELD Name},\n{MERGEFIELD Missing}\n");
-            Assert.Contains("Merge-Feldern [MERGEFIELD Missing]", Error(addIn, "t-letters", "missing", Letters(Path.Combine(addIn.Folder, "m.docx"), template, grid)));
+            template = Template(addIn, "missing-" + u + ".dotx", "Dear {MERGEFIELD Name},\n{MERGEFIELD Missing}\n{MERGEFIELD Name_text}\n");
+            Assert.Contains("Merge-Feldern [ MERGEFIELD Missing , MERGEFIELD Name_text ]", Error(addIn, "t-letters", "missing", Letters(Path.Combine(addIn.Folder, "m.docx"), template, grid)));
             Assert.False(File.Exists(Path.Combine(addIn.Folder, "m.docx")));
             Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-letters", "empty", AddIn.Command("CREATE_SERIAL_LETTER", "<commandData class=\"map\"/>")));
             Clean(u);
@@ -209,6 +209,10 @@ public class TextDocumentTests
                 Assert.Contains("<result class=\"string\">success</result>", addIn.Result("new"));
                 Assert.Equal("Offer {MERGEFIELD Name}\n", File.ReadAllText(shown));
                 Assert.True(File.Exists(Path.Combine(addIn.Folder, "JxoTemp_offer.dotx")));
+                File.Move(template, Path.Combine(addIn.Folder, "OFFER.DOTX"));
+                addIn.Run("t-show", "upper", show("SHOW_NEW_TEXT_DOCUMENT", "<filename>shown-" + u + ".docx</filename><templateFilename>"
+                    + Path.Combine(addIn.Folder, "OFFER.DOTX") + "</templateFilename><openMethod>1</openMethod>"));
+                Assert.Contains("<result class=\"string\">success</result>", addIn.Result("upper"));
 
                 addIn.Run("t-show", "open", show("SHOW_LOADED_TEXT_DOCUMENT", "<filename>shown-" + u + ".docx</filename><openMethod>2</openMethod>"));
                 Assert.Contains("<state>COMPLETED</state>", addIn.Result("open"));

@@ -313,48 +313,49 @@ namespace Microsoft.Office.Interop.Word
             get { return new MailMergeFields(Field.Matches(document.Text).Cast<Match>().Select(m => new MailMergeField(m.Groups[1].Value)).ToList()); }
         }
 
-        /// <summary>Reads the data source: a text file, first line the field names, ';' between fields, a field holding ';' in quotes.</summary>
+        /// <summary>Reads the data source: a text file, first line the field names, ';' between fields, a field holding ';', a quote or a line break in quotes, its quotes doubled.</summary>
         public void OpenDataSource(object Name, [Optional] object Format, [Optional] object ConfirmConversions, [Optional] object ReadOnly,
             [Optional] object LinkToSource, [Optional] object AddToRecentFiles, [Optional] object PasswordDocument, [Optional] object PasswordTemplate,
             [Optional] object Revert, [Optional] object WritePasswordDocument, [Optional] object WritePasswordTemplate, [Optional] object Connection,
             [Optional] object SQLStatement, [Optional] object SQLStatement1, [Optional] object OpenExclusive, [Optional] object SubType)
         {
             string file = WordStandIn.Text(Name);
-            List<string> lines = DocumentObject.Read(file).Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-            if (lines.Count > 1 && lines[lines.Count - 1] == "")
-            {
-                lines.RemoveAt(lines.Count - 1);
-            }
-            dataSource.Open(Path.GetFullPath(file), Split(lines[0]), lines.Skip(1).Select(Split).ToList());
+            List<string[]> records = Records(DocumentObject.Read(file));
+            dataSource.Open(Path.GetFullPath(file), records[0], records.Skip(1).ToList());
         }
 
-        private static string[] Split(string line)
+        private static List<string[]> Records(string text)
         {
+            var records = new List<string[]>();
             var fields = new List<string>();
-            int i = 0;
-            while (true)
+            var field = new System.Text.StringBuilder();
+            bool quoted = false;
+            for (int i = 0; i < text.Length; i++)
             {
-                if (i < line.Length && line[i] == '"')
+                char c = text[i];
+                if (quoted)
                 {
-                    int end = line.IndexOf("\";", i + 1);
-                    if (end < 0 && line.Length - 1 > i && line.EndsWith("\"")) end = line.Length - 1;
-                    if (end >= 0)
-                    {
-                        fields.Add(line.Substring(i + 1, end - i - 1));
-                        i = end + 2;
-                        if (i > line.Length) return fields.ToArray();
-                        continue;
-                    }
+                    if (c != '"') field.Append(c);
+                    else if (i + 1 < text.Length && text[i + 1] == '"') field.Append(text[++i]);
+                    else quoted = false;
                 }
-                int next = line.IndexOf(';', i);
-                if (next < 0)
+                else if (c == '"') quoted = true;
+                else if (c == ';') { fields.Add(field.ToString()); field.Clear(); }
+                else if (c == '\n')
                 {
-                    fields.Add(line.Substring(i));
-                    return fields.ToArray();
+                    fields.Add(field.ToString().TrimEnd('\r'));
+                    field.Clear();
+                    records.Add(fields.ToArray());
+                    fields.Clear();
                 }
-                fields.Add(line.Substring(i, next - i));
-                i = next + 1;
+                else field.Append(c);
             }
+            if (field.Length > 0 || fields.Count > 0 || records.Count == 0)
+            {
+                fields.Add(field.ToString());
+                records.Add(fields.ToArray());
+            }
+            return records;
         }
 
         /// <summary>Merges the records FirstRecord..LastRecord into one new document, a form feed between two letters.</summary>
@@ -440,7 +441,7 @@ namespace Microsoft.Office.Interop.Word
 
         internal MailMergeField(string code) { this.code = code; }
 
-        /// <summary>The field code: the text between the braces.</summary>
-        public Range Code { get { return new Range(code); } }
+        /// <summary>The field code: the text between the braces, one space before and after it as Word keeps it.</summary>
+        public Range Code { get { return new Range(" " + code.Trim() + " "); } }
     }
 }

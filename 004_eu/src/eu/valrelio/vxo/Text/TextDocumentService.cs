@@ -110,9 +110,10 @@ namespace eu.valrelio.vxo.Text {
                             String templateFilename = textDocument.getTemplateFilename();
                             string extension = Path.GetExtension(templateFilename);
                             String[] validExtensions = ".dotx,.dot".Split(',');
-                            // Any extension other than .dotx or .dot gets ".dotx" appended rather
-                            // than replaced, so "letter.doc" becomes "letter.doc.dotx".
-                            if ("".Equals(extension) || !validExtensions.Contains(extension)) {
+                            // A name without an existing file and without a .dotx or .dot extension (in
+                            // any case) gets ".dotx" appended rather than replaced, so "Offer.v2" becomes
+                            // "Offer.v2.dotx", while an existing "letter.doc" is used as it is.
+                            if ("".Equals(extension) || !validExtensions.Contains(extension.ToLowerInvariant()) && !File.Exists(templateFilename)) {
                                     textDocument.setTemplateFilename(templateFilename + ".dotx");
                             }
                         }
@@ -165,6 +166,9 @@ namespace eu.valrelio.vxo.Text {
                         // Opening the path that was just saved brings the saved document to the
                         // front instead of leaving the untitled instance as the active one.
                         application.Documents.Open(textDocument.getFilename());
+                        // The displayed document stays with the user, so Word now counts as
+                        // running and the release below does not quit it.
+                        wordApplication.WasRunning = true;
                         if (logger.IsDebugEnabled) {
                             logger.Debug(methodName + "successful.");
                         }
@@ -174,14 +178,14 @@ namespace eu.valrelio.vxo.Text {
                         throw new VxoException(MessageID.TEXT_DOCUMENT_OPEN_AS_NEW_ERROR, e);
                     } finally {
                         // Runs on success and on failure; Word is quit only if this service
-                        // started it, so if Word was started here the displayed document closes
-                        // with it.
+                        // started it and no document was displayed.
                         releaseWordApplication(wordApplication);
                     }
 
                 case 2:
                     try {
                         application.Documents.Open(textDocument.getFilename());
+                        wordApplication.WasRunning = true;
                         if (logger.IsDebugEnabled) {
                             logger.Debug(methodName + "successful.");
                         }
@@ -298,6 +302,10 @@ namespace eu.valrelio.vxo.Text {
                     logger.Debug("Die Erstellung des Seriendokuments war erfolgreich..");
                 }
             } catch (Exception e) {
+                // The template is closed unsaved, so it does not stay open (and locked) in Word.
+                if (mailMergeDoc != null) {
+                    mailMergeDoc.Close(0, Type.Missing, Type.Missing);
+                }
                 // Cancellation and validation errors are rethrown unchanged so callers can tell
                 // them apart; everything else is wrapped with a generic serial-letter message.
                 if ((e is CancellationException) || (e is VxoException)) {
@@ -347,9 +355,9 @@ namespace eu.valrelio.vxo.Text {
             // Count.
             for (int i = 1; i <= mailMergeTemplateFieldsCount; i++) {
                 string templateFieldCodeText = mailMergeTemplateFields[i].Code.Text;
-                // Note that the check uses the raw column names, not the padded withSpace values
-                // built above.
-                if (CommonUtils.lastIndexOfAny(templateFieldCodeText, grid.getColumnNames()) < 0) {
+                // The padded names keep a column that is only a prefix or part of the field's
+                // name from counting as that field.
+                if (CommonUtils.lastIndexOfAny(templateFieldCodeText, withSpace) < 0) {
                     // Pulls the bare field name out of the field code text for the error message;
                     // codes in any other spacing stay unchanged.
                     missingMergeFields.Add(Regex.Replace(templateFieldCodeText, @"( MERGEFIELD  )(.*)(  \\\* MERGEFORMAT )", "$2"));
@@ -489,9 +497,9 @@ namespace eu.valrelio.vxo.Text {
         private static void writeColumns(string[] row, StringBuilder csv) {
             int j = 1;
             foreach (string column in row) {
-                // Null cells become empty fields, and values containing ';' are wrapped in quotes;
-                // quotes inside a value are not escaped.
-                csv.Append((null == column) ? "" : ((column.Contains(";")) ? "\"" + column + "\"" : column));
+                // Null cells become empty fields, and values containing ';', a quote or a line
+                // break are wrapped in quotes, with their quotes doubled.
+                csv.Append((null == column) ? "" : ((column.IndexOfAny(new[] { ';', '"', '\r', '\n' }) >= 0) ? "\"" + column.Replace("\"", "\"\"") + "\"" : column));
                 // Fields are separated by ';' and the last one is followed by a newline; for
                 // example ["a","b;c",null] becomes a;"b;c"; plus a line break.
                 if (j < row.Length) {
@@ -539,9 +547,9 @@ namespace eu.valrelio.vxo.Text {
         }
 
         public static WordApplication getApplicationObject(WordApplication wordApplication, bool startNew) {
-            // A non-null instance is returned as it is; only null causes Word to be attached or
-            // created.
-            if (wordApplication == null) {
+            // An instance that still holds Word is returned as it is; otherwise (none, or one
+            // released before) Word is attached or created.
+            if (wordApplication == null || wordApplication.Application == null) {
                 wordApplication = new WordApplication();
                 if (!startNew) {
                     // GetActiveObject is tried only when a WINWORD process exists, and any failure
@@ -571,14 +579,14 @@ namespace eu.valrelio.vxo.Text {
             return wordApplication;
         }
 
-        public static void SetVisible(WordApplication wordApplication, bool visible) {
+        public static WordApplication SetVisible(WordApplication wordApplication, bool visible) {
             if (wordApplication == null) {
-                // The new instance is local to this method, so the caller gets no reference to it
-                // to release later.
+                // The new instance is returned, so the caller can release it later.
                 wordApplication = TextDocumentService.getApplicationObject(null);
             }
 
             wordApplication.Application.Visible = visible;
+            return wordApplication;
         }
 
         public static void releaseWordApplication(WordApplication wordApplication) {
