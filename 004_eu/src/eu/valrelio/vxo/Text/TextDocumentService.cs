@@ -110,9 +110,9 @@ namespace eu.valrelio.vxo.Text {
                             String templateFilename = textDocument.getTemplateFilename();
                             string extension = Path.GetExtension(templateFilename);
                             String[] validExtensions = ".dotx,.dot".Split(',');
-                            // A name without an existing file and without a .dotx or .dot extension (in
-                            // any case) gets ".dotx" appended rather than replaced, so "Offer.v2" becomes
-                            // "Offer.v2.dotx", while an existing "letter.doc" is used as it is.
+                            // A name without extension, or with one other than .dotx or .dot (in any
+                            // case) that names no existing file, gets ".dotx" appended rather than
+                            // replaced: "Offer.v2" becomes "Offer.v2.dotx", an existing "letter.doc" stays.
                             if ("".Equals(extension) || !validExtensions.Contains(extension.ToLowerInvariant()) && !File.Exists(templateFilename)) {
                                     textDocument.setTemplateFilename(templateFilename + ".dotx");
                             }
