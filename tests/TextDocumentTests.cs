@@ -139,6 +139,8 @@ public class TextDocumentTests
 
             Assert.Contains("Command data value for textDocument must not be NULL.", Error(addIn, "t-docs", "notext",
                 AddIn.Command("CREATE_SERIAL_DOCUMENTS", AddIn.Map("mailDocument", mail.Replace("dm1-", "dm3-").Replace("dm2-", "dm4-")))));
+            Assert.Contains("(404) Not Found", Error(addIn, "t-docs", "gone", AddIn.Command("CREATE_SERIAL_DOCUMENTS",
+                AddIn.Map("mailDocument", mail.Replace(template, "FILE_SOURCE_DOWNLOAD|gone-" + u + ".dotx"), "textDocument", text))));
             Clean(u);
         }
     }

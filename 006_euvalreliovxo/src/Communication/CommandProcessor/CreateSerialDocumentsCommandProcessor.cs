@@ -33,6 +33,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         protected override object processCommand( CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams )
         {
             CommandResultWrapper cmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_EMAIL ).process( cmd, clientResponse, cmdParams );
+            if ( cmdResWrap.CommandResult.getState() == ResultState.FAILURE )
+            {
+                throw new CommandException( ( (ExceptionDataImpl) cmdResWrap.CommandResult.getResult() ).getMessage() );
+            }
             var dictionary = CommandUtils.GetDictionary( (DTOMapCommonEntry[]) cmd.getCommandData() );
             object value = null;
             dictionary.TryGetValue( "mailDocument", out value );
@@ -49,6 +53,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             textDocument.setTemplateFilename( mailDocument.getTemplateFilename() );
             
             CommandResultWrapper textCmdResWrap = CommandProcessorMapper.Get( de.c1.valrelio.gwc.common.mapped.Type.CREATE_SERIAL_LETTER ).process( cmd, clientResponse, cmdParams );
+            if ( textCmdResWrap.CommandResult.getState() == ResultState.FAILURE )
+            {
+                throw new CommandException( ( (ExceptionDataImpl) textCmdResWrap.CommandResult.getResult() ).getMessage() );
+            }
             return new DTOMapCommonEntry[] { new DTOMapCommonEntry( "mailDocuments", cmdResWrap.CommandResult.getResult() ), new DTOMapCommonEntry( "textDocuments", textCmdResWrap.CommandResult.getResult() ) };
         }
     }
