@@ -1,3 +1,4 @@
+using eu.valrelio.vxo.Common;
 using Xunit;
 
 public class SessionTests
@@ -23,7 +24,7 @@ public class SessionTests
     }
 
     [Fact]
-    public void LoginRefusesAVersionOutsideTheRange()
+    public void LoginAcceptsOnlyAVersionInsideTheRange()
     {
         using (AddIn addIn = new AddIn())
         {
@@ -31,6 +32,17 @@ public class SessionTests
             Assert.Contains("<state>FAILURE</state>", result);
             Assert.Contains("Ihre Anwendung verlangt die Add-In-Version [1.9.0]", result);
             Assert.Equal("alert('Invalid session');", addIn.Run("login-old", "no-session", AddIn.Command("CLIENT_LOGOUT", null)));
+
+            string min = CommonUtils.AppMinVersion;
+            CommonUtils.AppMinVersion = "1.7.9";
+            try
+            {
+                Assert.Contains("<state>COMPLETED</state>", addIn.Login("login-range", "1.7.10"));
+            }
+            finally
+            {
+                CommonUtils.AppMinVersion = min;
+            }
         }
     }
 }

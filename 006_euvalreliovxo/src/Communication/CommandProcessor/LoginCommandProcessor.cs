@@ -68,9 +68,11 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             String maxVersion = CommonUtils.AppMaxVersion;
 
             String[] versionArray = new String[] { minVersion, clientVersion, maxVersion };
-            // Ordinal string sort, not numeric: "10.0" sorts before "9.0". The client version is
-            // accepted only if it lands in the middle, between min and max inclusive.
-            Array.Sort(versionArray);
+            // Versions of numbers compare part by part, so "1.7.10" lies between "1.7.9" and
+            // "1.7.13"; any other text compares as text. The client version is accepted only if it
+            // lands in the middle, between min and max inclusive.
+            Array.Sort(versionArray, (a, b) => System.Version.TryParse(a, out System.Version va) && System.Version.TryParse(b, out System.Version vb)
+                ? va.CompareTo(vb) : String.Compare(a, b));
 
             // The null check covers a null client version, which Array.Sort places first.
             if (versionArray[1] == null || !versionArray[1].Equals(clientVersion))
