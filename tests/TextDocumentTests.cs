@@ -162,6 +162,10 @@ public class TextDocumentTests
             Assert.Equal(lastModified.ToString(), Values(result, "lastModified")[0]);
             Assert.Equal("a letter", File.ReadAllText(Path.Combine(addIn.Folder, "uploads", "read.docx")));
             Assert.False(File.Exists(file));
+            string upper = Path.Combine(addIn.Folder, "UPPER.DOCX");
+            File.WriteAllText(upper, "b");
+            addIn.Run("t-read", "upper", AddIn.Command("GET_TEXT_DOCUMENT_BY_FILENAME", "<commandData class=\"string\">" + upper + "</commandData>"));
+            Assert.Equal("UPPER.DOCX", Values(addIn.Result("upper"), "filename").Single());
 
             Assert.Contains("Command data value must not be NULL or EMPTY.", Error(addIn, "t-read", "empty", AddIn.Command("GET_TEXT_DOCUMENT_BY_FILENAME", null)));
             Assert.Contains("Command data value must denote a file in the temp folder.", Error(addIn, "t-read", "outside",
@@ -176,7 +180,7 @@ public class TextDocumentTests
         {
             addIn.Login("t-reads");
             string u = Unique();
-            string first = Path.Combine(addIn.Folder, "first.docx");
+            string first = Path.Combine(addIn.Folder, "first.DOCX");
             string second = Path.Combine(Path.GetTempPath(), "second-" + u + ".docx");
             File.WriteAllText(first, "one");
             File.WriteAllText(second, "two");
@@ -185,7 +189,7 @@ public class TextDocumentTests
                 "<commandData class=\"list\"><string>" + first + "</string><string>elsewhere/second-" + u + "</string></commandData>")));
             string result = addIn.Result("reads");
             Assert.Equal(new[] { first, second }, Values(result, "mapEntryKey class=\"string\""));
-            Assert.Equal(new[] { "first.docx", "second-" + u + ".docx" }, Values(result, "mapEntryValue class=\"string\""));
+            Assert.Equal(new[] { "first.DOCX", "second-" + u + ".docx" }, Values(result, "mapEntryValue class=\"string\""));
             Assert.Equal("two", File.ReadAllText(Path.Combine(addIn.Folder, "uploads", "second-" + u + ".docx")));
             Assert.False(File.Exists(first) || File.Exists(second));
 

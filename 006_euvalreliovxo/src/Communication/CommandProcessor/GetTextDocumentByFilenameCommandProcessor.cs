@@ -79,8 +79,9 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             String extension = Path.GetExtension(startFilename);
             String[] validOfficeExtensions = ".docx,.doc".Split(',');
 
-            // Any other extension gets ".docx" appended, so "a.txt" becomes "a.txt.docx".
-            if ("".Equals(extension) || !validOfficeExtensions.Contains(extension))
+            // Any other extension gets ".docx" appended, so "a.txt" becomes "a.txt.docx"; the case
+            // of the extension does not count.
+            if ("".Equals(extension) || !validOfficeExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase))
             {
                 finalFilename = startFilename + ".docx";
             }

@@ -71,9 +71,8 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 String[] validFileTypes = ".docx,.doc".Split(',');
 
                 // Names without ".docx" or ".doc" get ".docx" appended, e.g. "letter.txt" becomes
-                // "letter.txt.docx". The comparison is case-sensitive, so ".DOCX" also gets the
-                // suffix.
-                if("".Equals(tmpFileExtension) || !validFileTypes.Contains(tmpFileExtension))
+                // "letter.txt.docx". The comparison ignores case, so ".DOCX" is kept.
+                if("".Equals(tmpFileExtension) || !validFileTypes.Contains(tmpFileExtension, StringComparer.OrdinalIgnoreCase))
                 {
                     tmpFileExt = tmpFile + ".docx";
                 }
