@@ -38,6 +38,7 @@ namespace eu.valrelio.vxo.InternalClasses
                 {
                     logger.Debug( "No file received. Skipping process." );
                 }
+                httpWebResponse.Close();
                 return null;
             }
             String filename = HttpUtility.UrlDecode( contentDisposition.Substring( contentDisposition.IndexOf( "attachment;filename=" ) + "attachment;filename=".Length ).Replace( "\"", "" ) );
@@ -50,6 +51,7 @@ namespace eu.valrelio.vxo.InternalClasses
             String localName = Path.GetFileName( filename );
             if ( String.IsNullOrEmpty( localName ) || localName == "." || localName == ".." )
             {
+                httpWebResponse.Close();
                 throw new IOException( "Invalid filename received: " + filename );
             }
             String outputFilename = Path.GetTempPath() + localName;
@@ -57,8 +59,11 @@ namespace eu.valrelio.vxo.InternalClasses
             {
                 logger.Debug( "Using target path: " + outputFilename );
             }
-            FileStream outputStream = new FileStream( outputFilename, FileMode.Create );
-            CopyStream( inputStream, outputStream );
+            using ( inputStream )
+            using ( FileStream outputStream = new FileStream( outputFilename, FileMode.Create ) )
+            {
+                CopyStream( inputStream, outputStream );
+            }
 
             return outputFilename;
         }
