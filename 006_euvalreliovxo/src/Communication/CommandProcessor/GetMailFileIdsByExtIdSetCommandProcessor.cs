@@ -55,9 +55,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
             if (mails == null)
             {
-                // String.Join over a null externalIds set throws ArgumentNullException, which
-                // would replace this CommandException.
-                throw new CommandException("No documents found for externalID set: " + String.Join(",", externalIds));
+                throw new CommandException("No documents found for externalID set: " + String.Join(",", externalIds ?? new HashSet<string>()));
             }
 
             DTOMapCommonEntry[] data = new DTOMapCommonEntry[mails.Count];
@@ -68,6 +66,11 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             {
                 // Attachment Datei für Mime-Dokument holen
                 Document documentImpl = service.loadByApplicationId(item.Value.getId());
+                if (documentImpl == null)
+                {
+                    // A mail that cannot be reloaded gets no file and is left out of the results.
+                    continue;
+                }
                 String filename = CommandUtils.SendFile(documentImpl.getFilename(), 
                     cmdParams.User, 
                     cmdParams.HttpSessionId, 
@@ -78,6 +81,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 data[index] = new DTOMapCommonEntry(item.Key, filename);
                 index++;
             }
+            Array.Resize(ref data, index);
 
             return data;
         }
