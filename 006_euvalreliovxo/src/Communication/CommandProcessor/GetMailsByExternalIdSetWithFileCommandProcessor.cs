@@ -57,11 +57,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             // An empty lookup result is treated as an error rather than an empty answer.
             if (docs == null || docs.Count == 0)
             {
-                throw new CommandException("No documents found for externalID set: " + String.Join(",", externalIds));
+                throw new CommandException("No documents found for externalID set: " + String.Join(",", externalIds ?? new HashSet<String>()));
             }
 
-            // Sized for every found document; slots for mails that could not be reloaded stay null
-            // at the end of the array.
+            // Sized for every found document and cut to the uploaded mails at the end.
             DTOMapCommonEntry[] results = new DTOMapCommonEntry[docs.Count];
 
             var enm = docs.GetEnumerator();
@@ -91,6 +90,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     counter++;
                 
             }
+            Array.Resize(ref results, counter);
             return results;
         }
     }
