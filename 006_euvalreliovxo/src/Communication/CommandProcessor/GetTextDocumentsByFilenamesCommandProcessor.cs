@@ -81,6 +81,12 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     tmpFileExt = tmpFile;
                 }
 
+                // Two names that resolve to the same temp path denote one file, uploaded once.
+                if (textDocuments.ContainsKey(tmpFileExt))
+                {
+                    continue;
+                }
+
                 String received = CommandUtils.SendFile(tmpFileExt,
                     cmdParams.User,
                     cmdParams.HttpSessionId,
@@ -100,8 +106,6 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     logger.Debug("Unable to delete file '" + tmpFileExt + "'. File possibly opend by another process.", ex);
                 }
 
-                // Two names that resolve to the same temp path make Add throw on the duplicate
-                // key.
                 textDocuments.Add(tmpFileExt, received);
             }
 
