@@ -26,10 +26,9 @@ namespace eu.valrelio.vxo.Config
         protected ConfigException(SerializationInfo info, StreamingContext context) : base(info, context) {}
 
         /// <summary>
-        /// Nothing is passed to the base, so Message is the default text and InnerException is
-        /// null; the cause is kept only in the private field.
+        /// The cause's message becomes Message and the cause InnerException.
         /// </summary>
-        public ConfigException(Consts.MessageID messageID, Exception e) {
+        public ConfigException(Consts.MessageID messageID, Exception e) : base(e?.Message, e) {
             this.messageID = messageID;
             this.e = e;
         }

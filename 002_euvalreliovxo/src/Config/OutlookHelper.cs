@@ -388,7 +388,7 @@ namespace eu.valrelio.vxo.Config
                 var xArchPageFile = "-x64";
                 if (X86.Equals(osArch))
                 {
-                    fileName += xArchPageFile;
+                    fileName = getWorkingOutlookHelperName(X64, version);
                 } else
                 {
                     fileName = fileName.Replace(xArchPageFile, "");
