@@ -202,20 +202,24 @@ namespace eu.valrelio.vxo.Communication {
             string postData = "clientId={0}&serverId={1}";
             byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(String.Format(postData, clientIdValue, serverIdValue));
             
-            request.GetRequestStream().Write(byteArray, 0, byteArray.Length);
-           
+            using (Stream requestStream = request.GetRequestStream()) {
+                requestStream.Write(byteArray, 0, byteArray.Length);
+            }
 
             // Send the request and read the response.
 
-            HttpWebResponse response = (HttpWebResponse) request.GetResponse();
-            HttpStatusCode statusCode = response.StatusCode;
+            using (HttpWebResponse response = (HttpWebResponse) request.GetResponse()) {
+                HttpStatusCode statusCode = response.StatusCode;
 
-            if (HttpStatusCode.OK != statusCode) {
-                throw new WebException("Error occured on server-side while fetching pending command.\nURL: " + url
-                    + "\nStatusCode: " + statusCode + "\nStatusText: " + response.StatusDescription);
+                if (HttpStatusCode.OK != statusCode) {
+                    throw new WebException("Error occured on server-side while fetching pending command.\nURL: " + url
+                        + "\nStatusCode: " + statusCode + "\nStatusText: " + response.StatusDescription);
+                }
+
+                using (StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8)) {
+                    return reader.ReadToEnd();
+                }
             }
-
-            return new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8).ReadToEnd();
         }
 
         public CommandResultWrapper processType(CommandImpl cmd, ClientResponse cr, string client, string requestUri, string user, string httpSessionId, string serverId, string jobId) {
