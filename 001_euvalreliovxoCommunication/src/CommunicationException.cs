@@ -65,15 +65,12 @@ namespace eu.valrelio.vxo.Communication {
         }
 
         /// <summary>
-        /// Calls the parameterless base constructor, so Message is the framework's default text and
-        /// InnerException stays null; the cause reaches only the private field.
+        /// Passes the cause's message and the cause to the base, as Message and InnerException.
         /// </summary>
-        public CommunicationException(MessageID messageID, Exception e) {
+        public CommunicationException(MessageID messageID, Exception e) : base(e?.Message, e) {
             // messageID is set only by this constructor and the MessageID/message one; every other
             // constructor, including deserialization, leaves it at its default value.
             this.messageID = messageID;
-            // The cause is kept in this field rather than passed to the base, so base members such
-            // as GetBaseException and ToString do not include it.
             this.e = e;
         }
     }
