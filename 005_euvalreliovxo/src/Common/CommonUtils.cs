@@ -233,7 +233,9 @@ namespace eu.valrelio.vxo.Common
         public static  bool isAllUserInstall() {
             // Only this 32-bit-view path under LocalMachine is checked; the key's presence alone
             // means an all-users install.
-            return Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Office\Outlook\Addins\VentaOutlookAddIn") !=null;
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Office\Outlook\Addins\VentaOutlookAddIn")) {
+                return key != null;
+            }
         }
     }
 }
