@@ -117,6 +117,11 @@ public class AppointmentTaskTests
             Assert.Contains("<status>1</status>", read);
             Assert.Contains("<percentComplete>40</percentComplete>", read);
 
+            addIn.Run("st", "st4", AddIn.Command("CREATE_JXO_TASK", Data(Task("st-yearly", "Yearly", D(5, 10, 0), 1, "<recurrence>true</recurrence><recurrenceType>5</recurrenceType>"))));
+            Assert.Contains("<recurrenceType>5</recurrenceType>", Read(addIn, "st", "GET_JXO_TASK_SET", "st5", "st-yearly"));
+            RDORecurrencePattern yearly = RDOStore.GetDefaultFolder(13).Items.Cast<RDOTaskItem>().Single(t => t.Subject == "Yearly").GetRecurrencePattern();
+            Assert.Equal("olRecursYearly", yearly.GetType().GetProperty("RecurrenceType").GetValue(yearly).ToString());
+
             addIn.Run("st", "st3", AddIn.Command("CREATE_JXO_TASK", Data(Task("st-bad", "Bad", "soon", 1))));
             Assert.Contains("<message>DOCUMENT_SAVE_ERROR</message>", addIn.Result("st3"));
         }

@@ -109,8 +109,9 @@ namespace eu.valrelio.vxo.Task {
             if (document.getRecurrence()) {
                 Redemption.RDORecurrencePattern recurrencePattern = item.GetRecurrencePattern();
 
-                // Codes 0 to 6 are accepted, but 4 has no case and falls back to daily; values
-                // outside 0 to 6 keep the pattern's current type.
+                // Codes 0 to 6 are accepted: 3, the document's code for yearly, and 5 give a yearly
+                // pattern, and 4 has no case and falls back to daily; values outside 0 to 6 keep the
+                // pattern's current type.
                 if ((document.getRecurrenceType() > -1) && (document.getRecurrenceType() < 7)) {
                     Redemption.rdoRecurrenceType otReccurenceType = Redemption.rdoRecurrenceType.olRecursDaily;
                     switch (document.getRecurrenceType()) {
@@ -118,7 +119,7 @@ namespace eu.valrelio.vxo.Task {
                             break;
                         case 2: otReccurenceType = Redemption.rdoRecurrenceType.olRecursMonthly;
                             break;
-                        case 3: otReccurenceType = Redemption.rdoRecurrenceType.olRecursMonthNth;
+                        case 3: otReccurenceType = Redemption.rdoRecurrenceType.olRecursYearly;
                             break;
                         case 5: otReccurenceType = Redemption.rdoRecurrenceType.olRecursYearly;
                             break;
@@ -183,7 +184,9 @@ namespace eu.valrelio.vxo.Task {
                     taskItem.GetRecurrencePattern();
                 Redemption.rdoRecurrenceType otReccurenceType = recurrencePattern.RecurrenceType;
                 int reccurenceTypeEnum = -1;
-                // Each pattern maps back to the code the write direction takes for it.
+                // Daily, weekly, monthly and yearly patterns map back to the document's codes 0 to 3
+                // (3 is yearly); MonthNth and YearNth have no code and become -1, which the write
+                // direction ignores and so keeps the item's type.
                 switch (otReccurenceType) {
                     case Redemption.rdoRecurrenceType.olRecursDaily: reccurenceTypeEnum = 0;
                         break;
@@ -191,11 +194,7 @@ namespace eu.valrelio.vxo.Task {
                         break;
                     case Redemption.rdoRecurrenceType.olRecursMonthly: reccurenceTypeEnum = 2;
                         break;
-                    case Redemption.rdoRecurrenceType.olRecursMonthNth: reccurenceTypeEnum = 3;
-                        break;
-                    case Redemption.rdoRecurrenceType.olRecursYearly: reccurenceTypeEnum = 5;
-                        break;
-                    case Redemption.rdoRecurrenceType.olRecursYearNth: reccurenceTypeEnum = 6;
+                    case Redemption.rdoRecurrenceType.olRecursYearly: reccurenceTypeEnum = 3;
                         break;
                 }
                 taskDoc.setRecurrenceType(reccurenceTypeEnum);
