@@ -130,10 +130,9 @@ namespace eu.valrelio.vxo.Communication {
             // check if stored thumbprint matches the cert on disk
             var thumbprintMatch = CommonUtils.IniValue("localhost", "certThumbprint") == thumbprint;
 
-            var expiresInLessThanOneDay = dateNotAfter > DateTime.Today.AddDays(1);
-            bool isValid = thumbprintMatch && expiresInLessThanOneDay;
+            var validForMoreThanOneDay = dateNotAfter > DateTime.Today.AddDays(1);
 
-            return isValid;
+            return thumbprintMatch && validForMoreThanOneDay;
         }
     }
 }
