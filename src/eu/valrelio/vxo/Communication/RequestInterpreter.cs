@@ -52,23 +52,23 @@ namespace eu.valrelio.vxo.Communication {
                 case 8:
                 case 10:
                     string type = parts[0];
-                    string typeNumber = parts[1];
+                    string typeName = parts[1];
 
-                    if (MappedType.Heartbeat.ToString().Equals(typeNumber)) {
+                    if (MappedType.Heartbeat.ToString().Equals(typeName)) {
                         // Heartbeat.
                         return new ClientResponse(InternalStates.Heartbeat);
                     }
-                    if (MappedType.StopHttpServer.ToString().Equals(typeNumber)) {
+                    if (MappedType.StopHttpServer.ToString().Equals(typeName)) {
                         // Stop HttpServer.
                         return new ClientResponse(InternalStates.StopHttpServer);
                     }
-                    if (MappedType.DummyScript.ToString().Equals(typeNumber)) {
+                    if (MappedType.DummyScript.ToString().Equals(typeName)) {
                         // DummyScript, for workarounds.
                         ClientResponse dummyResponse = new ClientResponse(InternalStates.Undefined);
                         dummyResponse.setResponseText(DUMMY_SCRIPT);
                         return dummyResponse;
                     }
-                    if (CLIENT_ID_KEY.Equals(typeNumber)) {
+                    if (CLIENT_ID_KEY.Equals(typeName)) {
                         // Request for clientID.
                         return new ClientResponse(InternalStates.Undefined);
                     }
@@ -90,7 +90,7 @@ namespace eu.valrelio.vxo.Communication {
                     }
 
                     if (logger.IsDebugEnabled) {
-                        logger.Debug("type = " + typeNumber);
+                        logger.Debug("type = " + typeName);
 
                         logger.Debug("user = " + user);
                         logger.Debug("httpSessionId = " + httpSessionId);
@@ -118,10 +118,10 @@ namespace eu.valrelio.vxo.Communication {
                         string serverUrlUsed = null;
 
                         // Undefined and Response types don't have a HTTP-client yet.
-                        if (MappedType.Undefined.ToString().Equals(typeNumber)) {
+                        if (MappedType.Undefined.ToString().Equals(typeName)) {
                             clientIdUsed = "undefined";
                             serverUrlUsed = serverUrlValue;
-                        } else if (MappedType.Response.ToString().Equals(typeNumber)) {
+                        } else if (MappedType.Response.ToString().Equals(typeName)) {
                             clientIdUsed = clientIdValue;
                             serverUrlUsed = serverUrlValue;
                         } else {
@@ -156,7 +156,7 @@ namespace eu.valrelio.vxo.Communication {
                             cmdResultUrl = CommandUtils.CreateRequestURL(serverUrlUsed, "retrieveResult", user, jobId);
 
                             // Response types don't have a HTTP-client yet.
-                            if (MappedType.Response.ToString().Equals(typeNumber)) {
+                            if (MappedType.Response.ToString().Equals(typeName)) {
                                 cmdResultClientIdValue = clientIdValue;
                             } else {
                                 cmdResultClientIdValue = MachineIdentificator.MachineToken();
