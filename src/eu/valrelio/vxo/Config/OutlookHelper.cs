@@ -33,19 +33,19 @@ namespace eu.valrelio.vxo.Config
         public static List<string> getHelperVersionsFromRegistry()
         {
             // Try to determine version from registry
-            RegistryKey rk = Registry
+            RegistryKey typeLibKey = Registry
                     .ClassesRoot
                     .OpenSubKey("typelib\\" + REGKEY_REDEMPTION_OLD);
             // Returns null when the type library key is absent; the caller treats null and an
             // empty list alike.
-            if (rk == null)
+            if (typeLibKey == null)
             {
                 return null;
             }
 
             // Subkey names are the registered version strings, such as 5.20.
-            string[] subKeyNames = rk.GetSubKeyNames();
-            rk.Close();
+            string[] subKeyNames = typeLibKey.GetSubKeyNames();
+            typeLibKey.Close();
 
             return new List<string>(subKeyNames);
         }
@@ -98,21 +98,21 @@ namespace eu.valrelio.vxo.Config
 
                 // Every registered version, including the configured one, is unregistered, so the
                 // flag stays false and loading below always runs.
-                foreach (string tmpV in currentVersions)
+                foreach (string registeredVersion in currentVersions)
                 {
                     // Test whether architecture of registration an the current system architectures are matching 
                     // -> only for versions >= 5.0
                     bool otherArchRegistered = false;
                     // This is a string comparison, not a numeric one: "5.20" >= "5.0" holds
                     // because the characters are compared one by one.
-                    if (tmpV.CompareTo(REDEMPTION_5_0) >= 0)
+                    if (registeredVersion.CompareTo(REDEMPTION_5_0) >= 0)
                     {
-                        otherArchRegistered = checkCurrentVersionArchitecture(tmpV, Consts.OutlookHelperName);
+                        otherArchRegistered = checkCurrentVersionArchitecture(registeredVersion, Consts.OutlookHelperName);
                     }
 
                     // Unregistering needs the file on disk; getDllPath extracts it from resources
                     // if it is absent, under the name for the registered architecture.
-                    deregisterOutlookHelper(pathToLibs, tmpV, otherArchRegistered);
+                    deregisterOutlookHelper(pathToLibs, registeredVersion, otherArchRegistered);
                     
                     versionsDereged++;
                 }
@@ -167,11 +167,11 @@ namespace eu.valrelio.vxo.Config
         {
             // COM type library layout: the version, then locale 0, then the win32 platform key,
             // whose default value is the DLL path. Only the win32 entry is read.
-            string regValue = currentVersion + "\\0\\win32";
+            string win32SubKey = currentVersion + "\\0\\win32";
 
             RegistryKey currentKey = Registry
                     .ClassesRoot
-                    .OpenSubKey("typelib\\" + REGKEY_REDEMPTION_OLD + "\\" + regValue);
+                    .OpenSubKey("typelib\\" + REGKEY_REDEMPTION_OLD + "\\" + win32SubKey);
             // no architecture registered?!
             if (currentKey == null)
             {
@@ -266,7 +266,7 @@ namespace eu.valrelio.vxo.Config
             // The first version found wins and the list is checked oldest first, so if both 14.0
             // and 16.0 keys exist, the 14.0 bitness is used.
             string[] versions = { @"14.0", @"15.0", @"16.0" };
-            string retStr = null;
+            string versionAndBitness = null;
 
             foreach (string version in versions)
             {
@@ -280,7 +280,7 @@ namespace eu.valrelio.vxo.Config
                     bitnessOfInsOfficeVer = (String)outlookKey.GetValue("Bitness");
                     outlookKey.Close();
 
-                    retStr = version + "_" + bitnessOfInsOfficeVer;
+                    versionAndBitness = version + "_" + bitnessOfInsOfficeVer;
                 }
                 catch (Exception)
                 {
@@ -291,13 +291,12 @@ namespace eu.valrelio.vxo.Config
                 break;
             }
 
-            if (retStr == null)
+            if (versionAndBitness == null)
             {
-                String errorTXT = "No Office architecture found. Possibly newer version than 2016 installed?";
-                throw new ConfigException(Consts.MessageID.HELPER_ENV_CHECK_ERROR_NO_V14_BITNESS_FOUND, errorTXT);
+                throw new ConfigException(Consts.MessageID.HELPER_ENV_CHECK_ERROR_NO_V14_BITNESS_FOUND, "No Office architecture found. Possibly newer version than 2016 installed?");
             }
 
-            return retStr;
+            return versionAndBitness;
         }
         #endregion
 
@@ -385,13 +384,13 @@ namespace eu.valrelio.vxo.Config
             // if the other architecture is registered, use the file name of that architecture
             if (otherArchRegistered)
             {
-                var xArchPageFile = "-x64";
+                var x64NamePart = "-x64";
                 if (X86.Equals(osArch))
                 {
                     fileName = getWorkingOutlookHelperName(X64, version);
                 } else
                 {
-                    fileName = fileName.Replace(xArchPageFile, "");
+                    fileName = fileName.Replace(x64NamePart, "");
                 }
                 
             }
@@ -423,11 +422,10 @@ namespace eu.valrelio.vxo.Config
 
         private static string getWorkingOutlookHelperName(string officeArch, string version)
         {
-            String tmpName = Consts.OutlookHelperName;
             // A null or blank version falls back to the configured one; for example 5.20 becomes
             // 520.
             String vNum = (!String.IsNullOrWhiteSpace(version) ? version : Consts.ConfiguredOutlookHelperVersion).Replace(".", "");
-            return tmpName + (String.IsNullOrEmpty(officeArch) ? "" : "-" + officeArch) + "-" + vNum;
+            return Consts.OutlookHelperName + (String.IsNullOrEmpty(officeArch) ? "" : "-" + officeArch) + "-" + vNum;
         }
 
         /**
