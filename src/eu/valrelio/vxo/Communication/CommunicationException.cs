@@ -14,7 +14,7 @@ namespace eu.valrelio.vxo.Communication {
         /// <summary>
         /// Inner Exception
         /// </summary>
-        Exception e;
+        Exception cause;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CommunicationException"/> class.
@@ -71,7 +71,7 @@ namespace eu.valrelio.vxo.Communication {
             // messageID is set only by this constructor and the MessageID/message one; every other
             // constructor, including deserialization, leaves it at its default value.
             this.messageID = messageID;
-            this.e = e;
+            this.cause = e;
         }
     }
 }

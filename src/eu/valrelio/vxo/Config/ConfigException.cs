@@ -10,7 +10,7 @@ namespace eu.valrelio.vxo.Config
         /// Defaults to the first MessageID value when a constructor without a message ID is used.
         /// </summary>
         private Consts.MessageID messageID;
-        private Exception e;
+        private Exception cause;
         #endregion
 
         public ConfigException() : base() {}
@@ -30,7 +30,7 @@ namespace eu.valrelio.vxo.Config
         /// </summary>
         public ConfigException(Consts.MessageID messageID, Exception e) : base(e?.Message, e) {
             this.messageID = messageID;
-            this.e = e;
+            this.cause = e;
         }
     }
 }
