@@ -211,9 +211,9 @@ namespace eu.valrelio.vxo.Common
             }
             // Accepts the URL-safe alphabet and missing padding. Example: a 6-char input gets 2
             // '=' to reach 8; a length already divisible by 4 gets none.
-            var by = Convert.FromBase64String(str.PadRight(str.Length + (4 - str.Length % 4) % 4, '=')
+            var bytes = Convert.FromBase64String(str.PadRight(str.Length + (4 - str.Length % 4) % 4, '=')
                                      .Replace('-', '+').Replace('_', '/'));
-            return Encoding.UTF8.GetString(by);
+            return Encoding.UTF8.GetString(bytes);
         }
 
         public static string ToBase64String(string str)

@@ -27,9 +27,9 @@ namespace eu.valrelio.vxo.Common
         {
             // The 255-char buffer includes the terminator, so longer values come back cut to 254
             // chars. A missing key returns the "" default.
-            StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
-            return temp.ToString();
+            StringBuilder buffer = new StringBuilder(255);
+            GetPrivateProfileString(Section, Key, "", buffer, 255, this.path);
+            return buffer.ToString();
 
         }
     }

@@ -78,7 +78,7 @@ namespace eu.valrelio.vxo.Common
             //Set the parent parameter as the current foreground window. As the Thread runs a Thread.Join and blocks the current window.
             //https://stackoverflow.com/questions/38900257/visual-studio-fileupload-openfiledialog-blank-component-appears
             var foregroundWindow = GetForegroundWindow();
-            var dlg = new WindowWrapper(foregroundWindow); // No need to dispose it
+            var owner = new WindowWrapper(foregroundWindow); // No need to dispose it
             var opnDlg = new OpenFileDialog();
             opnDlg.Title = FilePickerDialogTitle;
             // Single selection, so at most one path is ever returned.
@@ -86,7 +86,7 @@ namespace eu.valrelio.vxo.Common
             opnDlg.RestoreDirectory = true;
             opnDlg.Filter = FilePickerFilterExtensions;
             // Cancel, or OK with no file chosen, yields null.
-            if (opnDlg.ShowDialog(dlg) == DialogResult.OK && opnDlg.FileNames.Length > 0)
+            if (opnDlg.ShowDialog(owner) == DialogResult.OK && opnDlg.FileNames.Length > 0)
                 FileName = opnDlg.FileNames[0];
             else
                 FileName = null;
