@@ -70,7 +70,7 @@ namespace eu.valrelio.vxo.Core {
                 // Only the application id is loaded here, since it is all that is needed to reopen
                 // the existing item. If nothing matches, a new item is added to the default
                 // folder; the item is not saved here.
-                if ((doc = (T)(object)loadByExternalId(document.getExternalId(), true)) == null)
+                if ((doc = loadByExternalId(document.getExternalId(), true)) == null)
                 {
                     // create new
                     message = "Putting document data into a new document ";
@@ -263,7 +263,7 @@ namespace eu.valrelio.vxo.Core {
                 logger.Debug(message + "...");
             }
 
-            Outlook.NameSpace session = (Outlook.NameSpace)getSession();
+            Outlook.NameSpace session = getSession();
             // A wrapper is always constructed here, so the else branch below does not run for a
             // missing item.
             OutlookItem item = new OutlookItem(session.GetItemFromID(applicationId));
@@ -1210,7 +1210,7 @@ namespace eu.valrelio.vxo.Core {
         /// <param name="item">to save to</param>
         /// <param name="externalId">to be set</param>
 	    public void SetExternalIdToItem(OutlookItem item, string externalId) {
-            IMAPIUtils utils = (IMAPIUtils)RedemptionLoader.new_MAPIUtils();
+            IMAPIUtils utils = RedemptionLoader.new_MAPIUtils();
             // Resolves the named property "JxoID" in this fixed property-set GUID and creates it
             // if it does not exist. The same GUID and name pair must be used wherever JxoID is
             // read or filtered on.
@@ -1224,7 +1224,7 @@ namespace eu.valrelio.vxo.Core {
         /// <param name="item">to read from</param>
         /// <returns>the external id, or null if none is set</returns>
         public string GetExternalIdFromItem(OutlookItem item) {
-            IMAPIUtils utils = (IMAPIUtils)RedemptionLoader.new_MAPIUtils();
+            IMAPIUtils utils = RedemptionLoader.new_MAPIUtils();
             int jxoID = utils.GetIDsFromNames(GetProperty("MAPIOBJECT", item.InnerObject), "{00020329-0000-0000-C000-000000000046}", "JxoID", true);
             return (string)utils.HrGetOneProp(GetProperty("MAPIOBJECT", item.InnerObject), jxoID);
         }

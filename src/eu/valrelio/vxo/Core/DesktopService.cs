@@ -130,7 +130,7 @@ namespace eu.valrelio.vxo.Core
                         keepGoing = false;
                         if (_wiaPropDocumentHandlingSelect != null)
                         {
-                            keepGoing = (((uint)Convert.ToUInt32(_wiaPropDocumentHandlingSelect.get_Value()) & WIA_DPS_DOCUMENT_HANDLING_SELECT.FEEDER) != 0) && (((uint)Convert.ToUInt32(_wiaPropDocumentHandlingStatus.get_Value()) & WIA_DPS_DOCUMENT_HANDLING_STATUS.FEED_READY) != 0);
+                            keepGoing = ((Convert.ToUInt32(_wiaPropDocumentHandlingSelect.get_Value()) & WIA_DPS_DOCUMENT_HANDLING_SELECT.FEEDER) != 0) && ((Convert.ToUInt32(_wiaPropDocumentHandlingStatus.get_Value()) & WIA_DPS_DOCUMENT_HANDLING_STATUS.FEED_READY) != 0);
                         }
                     }
                 }
