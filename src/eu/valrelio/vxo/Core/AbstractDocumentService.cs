@@ -944,7 +944,7 @@ namespace eu.valrelio.vxo.Core {
                             // Reads the same property tag that getFolderNames reads through
                             // PropertyAccessor. If the read fails, the folder counts as not public
                             // and is searched.
-                            dynamic pval = utils.HrGetOneProp(childFolder.MAPIOBJECT, 0x10F4000B);
+                            dynamic pval = utils.HrGetOneProp(childFolder.MAPIOBJECT, Consts.Outlook.FolderPropTagAttributeHidden);
                             isPublic = pval;
                         }
                         catch (Exception)

@@ -19,11 +19,11 @@ namespace eu.valrelio.vxo.Core
             /// Each property range is 1024 wide. DPS_FIRST is 2 + 3 * 1024 = 3074, so
             /// HANDLING_STATUS is 3087 and HANDLING_SELECT is 3088.
             /// </summary>
-            public const uint WIA_DPA_FIRST = WIA_DIP_FIRST + 1024;
-            public const uint WIA_DPC_FIRST = WIA_DPA_FIRST + 1024;
+            public const uint WIA_DPA_FIRST = WIA_DIP_FIRST + WIA_RESERVED_FOR_NEW_PROPS;
+            public const uint WIA_DPC_FIRST = WIA_DPA_FIRST + WIA_RESERVED_FOR_NEW_PROPS;
 
             // Scanner-only device properties (DPS)
-            public const uint WIA_DPS_FIRST = WIA_DPC_FIRST + 1024;
+            public const uint WIA_DPS_FIRST = WIA_DPC_FIRST + WIA_RESERVED_FOR_NEW_PROPS;
             public const uint WIA_DPS_DOCUMENT_HANDLING_STATUS = WIA_DPS_FIRST + 13;
             public const uint WIA_DPS_DOCUMENT_HANDLING_SELECT = WIA_DPS_FIRST + 14;
         }
