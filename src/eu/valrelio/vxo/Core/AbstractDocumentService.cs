@@ -324,24 +324,24 @@ namespace eu.valrelio.vxo.Core {
 			    logger.Debug(message + "...");
 		    }
 		    // put documents in dictionary
-		    Dictionary<string, T> documentsFromDictionary = new Dictionary<string, T>();
+		    Dictionary<string, T> documentsByExternalId = new Dictionary<string, T>();
 			// Dictionary.Add throws on a duplicate external id. A null external id throws as well,
 			// and that exception leaves the method before anything is saved.
 			foreach (T document in documents) {
-			    documentsFromDictionary.Add(document.getExternalId(), document);
+			    documentsByExternalId.Add(document.getExternalId(), document);
 		    }
 
 		    // get existing documents
-		    Dictionary<string, T> existingDocumentsFromXmlFile = loadByExternalIdSet(
-				    new HashSet<string>(documentsFromDictionary.Keys.ToArray<string>()));
+		    Dictionary<string, T> existingDocuments = loadByExternalIdSet(
+				    new HashSet<string>(documentsByExternalId.Keys.ToArray<string>()));
 		    // only save/new to list
-            List<string> documentsToSaveWithoutExtIdList = new List<string>(documentsFromDictionary.Keys.Except<string>(existingDocumentsFromXmlFile.Keys));
+            List<string> newExternalIds = new List<string>(documentsByExternalId.Keys.Except<string>(existingDocuments.Keys));
 		    List<string> savedIds = new List<string>();
-            foreach (string externalId in documentsToSaveWithoutExtIdList)
+            foreach (string externalId in newExternalIds)
             {
                 try {
                     T document = null;
-                    documentsFromDictionary.TryGetValue(externalId, out document);
+                    documentsByExternalId.TryGetValue(externalId, out document);
 			        string id = saveDocument(document, false);
 			        savedIds.Add(id);
                 } catch (Exception e) {
@@ -349,11 +349,11 @@ namespace eu.valrelio.vxo.Core {
 			    }
             }
             // update those existing in folders
-            foreach (KeyValuePair<string, T> pair in existingDocumentsFromXmlFile)
+            foreach (KeyValuePair<string, T> pair in existingDocuments)
             {
 				try {
                     T document = null;
-                    documentsFromDictionary.TryGetValue(pair.Key, out document);
+                    documentsByExternalId.TryGetValue(pair.Key, out document);
     				string id = saveDocument(document, true);
 					savedIds.Add(id);
 				} catch (Exception e) {
@@ -465,15 +465,15 @@ namespace eu.valrelio.vxo.Core {
                     if (logger.IsDebugEnabled) {
 					    logger.Debug("Folder name: " + folderName);
                     }
-                    bool isPublic = false;
+                    bool isHidden = false;
                     try {
 						    // The result is assigned straight to a bool. A missing property or any
-						    // other read failure is swallowed and leaves the folder as not public.
-						    isPublic = childFolder.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x10F4000B");
+						    // other read failure is swallowed and leaves the folder as not hidden.
+						    isHidden = childFolder.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x10F4000B");
 					    } catch (Exception) {
 						    // do nothing
 					    }
-					    if (!isPublic && !ignoredFolders.Contains(folderName))
+					    if (!isHidden && !ignoredFolders.Contains(folderName))
 					    {
                             List<String> currentFolderNameList = new List<String>();
 						    searchForFolderNamesRecursive(childFolder, folderNames, currentFolderNameList, defaultFolderId, 0);
@@ -515,20 +515,20 @@ namespace eu.valrelio.vxo.Core {
         }
 
         private void searchForFolderNamesRecursive(Outlook.MAPIFolder currentFolder, List<SearchFolder> folderNames, List<String> currentFolderNameList, String defaultFolderId, int depth) {
-		    SearchFolder folderName = new SearchFolderImpl();
+		    SearchFolder searchFolder = new SearchFolderImpl();
 
 		    string folderNameString = currentFolder.Name;
-		    folderName.setFolderName(folderNameString);
+		    searchFolder.setFolderName(folderNameString);
 
 		    string folderEntryId = currentFolder.EntryID;
-		    folderName.setFolderId(folderEntryId);
+		    searchFolder.setFolderId(folderEntryId);
 
 		    if (folderEntryId.Equals(defaultFolderId)) {
-			    folderName.setDefaultFolder(true);
+			    searchFolder.setDefaultFolder(true);
 		    }
 
 		    Outlook.OlItemType itemType = currentFolder.DefaultItemType;
-		    folderName.setIntItemType((int)itemType);
+		    searchFolder.setIntItemType((int)itemType);
 
             // depth is raised before the children are visited, and a child appends to the shared
             // path list only while depth exceeds the list length. Otherwise it copies the list
@@ -543,8 +543,8 @@ namespace eu.valrelio.vxo.Core {
                 currentFolderNameList = new List<String>(currentFolderNameList);
                 currentFolderNameList.Add(folderNameString);
             }
-            folderName.setFolderPath(currentFolderNameList.ToArray());
-            folderNames.Add(folderName);
+            searchFolder.setFolderPath(currentFolderNameList.ToArray());
+            folderNames.Add(searchFolder);
             // A folder without subfolders does not raise depth. In that case the foreach below
             // does not run, so the value has no effect there.
             int foldersCount = currentFolder.Folders.Count;
@@ -938,14 +938,14 @@ namespace eu.valrelio.vxo.Core {
                         {
                             logger.Debug("Folder name: " + folderName);
                         }
-                        bool isPublic = false;
+                        bool isHidden = false;
                         try
                         {
                             // Reads the same property tag that getFolderNames reads through
-                            // PropertyAccessor. If the read fails, the folder counts as not public
+                            // PropertyAccessor. If the read fails, the folder counts as not hidden
                             // and is searched.
                             dynamic pval = utils.HrGetOneProp(childFolder.MAPIOBJECT, Consts.Outlook.FolderPropTagAttributeHidden);
-                            isPublic = pval;
+                            isHidden = pval;
                         }
                         catch (Exception)
                         {
@@ -954,7 +954,7 @@ namespace eu.valrelio.vxo.Core {
                         // Ignored folder names are matched by display name only, so any user
                         // folder that shares a name with an ignored default folder is skipped as
                         // well.
-                        if (!isPublic && !axso.ignoreFolders.Contains(folderName))
+                        if (!isHidden && !axso.ignoreFolders.Contains(folderName))
                         {
                             result.AddRange(searchFolderRecursiveDoc(childFolder, axso, onlyAppId));
                         }
@@ -989,7 +989,7 @@ namespace eu.valrelio.vxo.Core {
 		    if (0 < foldersCount) {
 			    foreach (RDOFolder childFolder in currentFolder.Folders) {
 				    String folderName = childFolder.Name;
-				    // Ignored names are also checked at every depth, but the public-folder check
+				    // Ignored names are also checked at every depth, but the hidden-folder check
 				    // is done only on the top level.
 				    if (!axso.ignoreFolders.Contains(folderName)) {
 					    allDocuments.AddRange(searchFolderRecursiveDoc(childFolder, axso, onlyAppId));
@@ -1105,10 +1105,10 @@ namespace eu.valrelio.vxo.Core {
                 // are present, the Substring call throws and the outer catch logs a warning for
                 // the whole folder.
                 string regEx = "('\\d{4}-\\d{2}-\\d{2} \\d{2}:\\d{2}:\\d{2}')";
-                Match m1 = Regex.Match(axso.filter, regEx);
-                string measureDateLower = m1.Value.Substring(1, m1.Value.Length - 2);
-                m1 = m1.NextMatch();
-                string measureDateUpper = m1.Value.Substring(1, m1.Value.Length - 2);
+                Match match = Regex.Match(axso.filter, regEx);
+                string measureDateLower = match.Value.Substring(1, match.Value.Length - 2);
+                match = match.NextMatch();
+                string measureDateUpper = match.Value.Substring(1, match.Value.Length - 2);
                 MAPITable table = RedemptionLoader.new_MAPITable();
                 table.Item = rdoItems;
                 TableFilter filter = table.Filter;
@@ -1237,13 +1237,13 @@ namespace eu.valrelio.vxo.Core {
         /// sets the priority of the item with low, normal or high values.
         /// </summary>
         /// <param name="item">to save to the Outlook item</param>
-        /// <param name="priotity"></param>
-        protected void SetImportance(OutlookItem item, int priotity) {
+        /// <param name="priority"></param>
+        protected void SetImportance(OutlookItem item, int priority) {
             // Maps priority 0, 1 and 2 to low, normal and high. Any value outside 0..2 falls back
             // to normal.
-            if (priotity > -1 && priotity < 3) {
+            if (priority > -1 && priority < 3) {
                 Outlook.OlImportance importance = Outlook.OlImportance.olImportanceNormal;
-                switch (priotity) {
+                switch (priority) {
                     case 0:
                         importance = Outlook.OlImportance.olImportanceLow;
                         break;
@@ -1311,14 +1311,13 @@ namespace eu.valrelio.vxo.Core {
         {
             string regEx = "('\\S+@\\S+')";
             Regex rx = new Regex(regEx, RegexOptions.IgnoreCase);
-            Match m1 = rx.Match(filter);
+            Match match = rx.Match(filter);
             List<string> adresses = new List<string>();
-            while (m1.Success)
+            while (match.Success)
             {
-                string m = m1.Value;
-                string adressString = m.Substring(1, m.Length - 2);
-                adresses.Add(adressString);
-                m1 = m1.NextMatch();
+                string quotedAddress = match.Value;
+                adresses.Add(quotedAddress.Substring(1, quotedAddress.Length - 2));
+                match = match.NextMatch();
             }
             return adresses;
         }
