@@ -1302,7 +1302,7 @@ namespace eu.valrelio.vxo.Core {
             axso.filterContainsSMTPSender = axso.filter != null && axso.filter.Contains("JxoSMTPSenderAddress");
             if (axso.filterContainsSMTPSender)
             {
-                axso.adr = extractEmailAddressesFromFilterString(axso.filter);
+                axso.senderAddresses = extractEmailAddressesFromFilterString(axso.filter);
             }
             return axso;
         }

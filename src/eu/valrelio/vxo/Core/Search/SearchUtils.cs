@@ -29,7 +29,7 @@ namespace eu.valrelio.vxo.Core.Search
             public int folderType;
             public string filter;
             public bool filterContainsSMTPSender;
-            public List<string> adr;
+            public List<string> senderAddresses;
         }
 
         public static Dictionary<LogicalOperator, string> LogicalOperators()
@@ -127,7 +127,7 @@ namespace eu.valrelio.vxo.Core.Search
         }
 
         /// <summary>
-        /// Restriction: lowerDate &lt;= delivery time &lt;= upperDate [AND unread] AND (sender = adr[0] OR ...).
+        /// Restriction: lowerDate &lt;= delivery time &lt;= upperDate [AND unread] AND (sender = senderAddresses[0] OR ...).
         /// </summary>
         public static void generateMapiTableFilter(TableFilter filter, ActiveXSearchObjects axso, string lowerDate, string upperDate)
         {
@@ -138,10 +138,10 @@ namespace eu.valrelio.vxo.Core.Search
             {
                 SetProperty(and.Add(RestrictionKind.RES_PROPERTY), PR_READ, PropsRelop.RELOP_EQ, false);
             }
-            if (axso.adr != null && axso.adr.Count > 0)
+            if (axso.senderAddresses != null && axso.senderAddresses.Count > 0)
             {
                 RestrictionOr or = (RestrictionOr)and.Add(RestrictionKind.RES_OR);
-                foreach (string address in axso.adr)
+                foreach (string address in axso.senderAddresses)
                 {
                     SetProperty(or.Add(RestrictionKind.RES_PROPERTY), (axso.propId & unchecked((int)0xFFFF0000)) | PT_UNICODE, PropsRelop.RELOP_EQ, address);
                 }
