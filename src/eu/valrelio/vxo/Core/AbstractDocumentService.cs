@@ -547,8 +547,7 @@ namespace eu.valrelio.vxo.Core {
             folderNames.Add(searchFolder);
             // A folder without subfolders does not raise depth. In that case the foreach below
             // does not run, so the value has no effect there.
-            int foldersCount = currentFolder.Folders.Count;
-            if (0 < foldersCount)
+            if (0 < currentFolder.Folders.Count)
             {
                 depth++;
             }
@@ -654,8 +653,7 @@ namespace eu.valrelio.vxo.Core {
 
                 T document = putItemValuesIntoDocument(mailItem, loadDocument(), true);
 
-                string externalId = GetExternalIdFromItem(mailItem);
-                document.setExternalId(externalId);
+                document.setExternalId(GetExternalIdFromItem(mailItem));
 
                 if (logger.IsDebugEnabled)
                     logger.Debug(message + "successful.");
@@ -926,8 +924,7 @@ namespace eu.valrelio.vxo.Core {
                 // Searching starts at the parent of the first default folder, meaning the store
                 // root, and walks every top-level folder.
                 RDOFolder rootFolder = axso.firstFolder.Parent;
-                int foldersCount = rootFolder.Folders.Count;
-                if (0 < foldersCount)
+                if (0 < rootFolder.Folders.Count)
                 {
                     result = new List<T>();
                     MAPIUtils utils = RedemptionLoader.new_MAPIUtils();
@@ -985,8 +982,7 @@ namespace eu.valrelio.vxo.Core {
 		    if (foundDocuments.Count > 0) {
 			    allDocuments.AddRange(foundDocuments);
             }
-		    int foldersCount = currentFolder.Folders.Count;
-		    if (0 < foldersCount) {
+		    if (0 < currentFolder.Folders.Count) {
 			    foreach (RDOFolder childFolder in currentFolder.Folders) {
 				    String folderName = childFolder.Name;
 				    // Ignored names are also checked at every depth, but the hidden-folder check
@@ -1041,16 +1037,14 @@ namespace eu.valrelio.vxo.Core {
 				    try {
 					    T doc = loadDocument();
 					    if (onlyAppId) {
-						    string appId = mailItem.EntryID;
-						    doc.setId(appId);
+						    doc.setId(mailItem.EntryID);
 					    } else {
 						    doc = putItemValuesIntoDocument(mailItem, doc, false);
 					    }
 					    if (doc != null) {
 						    // The external id is always read back from the item's JxoID property,
 						    // overriding whatever putItemValuesIntoDocument may have set.
-						    string externalId = GetExternalIdFromItem(mailItem);
-						    doc.setExternalId(externalId);
+						    doc.setExternalId(GetExternalIdFromItem(mailItem));
 						    documentList.Add(doc);
 					    }
 				    } catch (Exception e) {
@@ -1144,8 +1138,7 @@ namespace eu.valrelio.vxo.Core {
 						    doc = putItemValuesIntoDocument(mailItem, doc, false);
 					    }
 					    if (doc != null) {
-						    string externalId = GetExternalIdFromItem(mailItem);
-						    doc.setExternalId(externalId);
+						    doc.setExternalId(GetExternalIdFromItem(mailItem));
 						    documentList.Add(doc);
 					    }
 				    } catch(Exception e) {
