@@ -20,15 +20,15 @@ namespace eu.valrelio.vxo.Core
         }
 
         /// <summary>
-        /// The key must be present in the properties map. For an unknown key TryGetValue leaves i
+        /// The key must be present in the properties map. For an unknown key TryGetValue leaves valueObject
         /// null, and the call on it then throws instead of returning null.
         /// </summary>
         public string getSearchCriteriaPropertyStringFor(string property)
         {
-            SearchValueObject i;
-            this.searchCriteriaProperties.TryGetValue(property, out i);
+            SearchValueObject valueObject;
+            this.searchCriteriaProperties.TryGetValue(property, out valueObject);
 
-            return i.getPropertyName();
+            return valueObject.getPropertyName();
         }
 
         public void setSearchCriteriaOperators(Dictionary<Operator, string> searchCriteriaOperators)
@@ -38,12 +38,12 @@ namespace eu.valrelio.vxo.Core
 
         public string getSearchCriteriaOperatorStringFor(Operator op)
         {
-            string i;
-            this.searchCriteriaOperators.TryGetValue(op, out i);
+            string operatorString;
+            this.searchCriteriaOperators.TryGetValue(op, out operatorString);
 
             // Returns null when no string is mapped for this operator. The operator map must be
             // set before this is called.
-            return i;
+            return operatorString;
         }
 
         public void setSearchCriteriaLogicalOperators(Dictionary<LogicalOperator, string> searchCriteriaLogicalOperators)
@@ -53,12 +53,12 @@ namespace eu.valrelio.vxo.Core
 
         public string getSearchCriteriaLogicalOperatorStringFor(LogicalOperator logicalOperator)
         {
-            string i;
-            this.searchCriteriaLogicalOperators.TryGetValue(logicalOperator, out i);
+            string logicalOperatorString;
+            this.searchCriteriaLogicalOperators.TryGetValue(logicalOperator, out logicalOperatorString);
 
             // Returns null when no string is mapped for this logical operator. The map must be set
             // before this is called.
-            return i;
+            return logicalOperatorString;
         }
     }
 }
