@@ -60,7 +60,6 @@ namespace eu.valrelio.vxo.Appointment
             var appointmentItem = (RDOAppointmentItem)outlookItem.InnerObject;
             putBasicDocumentValuesIntoItem(document, new OutlookItem(appointmentItem));
 
-            var nrae = (NonRecurringAppointmentDocument)document;
             // get all necessary values from document
             var docIsRecurring = document.isRecurrence();
             var docIsRecurrenceExceptionInUse = document.isRecurrenceException();
@@ -71,8 +70,8 @@ namespace eu.valrelio.vxo.Appointment
             setGeneralAppointmentProperties(document, appointmentItem, newItem);
 
             // values for date and time
-            appointmentItem.Start = nrae.getDtStart();
-            appointmentItem.End = nrae.getDtEnd();
+            appointmentItem.Start = document.getDtStart();
+            appointmentItem.End = document.getDtEnd();
 
             HashSet<DateTime> havingExceptionDates = null;
 
@@ -194,7 +193,7 @@ namespace eu.valrelio.vxo.Appointment
             RDORecurrencePattern recurrencePattern = appointmentItem.GetRecurrencePattern();
 
             var rt = appointmentDocument.getRecurrenceType();
-            var startDate = ((NonRecurringAppointmentDocument)appointmentDocument).getDtStart();
+            var startDate = appointmentDocument.getDtStart();
             switch (rt)
             {
                 case 0:
@@ -644,7 +643,7 @@ namespace eu.valrelio.vxo.Appointment
         {
             MemoryStream memStream = createVCalendar(appointmentDocument);
 
-            string fileName = Path.GetTempPath() + string.Format("c{0}.ics", ((NonRecurringAppointmentDocument)appointmentDocument).getDtStart().Ticks / 100000L);
+            string fileName = Path.GetTempPath() + string.Format("c{0}.ics", appointmentDocument.getDtStart().Ticks / 100000L);
             if (logger.IsDebugEnabled)
             {
                 logger.Debug("Using temp file: " + fileName);
@@ -669,11 +668,11 @@ namespace eu.valrelio.vxo.Appointment
             dataStream.WriteLine("BEGIN:VCALENDAR");
             dataStream.WriteLine("PRODID:-//VALRELIO Unternehmensberatung GmbH//VALRELIO//DE");
             dataStream.WriteLine("BEGIN:VEVENT");
-            dataStream.WriteLine("DTSTART:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtStart(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
-            dataStream.WriteLine("DTEND:" + TimeZoneInfo.ConvertTimeToUtc(((NonRecurringAppointmentDocument)appointmentDocument).getDtEnd(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
-            dataStream.WriteLine("LOCATION:" + escapeText(((NonRecurringAppointmentDocument)appointmentDocument).getLocation()));
-            dataStream.WriteLine("DESCRIPTION;ENCODING=QUOTED-PRINTABLE;CHARSET=UTF-8:" + quotedPrintable(((NonRecurringAppointmentDocument)appointmentDocument).getBody()));
-            dataStream.WriteLine("SUMMARY:" + escapeText(((NonRecurringAppointmentDocument)appointmentDocument).getSubject()));
+            dataStream.WriteLine("DTSTART:" + TimeZoneInfo.ConvertTimeToUtc(appointmentDocument.getDtStart(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
+            dataStream.WriteLine("DTEND:" + TimeZoneInfo.ConvertTimeToUtc(appointmentDocument.getDtEnd(), TimeZoneInfo.Local).ToString("yyyyMMddTHHmmssZ", DateTimeUtils.DefaultCultureInfo.DateTimeFormat));
+            dataStream.WriteLine("LOCATION:" + escapeText(appointmentDocument.getLocation()));
+            dataStream.WriteLine("DESCRIPTION;ENCODING=QUOTED-PRINTABLE;CHARSET=UTF-8:" + quotedPrintable(appointmentDocument.getBody()));
+            dataStream.WriteLine("SUMMARY:" + escapeText(appointmentDocument.getSubject()));
             dataStream.WriteLine("X-MICROSOFT-CDO-BUSYSTATUS:BUSY");
             dataStream.WriteLine("PRIORITY:5");
             dataStream.WriteLine("END:VEVENT");
