@@ -192,25 +192,24 @@ namespace eu.valrelio.vxo.Appointment
 
             RDORecurrencePattern recurrencePattern = appointmentItem.GetRecurrencePattern();
 
-            var rt = appointmentDocument.getRecurrenceType();
+            var recurrenceType = appointmentDocument.getRecurrenceType();
             var startDate = appointmentDocument.getDtStart();
-            switch (rt)
+            switch (recurrenceType)
             {
-                case 0:
+                case Consts.Appointment.RECURRENCE_TYPE_DAILY:
                     recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursDaily;
                     break;
-                case 1:
+                case Consts.Appointment.RECURRENCE_TYPE_WEEKLY:
                     recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursWeekly;
                     int currentWeekDay = (int)startDate.DayOfWeek;
-                    int i = (int)Math.Pow(2, currentWeekDay);
-                    recurrencePattern.DayOfWeekMask = i;
+                    recurrencePattern.DayOfWeekMask = (int)Math.Pow(2, currentWeekDay);
                     break;
-                case 2:
+                case Consts.Appointment.RECURRENCE_TYPE_MONTHLY:
                     recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursMonthly;
                     int monthlyDayOfMonth = startDate.Day;
                     recurrencePattern.DayOfMonth = monthlyDayOfMonth;
                     break;
-                case 3:
+                case Consts.Appointment.RECURRENCE_TYPE_YEARLY:
                     recurrencePattern.RecurrenceType = rdoRecurrenceType.olRecursYearly;
                     int yearlyDayOfMonth = startDate.Day;
                     recurrencePattern.DayOfMonth = yearlyDayOfMonth;
@@ -732,7 +731,7 @@ namespace eu.valrelio.vxo.Appointment
         private static OlDefaultFolders[] DEFAULT_FOLDER_TYPE = new OlDefaultFolders[] {
                              OlDefaultFolders.olFolderCalendar };
 
-        private static int OUTLOOK_ITEM_TYPE = 1;
+        private static int OUTLOOK_ITEM_TYPE = (int)OlItemType.olAppointmentItem;
 
     }
 }
