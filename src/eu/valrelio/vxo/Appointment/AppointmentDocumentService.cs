@@ -106,7 +106,7 @@ namespace eu.valrelio.vxo.Appointment
             return new OutlookItem(appointmentItem);
         }
 
-        private RDOAppointmentItem setGeneralAppointmentProperties(NonRecurringAppointmentDocument nrae, RDOAppointmentItem item, Boolean newItem)
+        private RDOAppointmentItem setGeneralAppointmentProperties(NonRecurringAppointmentDocument appointmentDocument, RDOAppointmentItem item, Boolean newItem)
         {
             if (logger.IsDebugEnabled)
             {
@@ -114,20 +114,20 @@ namespace eu.valrelio.vxo.Appointment
             }
 
             // basic values
-            item.Subject = nrae.getSubject();
-            item.Body = nrae.getBody();
-            item.Location = nrae.getLocation();
+            item.Subject = appointmentDocument.getSubject();
+            item.Body = appointmentDocument.getBody();
+            item.Location = appointmentDocument.getLocation();
 
             item.MeetingStatus = rdoMeetingStatus.olNonMeeting;
             var recipients = item.Recipients;
             recipients.Clear();
-            transferRecipients(recipients, item, nrae.getAttendeesOrganizer(), AppointmentRecipientType.ORGANIZER);
-            transferRecipients(recipients, item, nrae.getAttendeesRequired(), AppointmentRecipientType.REQUIRED);
-            transferRecipients(recipients, item, nrae.getAttendeesOptional(), AppointmentRecipientType.OPTIONAL);
-            transferRecipients(recipients, item, nrae.getAttendeesResource(), AppointmentRecipientType.RESOURCE);
+            transferRecipients(recipients, item, appointmentDocument.getAttendeesOrganizer(), AppointmentRecipientType.ORGANIZER);
+            transferRecipients(recipients, item, appointmentDocument.getAttendeesRequired(), AppointmentRecipientType.REQUIRED);
+            transferRecipients(recipients, item, appointmentDocument.getAttendeesOptional(), AppointmentRecipientType.OPTIONAL);
+            transferRecipients(recipients, item, appointmentDocument.getAttendeesResource(), AppointmentRecipientType.RESOURCE);
 
-            SetImportance(new OutlookItem(item), nrae.getPriority());
-            var reminder = nrae.getReminder();
+            SetImportance(new OutlookItem(item), appointmentDocument.getPriority());
+            var reminder = appointmentDocument.getReminder();
             if (reminder >= 0)
             {
                 item.ReminderSet = true;
@@ -138,7 +138,7 @@ namespace eu.valrelio.vxo.Appointment
                 item.ReminderSet = false;
             }
 
-            var busyStatus = nrae.getBusyStatus();
+            var busyStatus = appointmentDocument.getBusyStatus();
             rdoBusyStatus rdoBusyStatus = rdoBusyStatus.olBusy;
             if (busyStatus >= AppointmentBusyStatus.FREE && busyStatus <= AppointmentBusyStatus.OOF)
             {
@@ -169,8 +169,8 @@ namespace eu.valrelio.vxo.Appointment
                     foreach (DTOMapAttendees att in recipientsList)
                     {
                         var mail = att.getEntries()[0].getValue();
-                        var displaytName = att.getEntries()[1].getValue();
-                        recipients.AddEx(mail, displaytName, "SMTP", (int)recipientsType);
+                        var displayName = att.getEntries()[1].getValue();
+                        recipients.AddEx(mail, displayName, "SMTP", (int)recipientsType);
 
                     }
                     item.MeetingStatus = rdoMeetingStatus.olMeeting;
@@ -321,13 +321,13 @@ namespace eu.valrelio.vxo.Appointment
                         }
 
                         // the recurrence exception (not done, if deleted)
-                        AppointmentDocument appointmentException2 = copy(appointmentDocument, (NonRecurringAppointmentDocument)recurrenceException.getNonRecurringDocument());
+                        AppointmentDocument exceptionDocument = copy(appointmentDocument, (NonRecurringAppointmentDocument)recurrenceException.getNonRecurringDocument());
 
-                        setGeneralAppointmentProperties(appointmentException2, appointmentException, true);
+                        setGeneralAppointmentProperties(exceptionDocument, appointmentException, true);
 
-                        appointmentException.UserProperties.Add("JxoID", rdoUserPropertyType.olText, true, Type.Missing).Value = appointmentException2.getExternalId();
-                        appointmentException.Start = appointmentException2.getDtStart();
-                        appointmentException.End = appointmentException2.getDtEnd();
+                        appointmentException.UserProperties.Add("JxoID", rdoUserPropertyType.olText, true, Type.Missing).Value = exceptionDocument.getExternalId();
+                        appointmentException.Start = exceptionDocument.getDtStart();
+                        appointmentException.End = exceptionDocument.getDtEnd();
 
                         appointmentException.Save();
                     }
@@ -416,12 +416,12 @@ namespace eu.valrelio.vxo.Appointment
                             }
                             continue;
                         }
-                        DateTime ocuDate = occurrence.Start;
+                        DateTime occurrenceDate = occurrence.Start;
                         if (logger.IsDebugEnabled)
                         {
-                            logger.Debug("Occurrence " + i + " with start date " + ocuDate);
+                            logger.Debug("Occurrence " + i + " with start date " + occurrenceDate);
                         }
-                        occurrences.Add(ocuDate);
+                        occurrences.Add(occurrenceDate);
                     }
                     catch (System.Exception e)
                     {
@@ -438,55 +438,55 @@ namespace eu.valrelio.vxo.Appointment
         private void readRecurrenceExceptions(AppointmentDocument appointmentDocument, RDORecurrencePattern recurrencePattern)
         {
             RDOExceptions recurrenceExceptions = recurrencePattern.Exceptions;
-            int noRE = recurrenceExceptions.Count;
-            appointmentDocument.setRecurrenceException(noRE > 0 ? true : false);
-            for (int eNo = 1; eNo <= noRE; eNo++)
+            int exceptionCount = recurrenceExceptions.Count;
+            appointmentDocument.setRecurrenceException(exceptionCount > 0 ? true : false);
+            for (int exceptionIndex = 1; exceptionIndex <= exceptionCount; exceptionIndex++)
             {
                 RDOException recurrenceException = null;
-                RecurrenceException eo = null;
+                RecurrenceException documentException = null;
 
 
-                DateTime odate = new DateTime();
+                DateTime originalDate = new DateTime();
 
                 try
                 {
-                    recurrenceException = recurrenceExceptions.Item(eNo);
+                    recurrenceException = recurrenceExceptions.Item(exceptionIndex);
                     if (recurrenceException == null)
                     {
                         continue;
                     }
 
-                    odate = recurrenceException.OriginalDate;
+                    originalDate = recurrenceException.OriginalDate;
 
-                    eo = appointmentDocument.getRecurrenceException();
+                    documentException = appointmentDocument.getRecurrenceException();
 
                     var isDeleted = recurrenceException.Deleted;
-                    eo.setDeleted(isDeleted);
+                    documentException.setDeleted(isDeleted);
 
                     // Store always original date
-                    eo.setDtOriginalDate(odate);
+                    documentException.setDtOriginalDate(originalDate);
                     if (!isDeleted)
                     {
                         Redemption.RDOMail exceptionAppointment = recurrenceException.Item;
                         AppointmentDocument exceptionDocument = putItemValuesIntoDocument(new OutlookItem(exceptionAppointment), loadDocument(), false, true);
                         exceptionDocument.setExternalId(appointmentDocument.getExternalId());
-                        eo.setNonRecurringDocument(exceptionDocument);
+                        documentException.setNonRecurringDocument(exceptionDocument);
                     }
                     else
                     {
-                        eo.setNonRecurringDocument(null);
+                        documentException.setNonRecurringDocument(null);
                     }
                 }
                 catch (System.Exception e)
                 {
                     if (logger.IsWarnEnabled)
                     {
-                        logger.Warn("Could not retrieve appointment exception for " + odate + "\n" + e.Message);
+                        logger.Warn("Could not retrieve appointment exception for " + originalDate + "\n" + e.Message);
                     }
                 }
-                if (eo != null)
+                if (documentException != null)
                 {
-                    appointmentDocument.addRecurrenceException(eo);
+                    appointmentDocument.addRecurrenceException(documentException);
                 }
             }
         }
