@@ -113,22 +113,22 @@ namespace eu.valrelio.vxo.Task {
                 // pattern, and 4 has no case and falls back to daily; values outside 0 to 6 keep the
                 // pattern's current type.
                 if ((document.getRecurrenceType() > -1) && (document.getRecurrenceType() < 7)) {
-                    Redemption.rdoRecurrenceType otReccurenceType = Redemption.rdoRecurrenceType.olRecursDaily;
+                    Redemption.rdoRecurrenceType recurrenceType = Redemption.rdoRecurrenceType.olRecursDaily;
                     switch (document.getRecurrenceType()) {
-                        case 1: otReccurenceType = Redemption.rdoRecurrenceType.olRecursWeekly;
+                        case 1: recurrenceType = Redemption.rdoRecurrenceType.olRecursWeekly;
                             break;
-                        case 2: otReccurenceType = Redemption.rdoRecurrenceType.olRecursMonthly;
+                        case 2: recurrenceType = Redemption.rdoRecurrenceType.olRecursMonthly;
                             break;
-                        case 3: otReccurenceType = Redemption.rdoRecurrenceType.olRecursYearly;
+                        case 3: recurrenceType = Redemption.rdoRecurrenceType.olRecursYearly;
                             break;
-                        case 5: otReccurenceType = Redemption.rdoRecurrenceType.olRecursYearly;
+                        case 5: recurrenceType = Redemption.rdoRecurrenceType.olRecursYearly;
                             break;
-                        case 6: otReccurenceType = Redemption.rdoRecurrenceType.olRecursYearNth;
+                        case 6: recurrenceType = Redemption.rdoRecurrenceType.olRecursYearNth;
                             break;
-                        default: otReccurenceType = Redemption.rdoRecurrenceType.olRecursDaily;
+                        default: recurrenceType = Redemption.rdoRecurrenceType.olRecursDaily;
                             break;
                     }
-                    recurrencePattern.RecurrenceType = otReccurenceType;
+                    recurrencePattern.RecurrenceType = recurrenceType;
                 }
                 // Interval and pattern dates are written even when they equal default(DateTime),
                 // unlike the task dates above.
@@ -159,12 +159,12 @@ namespace eu.valrelio.vxo.Task {
 
             Redemption.RDOTaskItem taskItem = (Redemption.RDOTaskItem)item.InnerObject;
 
-            String tmp = taskItem.Subject;
+            String text = taskItem.Subject;
             // Empty subject and body are stored as null, so the document does not distinguish
             // empty from missing.
-            taskDoc.setSubject(!String.IsNullOrEmpty(tmp) ? tmp : null);
-            tmp = taskItem.Body;
-            taskDoc.setBody(!String.IsNullOrEmpty(tmp) ? tmp : null);
+            taskDoc.setSubject(!String.IsNullOrEmpty(text) ? text : null);
+            text = taskItem.Body;
+            taskDoc.setBody(!String.IsNullOrEmpty(text) ? text : null);
             taskDoc.setDtStartDate(taskItem.StartDate);
             taskDoc.setDtDueDate(taskItem.DueDate);
             taskDoc.setDtDateCompleted(taskItem.DateCompleted);
@@ -182,22 +182,22 @@ namespace eu.valrelio.vxo.Task {
                 taskDoc.setRecurrence(true);
                 Redemption.RDORecurrencePattern recurrencePattern =
                     taskItem.GetRecurrencePattern();
-                Redemption.rdoRecurrenceType otReccurenceType = recurrencePattern.RecurrenceType;
-                int reccurenceTypeEnum = -1;
+                Redemption.rdoRecurrenceType recurrenceType = recurrencePattern.RecurrenceType;
+                int recurrenceTypeCode = -1;
                 // Daily, weekly, monthly and yearly patterns map back to the document's codes 0 to 3
                 // (3 is yearly); MonthNth and YearNth have no code and become -1, which the write
                 // direction ignores and so keeps the item's type.
-                switch (otReccurenceType) {
-                    case Redemption.rdoRecurrenceType.olRecursDaily: reccurenceTypeEnum = 0;
+                switch (recurrenceType) {
+                    case Redemption.rdoRecurrenceType.olRecursDaily: recurrenceTypeCode = 0;
                         break;
-                    case Redemption.rdoRecurrenceType.olRecursWeekly: reccurenceTypeEnum = 1;
+                    case Redemption.rdoRecurrenceType.olRecursWeekly: recurrenceTypeCode = 1;
                         break;
-                    case Redemption.rdoRecurrenceType.olRecursMonthly: reccurenceTypeEnum = 2;
+                    case Redemption.rdoRecurrenceType.olRecursMonthly: recurrenceTypeCode = 2;
                         break;
-                    case Redemption.rdoRecurrenceType.olRecursYearly: reccurenceTypeEnum = 3;
+                    case Redemption.rdoRecurrenceType.olRecursYearly: recurrenceTypeCode = 3;
                         break;
                 }
-                taskDoc.setRecurrenceType(reccurenceTypeEnum);
+                taskDoc.setRecurrenceType(recurrenceTypeCode);
                 taskDoc.setRecurrenceInterval(recurrencePattern.Interval);
                 taskDoc.setDtRecurrenceStart(recurrencePattern.PatternStartDate);
                 taskDoc.setDtRecurrenceEnd(recurrencePattern.PatternEndDate);
