@@ -25,7 +25,7 @@ namespace eu.valrelio.vxo.Contact
         /// <summary>
         /// Returned by getItemType to tell the base service which item kind this service handles.
         /// </summary>
-        private static int OUTLOOK_ITEM_TYPE = 2;
+        private static int OUTLOOK_ITEM_TYPE = (int)OlItemType.olContactItem;
 
         public ContactDocumentService()
         {
