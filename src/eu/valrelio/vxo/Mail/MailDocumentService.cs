@@ -334,10 +334,10 @@ namespace eu.valrelio.vxo.Mail
             string major = "";
             // Only the text before the first dot is used. For "14.0.4763.1002" major becomes "14".
             // Without a dot, major stays empty and the registry path below has no version part.
-            int i = appVersion.IndexOf(".");
-            if (i > 0)
+            int dotIndex = appVersion.IndexOf(".");
+            if (dotIndex > 0)
             {
-                major = appVersion.Substring(0, i);
+                major = appVersion.Substring(0, dotIndex);
             }
             string profileSubKey = "9375CFF0413111d3B88A00104B2A6676";
             string REG_PROFILE_PATH_OLCF_15 = @"Software\Microsoft\Office\" + major + ".0\\Outlook\\Profiles";
@@ -399,21 +399,21 @@ namespace eu.valrelio.vxo.Mail
                     {
                         continue;
                     }
-                    Object oo = subSubKey.GetValue("New Signature");
-                    if (oo == null)
+                    Object signatureValue = subSubKey.GetValue("New Signature");
+                    if (signatureValue == null)
                     {
                         subSubKey.Close();
                         continue;
                     }
-                    if (oo is string)
+                    if (signatureValue is string)
                     {
-                        defaultOLSignatureName = (string)oo;
+                        defaultOLSignatureName = (string)signatureValue;
                     }
                     else //is byte[]
                     {
                         // The registry may store the name as binary rather than as a string. Both
                         // forms are accepted.
-                        defaultOLSignatureName = CommonUtils.ByteArrayToString((byte[])oo);
+                        defaultOLSignatureName = CommonUtils.ByteArrayToString((byte[])signatureValue);
                     }
                     subSubKey.Close();
                     break;
