@@ -541,11 +541,11 @@ namespace eu.valrelio.vxo.Mail
 
                 // A missing column gives index -1. Indexing the row with it throws, and that is
                 // reported as invalid meta information for the row.
-                int to = Array.IndexOf(columnHeaders, "Email");
-                int cc = Array.IndexOf(columnHeaders, "EmailCC");
-                int bcc = Array.IndexOf(columnHeaders, "EmailBCC");
-                int subject = Array.IndexOf(columnHeaders, "Thema");
-                int externalId = Array.IndexOf(columnHeaders, "JxoID");
+                int toColumn = Array.IndexOf(columnHeaders, "Email");
+                int ccColumn = Array.IndexOf(columnHeaders, "EmailCC");
+                int bccColumn = Array.IndexOf(columnHeaders, "EmailBCC");
+                int subjectColumn = Array.IndexOf(columnHeaders, "Thema");
+                int externalIdColumn = Array.IndexOf(columnHeaders, "JxoID");
 
                 // One hidden Word instance is shared by all rows. The finally block always
                 // releases it, even on early return or error.
@@ -563,7 +563,7 @@ namespace eu.valrelio.vxo.Mail
                         item.setTemplateFilename(mailDocument.getTemplateFilename());
                         try
                         {
-                            String recEmail = dataRow[to];
+                            String recEmail = dataRow[toColumn];
                             if (!String.IsNullOrEmpty(recEmail))
                             {
                                 // Several addresses in one cell are separated by single spaces.
@@ -571,18 +571,18 @@ namespace eu.valrelio.vxo.Mail
                                 // skips those.
                                 item.setRecipientsTo(recEmail.Split(' '));
                             }
-                            String recEmailCC = dataRow[cc];
+                            String recEmailCC = dataRow[ccColumn];
                             if (!String.IsNullOrEmpty(recEmailCC))
                             {
                                 item.setRecipientsCc(recEmailCC.Split(' '));
                             }
-                            String recEmailBCC = dataRow[bcc];
+                            String recEmailBCC = dataRow[bccColumn];
                             if (!String.IsNullOrEmpty(recEmailBCC))
                             {
                                 item.setRecipientsBcc(recEmailBCC.Split(' '));
                             }
-                            item.setSubject(dataRow[subject]);
-                            item.setExternalId(dataRow[externalId]);
+                            item.setSubject(dataRow[subjectColumn]);
+                            item.setExternalId(dataRow[externalIdColumn]);
                             item.setAttachmentNames(mailDocument.getAttachmentNames());
                         }
                         catch (Exception e)
@@ -595,8 +595,7 @@ namespace eu.valrelio.vxo.Mail
                         var dataSourceRow = new DataGridImpl();
                         dataSourceRow.setColumnNames(columnHeaders);
                         dataSourceRow.addRow(dataRow);
-                        var body = createBody(wordApplication.Application, templateFilename, dataSourceRow);
-                        item.setBody(body);
+                        item.setBody(createBody(wordApplication.Application, templateFilename, dataSourceRow));
 
                         var method = mailDocument.getSerialEmailMethod();
                         switch (method)
@@ -604,8 +603,7 @@ namespace eu.valrelio.vxo.Mail
                             case SerialEmailMethod.SAVE:
                                 // Each item is saved or sent without the new-document check,
                                 // because every row is a fresh document.
-                                var id = save(item, false);
-                                item.setId(id);
+                                item.setId(save(item, false));
                                 break;
                             case SerialEmailMethod.SEND:
                                 send(item, false);
@@ -682,7 +680,7 @@ namespace eu.valrelio.vxo.Mail
             try
             {
                 merged.SaveAs(htmlFilename, Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatFilteredHTML);
-                merged.Close(0, Type.Missing, Type.Missing);
+                merged.Close(Microsoft.Office.Interop.Word.WdSaveOptions.wdDoNotSaveChanges, Type.Missing, Type.Missing);
                 return File.ReadAllText(htmlFilename, Encoding.Default);
             }
             finally
