@@ -91,7 +91,7 @@ namespace eu.valrelio.vxo.Text {
             int openMethod = textDocument.getOpenMethod();
             
             switch (openMethod) {
-                case 1:
+                case Consts.Text.OPEN_AS_NEW_DOC:
 
                     try {
                         if (logger.IsDebugEnabled) {
@@ -102,8 +102,7 @@ namespace eu.valrelio.vxo.Text {
                         if (String.IsNullOrWhiteSpace(textDocument.getTemplateFilename())) {
                             Microsoft.Office.Interop.Word.Template normalTemplate = application.NormalTemplate;
                             Microsoft.Office.Interop.Word.Document newDocument = normalTemplate.OpenAsDocument();
-                            string normalFilename = normalTemplate.FullName;
-                            textDocument.setTemplateFilename(normalFilename);
+                            textDocument.setTemplateFilename(normalTemplate.FullName);
                             newDocument.Close();
 
                         } else {
@@ -182,7 +181,7 @@ namespace eu.valrelio.vxo.Text {
                         releaseWordApplication(wordApplication);
                     }
 
-                case 2:
+                case Consts.Text.OPEN_AS_EXISTING_DOC:
                     try {
                         application.Documents.Open(textDocument.getFilename());
                         wordApplication.WasRunning = true;
@@ -296,7 +295,7 @@ namespace eu.valrelio.vxo.Text {
                 
                 // The template is closed without saving (0), so the attached data source and merge
                 // settings are not written back into it.
-                mailMergeDoc.Close(0, Type.Missing, Type.Missing);
+                mailMergeDoc.Close(WdSaveOptions.wdDoNotSaveChanges, Type.Missing, Type.Missing);
                 
                 if (logger.IsDebugEnabled) {
                     logger.Debug("Die Erstellung des Seriendokuments war erfolgreich..");
@@ -304,7 +303,7 @@ namespace eu.valrelio.vxo.Text {
             } catch (Exception e) {
                 // The template is closed unsaved, so it does not stay open (and locked) in Word.
                 if (mailMergeDoc != null) {
-                    mailMergeDoc.Close(0, Type.Missing, Type.Missing);
+                    mailMergeDoc.Close(WdSaveOptions.wdDoNotSaveChanges, Type.Missing, Type.Missing);
                 }
                 // Cancellation and validation errors are rethrown unchanged so callers can tell
                 // them apart; everything else is wrapped with a generic serial-letter message.
@@ -343,8 +342,7 @@ namespace eu.valrelio.vxo.Text {
             string[] tableColumns = grid.getColumnNames();
             string[] withSpace = new string[tableColumns.Length];
             for (int i=0; i < tableColumns.Length; i++) {
-                string value = new StringBuilder().Append(" ").Append(tableColumns[i]).Append(" ").ToString();
-                withSpace[i ] = value;
+                withSpace[i] = new StringBuilder().Append(" ").Append(tableColumns[i]).Append(" ").ToString();
             }
 
             // Get the template files field names
@@ -495,19 +493,19 @@ namespace eu.valrelio.vxo.Text {
         /// <param name="row">Row containing the columns</param>
         /// <param name="csv">StringBuilder to enclose the columns into.</param>
         private static void writeColumns(string[] row, StringBuilder csv) {
-            int j = 1;
+            int columnNumber = 1;
             foreach (string column in row) {
                 // Null cells become empty fields, and values containing ';', a quote or a line
                 // break are wrapped in quotes, with their quotes doubled.
                 csv.Append((null == column) ? "" : ((column.IndexOfAny(new[] { ';', '"', '\r', '\n' }) >= 0) ? "\"" + column.Replace("\"", "\"\"") + "\"" : column));
                 // Fields are separated by ';' and the last one is followed by a newline; for
                 // example ["a","b;c",null] becomes a;"b;c"; plus a line break.
-                if (j < row.Length) {
+                if (columnNumber < row.Length) {
                     csv.Append(";");
                 } else {
                     csv.Append(Environment.NewLine);
                 }
-                j++;
+                columnNumber++;
             }
         }
 
