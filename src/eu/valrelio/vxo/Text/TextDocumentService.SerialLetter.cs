@@ -14,12 +14,12 @@ namespace eu.valrelio.vxo.Text {
         /// <param name="closeDocument">Close the letter in Word after saving it.</param>
         /// <param name="showDocument">Show Word with the letter.</param>
         public void CreateSerialLetter(TextDocument textDocument, bool closeDocument, bool showDocument) {
-            String methodName = "Creating serial letter ";
+            String action = "Creating serial letter ";
             if (logger.IsDebugEnabled) {
-                logger.Debug(methodName + "...");
+                logger.Debug(action + "...");
             }
             if (textDocument == null || textDocument.getDataSource() == null) {
-                logger.Error(methodName + "failed. Document or data source missing.");
+                logger.Error(action + "failed. Document or data source missing.");
                 throw new VxoException(Consts.MessageID.TEXT_DOCUMENT_INVALID_DOCUMENT.ToString());
             }
             try {
@@ -42,14 +42,14 @@ namespace eu.valrelio.vxo.Text {
                     setVisibility(true);
                 }
                 if (logger.IsDebugEnabled) {
-                    logger.Debug(methodName + "successful.");
+                    logger.Debug(action + "successful.");
                 }
             } catch (Exception e) {
                 releaseWordApplication(wordApplication);
                 if ((e is CancellationException) || (e is VxoException)) {
                     throw;
                 }
-                logger.Error(methodName + "failed.", e);
+                logger.Error(action + "failed.", e);
                 throw new VxoException(Consts.MessageID.TEXT_DOCUMENT_CREATE_SERIAL_LETTER_ERROR, e);
             }
         }

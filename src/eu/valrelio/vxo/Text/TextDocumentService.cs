@@ -66,9 +66,9 @@ namespace eu.valrelio.vxo.Text {
         /// <returns>The filename of the opened document.</returns>
         /// <exception cref="VxoException">Thrown if any errors occurs during opening of the given document.</exception>
         public string Display(TextDocument document) {
-            String methodName = "Displaying document ...";
+            String action = "Displaying document ...";
             if (logger.IsDebugEnabled) {
-                logger.Debug(methodName + "...");
+                logger.Debug(action + "...");
             }
 
             if (document == null) {
@@ -169,7 +169,7 @@ namespace eu.valrelio.vxo.Text {
                         // running and the release below does not quit it.
                         wordApplication.WasRunning = true;
                         if (logger.IsDebugEnabled) {
-                            logger.Debug(methodName + "successful.");
+                            logger.Debug(action + "successful.");
                         }
                         break;
                     } catch (Exception e) {
@@ -186,7 +186,7 @@ namespace eu.valrelio.vxo.Text {
                         application.Documents.Open(textDocument.getFilename());
                         wordApplication.WasRunning = true;
                         if (logger.IsDebugEnabled) {
-                            logger.Debug(methodName + "successful.");
+                            logger.Debug(action + "successful.");
                         }
                         break;
                     } catch (Exception e) {
@@ -444,9 +444,9 @@ namespace eu.valrelio.vxo.Text {
         /// <exception cref="VxoException">Exception thrown, if errors occur during formatting </exception>
         public static string formatDataSource(DataGrid dataGrid) {
            
-            String methodName = "Writing DataGridValues to CSV-File ";
+            String action = "Writing DataGridValues to CSV-File ";
             if (logger.IsDebugEnabled) {
-                logger.Debug(methodName + "...");
+                logger.Debug(action + "...");
             }
 
             if (dataGrid == null) {
@@ -476,13 +476,13 @@ namespace eu.valrelio.vxo.Text {
                 File.WriteAllText(csvFileName, csv.ToString(), Encoding.UTF8);
 
                 if (logger.IsDebugEnabled) {
-                    logger.Debug(methodName + "successful.");
+                    logger.Debug(action + "successful.");
                 }
                 return csvFileName;
             } catch (Exception e) {
 
-                logger.Debug(methodName + "failed.", e);
-                throw new VxoException(methodName + "failed.", e);
+                logger.Debug(action + "failed.", e);
+                throw new VxoException(action + "failed.", e);
             }
         }
 
@@ -515,9 +515,9 @@ namespace eu.valrelio.vxo.Text {
         /// <param name="visible">Flag, wether to display the application or not.</param>
         /// <exception cref="VxoException">VxoException Thrown if any errors occurs during setting the visibility.</exception>
         public void setVisibility(bool visible) {
-            String methodName = "Setting visibility of application window to \"" + visible + "\" ";
+            String action = "Setting visibility of application window to \"" + visible + "\" ";
             if (logger.IsDebugEnabled) {
-                logger.Debug(methodName + "...");
+                logger.Debug(action + "...");
             }
 
             try {
@@ -529,13 +529,13 @@ namespace eu.valrelio.vxo.Text {
                 }
                 wordApplication.Application.Visible = visible;
                 if (logger.IsDebugEnabled) {
-                    logger.Debug(methodName + "successful.");
+                    logger.Debug(action + "successful.");
                 }
             } catch (Exception e) {
                 // Releases Word only on failure; on success the cached instance stays so later
                 // calls can reuse it.
                 releaseWordApplication(wordApplication);
-                logger.Error(methodName + "failed.", e);
+                logger.Error(action + "failed.", e);
                 throw new VxoException(MessageID.APPLICATION_SET_VISIBILITY_ERROR, e);
             }
         }
