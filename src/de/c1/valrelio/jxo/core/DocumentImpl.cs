@@ -43,22 +43,21 @@ namespace de.c1.valrelio.jxo.core
 
 		private static DateTime TimeFromUnixTimestamp(long unixTimestamp)
 		{
-			DateTime dt = new DateTime(1970, 1, 1);
+			DateTime epoch = new DateTime(1970, 1, 1);
 			// There are 10,000 ticks in one millisecond. For example, 1500 ms becomes 15,000,000
 			// ticks, which is 1.5 seconds after the epoch. Very large values make the DateTime
 			// constructor throw.
-			long d = (long) (unixTimestamp * 10000L);
-			DateTime result = new DateTime(dt.Ticks + d);
-			return result;
+			long ticks = unixTimestamp * TimeSpan.TicksPerMillisecond;
+			return new DateTime(epoch.Ticks + ticks);
 		}
 
 		public void setDtLastModified(DateTime dtLastModified)
 		{
 			// No time-zone conversion is done. The DateTime's Kind is ignored, and any part below
 			// one millisecond is dropped by the cast.
-			TimeSpan ts = dtLastModified - new DateTime(1970, 1, 1);
+			TimeSpan sinceEpoch = dtLastModified - new DateTime(1970, 1, 1);
 
-			this.lastModified = (long) ts.TotalMilliseconds;
+			this.lastModified = (long) sinceEpoch.TotalMilliseconds;
 		}
 
 		public DocumentState getDocumentState()
