@@ -95,14 +95,14 @@ namespace de.c1.valrelio.gwc.common.impl
 		public override int GetHashCode()
 		{
 			int prime = 31;
-			int result = 1;
+			int hash = 1;
 			// Uses the result's own hash, so two results are only equal if their payloads define
 			// equality by value.
-			result = prime * result + (this.result == null ? 0 : this.result.GetHashCode());
-			result = prime * result + this.state.GetHashCode();
-			result = prime * result + (transactionId == null ? 0 : transactionId.GetHashCode());
-			result = prime * result + type.GetHashCode();
-			return result;
+			hash = prime * hash + (this.result == null ? 0 : this.result.GetHashCode());
+			hash = prime * hash + this.state.GetHashCode();
+			hash = prime * hash + (transactionId == null ? 0 : transactionId.GetHashCode());
+			hash = prime * hash + type.GetHashCode();
+			return hash;
 		}
 
 		/// <summary>
