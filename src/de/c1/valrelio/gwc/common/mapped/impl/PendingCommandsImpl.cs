@@ -34,7 +34,7 @@ namespace de.c1.valrelio.gwc.common.mapped.impl
 		/// <summary>
 		/// Returns the value stored by setTransactionId.
 		/// </summary>
-		public string getTransactioId()
+		public string getTransactionId()
 		{
 			return transactionId;
 		}
