@@ -75,8 +75,8 @@ namespace de.c1.valrelio.jxo.appointment
 		{return recurrenceException;
 		}
 
-		public void setRecurrenceException(bool recurrence)
-		{this.recurrenceException = recurrence;
+		public void setRecurrenceException(bool recurrenceException)
+		{this.recurrenceException = recurrenceException;
 		}
 
 		/// <summary>
@@ -98,12 +98,12 @@ namespace de.c1.valrelio.jxo.appointment
 			// The key must be formatted exactly like the stored one; "2024-03-05 14:30:00 +01:00"
 			// doesn't match the same instant written with another offset. An entry with a null key
 			// throws here.
-			DTOMapAppointmentRecurrenceExceptionEntry rce = Array.Find(recurrenceExceptions.getEntries(), e => e.getKey().Equals(key));
-			if (rce == null)
+			DTOMapAppointmentRecurrenceExceptionEntry entry = Array.Find(recurrenceExceptions.getEntries(), e => e.getKey().Equals(key));
+			if (entry == null)
 			{
 				return null;
 			}
-			return rce.getRecurrenceExceptionValue();
+			return entry.getRecurrenceExceptionValue();
 		}
 
 		public int getRecurrenceExceptionsCount()
@@ -167,10 +167,10 @@ namespace de.c1.valrelio.jxo.appointment
 			{return new de.c1.valrelio.jxo.core.RecurrenceException[0];
 			}
 			DTOMapAppointmentRecurrenceExceptionEntry[] arrEntry = recurrenceExceptions.getEntries();
-			de.c1.valrelio.jxo.core.RecurrenceException[] revisedEntrys = new de.c1.valrelio.jxo.core.RecurrenceException[arrEntry.Length];
+			de.c1.valrelio.jxo.core.RecurrenceException[] values = new de.c1.valrelio.jxo.core.RecurrenceException[arrEntry.Length];
 			for (int i = 0; i < (arrEntry.Length); i++)
-				revisedEntrys[i] = arrEntry[i].getRecurrenceExceptionValue();
-			return revisedEntrys;
+				values[i] = arrEntry[i].getRecurrenceExceptionValue();
+			return values;
 		}
 
 		public string getBody()
@@ -304,8 +304,8 @@ namespace de.c1.valrelio.jxo.appointment
 		{return appointmentType;
 		}
 
-		public void setAppointmentType(AppointmentType type)
-		{this.appointmentType = type;
+		public void setAppointmentType(AppointmentType appointmentType)
+		{this.appointmentType = appointmentType;
 		}
 
 		public int getReminder()
@@ -336,8 +336,8 @@ namespace de.c1.valrelio.jxo.appointment
 		{return recurrenceEnd;
 		}
 
-		public void setRecurrenceEnd(string intervalEnd)
-		{this.recurrenceEnd = intervalEnd;
+		public void setRecurrenceEnd(string recurrenceEnd)
+		{this.recurrenceEnd = recurrenceEnd;
 		}
 
 		public DateTime getDtRecurrenceEnd()
