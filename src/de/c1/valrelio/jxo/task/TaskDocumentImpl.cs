@@ -179,32 +179,32 @@ namespace de.c1.valrelio.jxo.task
 		/// </summary>
 		public int getRecurrenceType()
 		{
-			int rt = -1;
+			int externalType = -1;
 			switch (recurrenceType)
 			{
 			case 0:
-				rt = 0;
+				externalType = 0;
 				break;
 			case 1:
-				rt = 1;
+				externalType = 1;
 				break;
 			case 2:
-				rt = 2;
+				externalType = 2;
 				break;
 			case 5:
-				rt = 3;
+				externalType = 3;
 				break;
 			}
-			return rt;
+			return externalType;
 		}
 
 		/// <summary>
 		/// External 3 is stored as 5, and 0 to 2 are stored unchanged. Any other value is ignored
 		/// and the previous type is kept.
 		/// </summary>
-		public void setRecurrenceType(int intervalType)
+		public void setRecurrenceType(int externalType)
 		{
-			switch (intervalType)
+			switch (externalType)
 			{
 			case 0:
 				recurrenceType = 0;
