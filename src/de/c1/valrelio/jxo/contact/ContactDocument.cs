@@ -120,7 +120,7 @@ namespace de.c1.valrelio.jxo.contact
 		/// <summary>
 		/// @param privateAddressStreet The privateAddressStreet to set.
 		/// </summary>
-		void setPrivateAddressStreet(string otherAddressStreet);
+		void setPrivateAddressStreet(string privateAddressStreet);
 
 		/// <summary>
 		/// @return Returns the otherAddressCity.

@@ -65,7 +65,7 @@ namespace de.c1.valrelio.jxo.mail
         /// <summary>
         /// Attachments are exchanged by name only, not by content.
         /// </summary>
-        void setAttachmentNames(string[] attachmenNames);
+        void setAttachmentNames(string[] attachmentNames);
 
         string[] getAttachmentNames();
 

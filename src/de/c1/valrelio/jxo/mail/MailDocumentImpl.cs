@@ -219,9 +219,9 @@ namespace de.c1.valrelio.jxo.mail
         /// <summary>
         /// The array is stored by reference, not copied.
         /// </summary>
-        public void setAttachmentNames(string[] attachmenNames)
+        public void setAttachmentNames(string[] attachmentNames)
         {
-            this.attachmentNames = attachmenNames;
+            this.attachmentNames = attachmentNames;
         }
 
         public string[] getAttachmentNames()
