@@ -24,10 +24,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         {
             Object cmdData = cmd.getCommandData();
             // Without command data a null set is passed to the delete call.
-            HashSet<String> locationIds = cmdData != null ? new HashSet<String>(CommandUtils.WrapStrings((Object[])cmdData)) : null;
+            HashSet<String> externalIds = cmdData != null ? new HashSet<String>(CommandUtils.WrapStrings((Object[])cmdData)) : null;
 
             TaskDocumentService service = new TaskDocumentService();
-            service.deleteByExternalIdSet(locationIds);
+            service.deleteByExternalIdSet(externalIds);
 
             return "success";
         }

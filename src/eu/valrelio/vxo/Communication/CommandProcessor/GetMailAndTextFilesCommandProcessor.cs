@@ -32,15 +32,15 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             
             // A second command carries only the file names, while type, transaction id and
             // callback stay those of the original so the response matches the request.
-            de.c1.valrelio.gwc.common.impl.CommandImpl cmd2 = new de.c1.valrelio.gwc.common.impl.CommandImpl();
-            cmd2.setCommandData(filenames);
-            cmd2.setType(cmd.getType());
-            cmd2.setTransactionId(cmd.getTransactionId());
-            cmd2.setJsCallbackFunction(cmd.getJsCallbackFunction());
+            de.c1.valrelio.gwc.common.impl.CommandImpl filenamesCmd = new de.c1.valrelio.gwc.common.impl.CommandImpl();
+            filenamesCmd.setCommandData(filenames);
+            filenamesCmd.setType(cmd.getType());
+            filenamesCmd.setTransactionId(cmd.getTransactionId());
+            filenamesCmd.setJsCallbackFunction(cmd.getJsCallbackFunction());
 
             CommandResultWrapper textFilenameResult = CommandProcessorMapper
                                                 .Get(Type.GET_TEXT_DOCUMENTS_BY_FILENAMES)
-                                                .process(cmd2, clientResponse, cmdParams);
+                                                .process(filenamesCmd, clientResponse, cmdParams);
 
             // The result is a two-entry map, "mailDocuments" and "textDocuments", each holding the
             // inner processor's result.

@@ -37,18 +37,18 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             }
 
             var service = new MailDocumentService();
-            Dictionary<String, MailDocument> derived = service.loadByApplicationIdSet(applicationIds);
+            Dictionary<String, MailDocument> mails = service.loadByApplicationIdSet(applicationIds);
 
             // Only a null lookup result is an error; an empty one yields an empty array.
-            if (derived == null)
+            if (mails == null)
             {
                 throw new CommandException("No mail documents found for applicationid set: " + String.Join(",", applicationIds));
             }
 
-            DTOMapCommonEntry[] list = new DTOMapCommonEntry[derived.Count];
+            DTOMapCommonEntry[] list = new DTOMapCommonEntry[mails.Count];
 
 
-            var enm = derived.GetEnumerator();
+            var enm = mails.GetEnumerator();
             int counter = 0;
             while (enm.MoveNext())
             {

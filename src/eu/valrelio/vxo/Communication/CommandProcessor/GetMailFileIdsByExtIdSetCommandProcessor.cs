@@ -36,17 +36,17 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
             Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary(commandData);
 
-            Object eids = null;
-            mappedCommandData.TryGetValue("externalIds", out eids);
+            Object externalIdsValue = null;
+            mappedCommandData.TryGetValue("externalIds", out externalIdsValue);
             // Both id lists may be missing and are passed on as null.
-            externalIds = eids != null ?
-                new HashSet<string>(CommandUtils.WrapStrings((Object[])eids)) :
+            externalIds = externalIdsValue != null ?
+                new HashSet<string>(CommandUtils.WrapStrings((Object[])externalIdsValue)) :
                 null;
 
-            Object fids = null;
-            mappedCommandData.TryGetValue("folderIds", out fids);
-            folderIds = fids != null ?
-                new List<string>(CommandUtils.WrapStrings((Object[])fids)) :
+            Object folderIdsValue = null;
+            mappedCommandData.TryGetValue("folderIds", out folderIdsValue);
+            folderIds = folderIdsValue != null ?
+                new List<string>(CommandUtils.WrapStrings((Object[])folderIdsValue)) :
                 null;
 
             MailDocumentService service = new MailDocumentService();

@@ -25,9 +25,9 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             ClientResponse clientResponse,
             CommandParameters cmdParams)
         {
-            Object obj = cmd.getCommandData();
+            Object cmdData = cmd.getCommandData();
             // The HashSet removes duplicate ids before the lookup.
-            HashSet<String> extIdSet = (obj != null) ? new HashSet<String>(CommandUtils.WrapStrings((Object[])obj)) : null;
+            HashSet<String> extIdSet = (cmdData != null) ? new HashSet<String>(CommandUtils.WrapStrings((Object[])cmdData)) : null;
 
             if (extIdSet == null) // command.commandData check
             {

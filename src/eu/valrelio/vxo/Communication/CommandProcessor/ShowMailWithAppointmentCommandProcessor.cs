@@ -37,13 +37,13 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             }
 
             Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary((DTOMapCommonEntry[])cmd.getCommandData());
-            Object temp = null;
+            Object value = null;
 
-            mappedCommandData.TryGetValue("appointmentDocument", out temp);
-            AppointmentDocument appDocument = (AppointmentDocument)temp;
+            mappedCommandData.TryGetValue("appointmentDocument", out value);
+            AppointmentDocument appDocument = (AppointmentDocument)value;
 
-            mappedCommandData.TryGetValue("mailDocument", out temp);
-            MailDocument mailDocument = (MailDocument)temp;
+            mappedCommandData.TryGetValue("mailDocument", out value);
+            MailDocument mailDocument = (MailDocument)value;
 
             // A missing mail is only logged, so the caller still gets "success".
             if (mailDocument == null)

@@ -34,9 +34,9 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             ClientResponse clientResponse,
             CommandParameters cmdParams)
         {
-            Object ret = cmd.getCommandData();
+            Object cmdData = cmd.getCommandData();
 
-            if (ret == null)
+            if (cmdData == null)
             {
                 String msg = "Command data value must not be NULL.";
 
@@ -61,18 +61,18 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             {
                 // For UPD_DEL_APPOINTMENT_AND_TASK_SET the data is a two-element array: index 0 holds the add-or-update
                 // entries, index 1 the deletions.
-                addOrUpdateArr = (DTOMapCommonEntry[])((Object[])ret)[0];
-                deleteArr = (DTOMapCommonEntry[])((Object[])ret)[1];
+                addOrUpdateArr = (DTOMapCommonEntry[])((Object[])cmdData)[0];
+                deleteArr = (DTOMapCommonEntry[])((Object[])cmdData)[1];
             } //The next
             else if (cmd.getType() == de.c1.valrelio.gwc.common.mapped.Type.CREATE_APPOINTMENT_AND_TASK_SET)
             {
                 //We got one hashmap for createOrUpdate documents.
-                addOrUpdateArr = (DTOMapCommonEntry[])ret;
+                addOrUpdateArr = (DTOMapCommonEntry[])cmdData;
             }
             else
             {
                 //We got one hashmap containing our deletion list.
-                deleteArr = (DTOMapCommonEntry[])ret;
+                deleteArr = (DTOMapCommonEntry[])cmdData;
             }
 
             //Create new List of String - per AppointmentDocument - TaskDocument etc..
