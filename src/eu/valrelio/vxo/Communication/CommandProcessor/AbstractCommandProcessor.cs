@@ -42,10 +42,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     logger.Error( "An error occured while processing command: " + cmd.getType().ToString(), e );
                 }
 
-                ExceptionDataImpl cef = new ExceptionDataImpl();
-                cef.setMessage( msg );
+                ExceptionDataImpl exceptionData = new ExceptionDataImpl();
+                exceptionData.setMessage( msg );
 
-                cmdRes.setResult( cef );
+                cmdRes.setResult( exceptionData );
                 cmdRes.setState( ResultState.FAILURE );
             }
             cmdRes.setType( cmd.getType() );

@@ -163,8 +163,8 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 				addressEnumerator.MoveNext();
 				while (addressEnumerator.Current != null)
 				{
-					var cma = addressEnumerator.Current;
-					searchList.Add(SearchUtils.getSearchCriteria(configPart, "SENDER", Operator.EQUALS, cma));
+					var address = addressEnumerator.Current;
+					searchList.Add(SearchUtils.getSearchCriteria(configPart, "SENDER", Operator.EQUALS, address));
 					
 					addressEnumerator.MoveNext();
 					if (addressEnumerator.Current != null)

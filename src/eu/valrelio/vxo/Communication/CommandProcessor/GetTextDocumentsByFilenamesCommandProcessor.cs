@@ -66,7 +66,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     tmpFile = filename;
                 }
 
-                String tmpFileExt = null;
+                String tmpWordFile = null;
                 String tmpFileExtension = Path.GetExtension(tmpFile);
                 String[] validFileTypes = ".docx,.doc".Split(',');
 
@@ -74,20 +74,20 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 // "letter.txt.docx". The comparison ignores case, so ".DOCX" is kept.
                 if("".Equals(tmpFileExtension) || !validFileTypes.Contains(tmpFileExtension, StringComparer.OrdinalIgnoreCase))
                 {
-                    tmpFileExt = tmpFile + ".docx";
+                    tmpWordFile = tmpFile + ".docx";
                 }
                 else
                 {
-                    tmpFileExt = tmpFile;
+                    tmpWordFile = tmpFile;
                 }
 
                 // Two names that resolve to the same temp path denote one file, uploaded once.
-                if (textDocuments.ContainsKey(tmpFileExt))
+                if (textDocuments.ContainsKey(tmpWordFile))
                 {
                     continue;
                 }
 
-                String received = CommandUtils.SendFile(tmpFileExt,
+                String received = CommandUtils.SendFile(tmpWordFile,
                     cmdParams.User,
                     cmdParams.HttpSessionId,
                     cmdParams.ServerId,
@@ -99,14 +99,14 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 {
                     // A file that cannot be deleted is only logged, so one locked file does not
                     // stop the rest.
-                    File.Delete(tmpFileExt);
+                    File.Delete(tmpWordFile);
                 }
                 catch (Exception ex)
                 {
-                    logger.Debug("Unable to delete file '" + tmpFileExt + "'. File possibly opend by another process.", ex);
+                    logger.Debug("Unable to delete file '" + tmpWordFile + "'. File possibly opend by another process.", ex);
                 }
 
-                textDocuments.Add(tmpFileExt, received);
+                textDocuments.Add(tmpWordFile, received);
             }
 
             if (textDocuments.Count == 0)
@@ -116,9 +116,9 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
             DTOMapCommonEntry[] data = new DTOMapCommonEntry[textDocuments.Count];
             int index = 0;
-            foreach (var filename in textDocuments)
+            foreach (var entry in textDocuments)
             {
-                data[index] = new DTOMapCommonEntry(filename.Key, filename.Value);
+                data[index] = new DTOMapCommonEntry(entry.Key, entry.Value);
                 index++;
             }
 

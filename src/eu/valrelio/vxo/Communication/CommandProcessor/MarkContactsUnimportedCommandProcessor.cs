@@ -33,10 +33,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             List<ContactDocument> modLagerKontakte = new List<ContactDocument>();
 
             // Ids with no matching contact are silently ignored.
-            foreach(KeyValuePair<String, ContactDocument> extId in contactDocs)
+            foreach(KeyValuePair<String, ContactDocument> entry in contactDocs)
             {
-                extId.Value.setExternalId(null);
-                modLagerKontakte.Add(extId.Value);
+                entry.Value.setExternalId(null);
+                modLagerKontakte.Add(entry.Value);
             }
 
             service.saveOrUpdate(modLagerKontakte);

@@ -35,18 +35,18 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             // For 7 items the third mail has only a recipient.
             for (int i = 0; i < data.Count; i = i + 3)
             {
-                string rec = "";
-                string sub = "";
+                string recipient = "";
+                string subject = "";
                 string body = "";
 
                 if (data.Count > i)
                 {
-                    rec = data[i];
+                    recipient = data[i];
                 }
 
                 if (data.Count > (i+1))
                 {
-                   sub = data[i+1];
+                   subject = data[i+1];
                 }
 
                 if (data.Count > (i + 2))
@@ -55,27 +55,27 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 }
 
                 MailDocument mail = new MailDocumentImpl();
-                mail.setRecipientsTo(new string[] { rec });
-                mail.setSubject(sub);
+                mail.setRecipientsTo(new string[] { recipient });
+                mail.setSubject(subject);
                 mail.setBody(body);
                 String result = (new MailDocumentService()).send(mail,false);
 
                 string value = null;
                 // Every triple is sent, but only the first send result per recipient is reported.
-                if (!results.TryGetValue(rec, out value))
+                if (!results.TryGetValue(recipient, out value))
                 {
-                    results.Add(rec, result);
+                    results.Add(recipient, result);
                 }
             }
 
 
             DTOMapCommonEntry[] list = new DTOMapCommonEntry[results.Count];
             
-            int set = 0;
+            int index = 0;
             foreach (KeyValuePair<string, string> entry in results)
             {
-                list[set] = new DTOMapCommonEntry(entry.Key, entry.Value);
-                    set++;
+                list[index] = new DTOMapCommonEntry(entry.Key, entry.Value);
+                    index++;
             }
 
             return list;

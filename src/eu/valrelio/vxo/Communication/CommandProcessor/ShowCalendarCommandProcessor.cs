@@ -25,9 +25,9 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             MAPIFolder folder = app.Session.GetDefaultFolder(OlDefaultFolders.olFolderCalendar);
 
             // Type.Missing leaves the optional display-mode argument at its default.
-            Explorer ex = folder.GetExplorer(Type.Missing);
-            ex.SelectFolder(folder);
-            ex.Activate();
+            Explorer explorer = folder.GetExplorer(Type.Missing);
+            explorer.SelectFolder(folder);
+            explorer.Activate();
 
             return "success";
         }

@@ -53,10 +53,10 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             }
             else
             {
-                AppointmentDocumentService aService = new AppointmentDocumentService();
+                AppointmentDocumentService appointmentService = new AppointmentDocumentService();
 
                 // appDocument may be null here if the command data lacked "appointmentDocument".
-                String vcalFile = aService.createVCalendarAsFile(appDocument);
+                String vcalFile = appointmentService.createVCalendarAsFile(appDocument);
 
                 // The calendar file is appended to the existing attachments, not replacing them.
                 mailDocument.setAttachmentNames( CommonUtils.AddToArray(mailDocument.getAttachmentNames(), vcalFile));
