@@ -36,14 +36,13 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             }
             catch ( Exception e )
             {
-                var msg = e.Message;
                 if ( logger.IsErrorEnabled )
                 {
                     logger.Error( "An error occured while processing command: " + cmd.getType().ToString(), e );
                 }
 
                 ExceptionDataImpl exceptionData = new ExceptionDataImpl();
-                exceptionData.setMessage( msg );
+                exceptionData.setMessage( e.Message );
 
                 cmdRes.setResult( exceptionData );
                 cmdRes.setState( ResultState.FAILURE );

@@ -98,13 +98,11 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 {
                     try
                     {
-                        String uploadedFilename = CommandUtils.RetrieveFile(
+                        newAttachmentNames[i] = CommandUtils.RetrieveFile(
                             attachmentNames[i],
                             cmdParams.User,
                             cmdParams.JobId,
                             cmdParams.HttpSessionId);
-
-                        newAttachmentNames[i] = uploadedFilename;
                     }
                     catch (Exception e)
                     {
@@ -127,8 +125,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             // without display.
             if (showFirstMailDocument && mailDocuments != null && mailDocuments.Count > 0)
             {
-                MailDocument doc = mailDocuments[0];
-                service.displayById(doc.getId());
+                service.displayById(mailDocuments[0].getId());
             }
 
             mailDocuments.TrimExcess();

@@ -68,8 +68,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 throw new CommandException( cmd, Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, errMsg );
             }
 
-            var pickedFilenameTemplate = pickFile( textDocument.getTemplateFilename(), cmdParams.User, cmdParams.JobId, cmdParams.HttpSessionId );
-            textDocument.setTemplateFilename( pickedFilenameTemplate );
+            textDocument.setTemplateFilename( pickFile( textDocument.getTemplateFilename(), cmdParams.User, cmdParams.JobId, cmdParams.HttpSessionId ) );
 
             var textDocService = new eu.valrelio.vxo.Text.TextDocumentService();
 

@@ -79,9 +79,8 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 			}
 			else
 			{
-				var type = cmd.getType();
 				// For any other command type no case matches and the result list stays null.
-				switch (type)
+				switch (cmd.getType())
 				{
 					case de.c1.valrelio.gwc.common.mapped.Type.GET_EMAILS:
 						resultList = getMailsByIntervall(startDate, endDate, customerMailAddresses, folders);

@@ -19,8 +19,6 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
 
         override protected Object processCommand(de.c1.valrelio.gwc.common.impl.CommandImpl cmd, ClientResponse clientResponse, CommandParameters cmdParams)
         {
-            Object commandData = cmd.getCommandData();
-
             String file = null;
             try
             {

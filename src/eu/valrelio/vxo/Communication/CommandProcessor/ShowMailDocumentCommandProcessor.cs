@@ -57,8 +57,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             for(int i = 0; i < attachmentNames.Length; i++){
 
                 try{
-                    String path = CommandUtils.RetrieveFile(attachmentNames[i], cmdParams.User, cmdParams.JobId, cmdParams.HttpSessionId);
-                    newNames[i] = path;
+                    newNames[i] = CommandUtils.RetrieveFile(attachmentNames[i], cmdParams.User, cmdParams.JobId, cmdParams.HttpSessionId);
                 }catch(Exception ex){
                     logger.Warn(ex.Message);
                 }

@@ -36,7 +36,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                 throw new CommandException(cmd, Consts.MessageID.CP_COMMAND_DATA_INVALID_ERROR, message);
             }
 
-            Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary((DTOMapCommonEntry[])cmd.getCommandData());
+            Dictionary<Object, Object> mappedCommandData = CommandUtils.GetDictionary(commandData);
             Object value = null;
 
             mappedCommandData.TryGetValue("appointmentDocument", out value);

@@ -100,8 +100,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             // an empty array.
             foreach (KeyValuePair<String, List<String>> kv in extIdMap)
             {
-                String[] keys = kv.Value.ToArray();
-                extIdMapArr[i] = new DTOMapCommonEntry(kv.Key, keys);
+                extIdMapArr[i] = new DTOMapCommonEntry(kv.Key, kv.Value.ToArray());
                 i++;
             }
 
