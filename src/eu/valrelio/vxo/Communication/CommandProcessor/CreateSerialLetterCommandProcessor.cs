@@ -22,7 +22,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             return "setTimeout('delayedClickJxoAction()'," + 800 + ");";
         }
 
-        protected override KeyValuePair<string, Type>[] getAdditionalAliasses()
+        protected override KeyValuePair<string, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<string, Type>[]{
                 new KeyValuePair<string, Type>("set", typeof(TextDocument[])),
@@ -116,7 +116,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
                     var newFilename = filename.Replace( filenameWithoutExtension, newName );
 
                     var addTextDocument = new TextDocumentImpl();
-                    addTextDocument.setOpenMethod( 1 );
+                    addTextDocument.setOpenMethod( Core.Consts.Text.OPEN_AS_NEW_DOC );
                     addTextDocument.setFilename( newFilename );
                     addTextDocument.setTemplateFilename( textDocument.getTemplateFilename() );
 
