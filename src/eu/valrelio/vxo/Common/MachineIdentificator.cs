@@ -4,12 +4,12 @@ namespace eu.valrelio.vxo.Common
 {
     public class MachineIdentificator
     {
-        public const String DELMITER = "[|]";
+        public const String DELIMITER = "[|]";
 
         public static String MachineToken()
         {
             // Example result: "user[|]DOMAIN[|]HOST".
-            return  Environment.UserName + DELMITER + Environment.UserDomainName + DELMITER + Environment.MachineName;
+            return  Environment.UserName + DELIMITER + Environment.UserDomainName + DELIMITER + Environment.MachineName;
         }
     }
 }

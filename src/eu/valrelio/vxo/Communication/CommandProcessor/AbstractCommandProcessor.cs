@@ -50,12 +50,12 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             cmdRes.setType( cmd.getType() );
             cmdRes.setTransactionId( "0" );
 
-            return new CommandResultWrapper( cmdRes, getAdditionalAliasses() );
+            return new CommandResultWrapper( cmdRes, getAdditionalAliases() );
         }
 
         protected abstract string getDefaultResponseText();
 
-        protected virtual KeyValuePair<string, Type>[] getAdditionalAliasses()
+        protected virtual KeyValuePair<string, Type>[] getAdditionalAliases()
         {
             return null;
         }

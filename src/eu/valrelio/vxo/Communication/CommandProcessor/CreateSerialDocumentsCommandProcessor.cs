@@ -20,7 +20,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             return "setTimeout('delayedClickJxoAction()'," + 800 + ");";
         }
 
-        protected override KeyValuePair<string, Type>[] getAdditionalAliasses()
+        protected override KeyValuePair<string, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<string, Type>[]{
                 new KeyValuePair<string, Type>("set", typeof(MailDocument[])),

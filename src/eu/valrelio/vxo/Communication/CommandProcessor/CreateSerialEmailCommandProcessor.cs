@@ -20,7 +20,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             return "setTimeout('delayedClickJxoAction()',800);";
         }
 
-        protected override KeyValuePair<String, Type>[] getAdditionalAliasses()
+        protected override KeyValuePair<String, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<String, Type>[]{
                 new KeyValuePair<string,Type>("set", typeof(MailDocument[])),

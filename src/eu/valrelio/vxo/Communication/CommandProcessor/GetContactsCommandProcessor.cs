@@ -28,7 +28,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
             return "jQuery('#refreshButton input').click();";
         }
 
-        override protected KeyValuePair<String, System.Type>[] getAdditionalAliasses()
+        override protected KeyValuePair<String, System.Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<string, System.Type>[] {
                 new KeyValuePair<string, System.Type>("list", typeof(ContactDocument[])),

@@ -30,7 +30,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         /// Both the interface array type and the implementation array type are registered under the
         /// alias "list".
         /// </summary>
-        protected override KeyValuePair<String, Type>[] getAdditionalAliasses()
+        protected override KeyValuePair<String, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<string, Type>[] { new KeyValuePair<string, Type>("list", typeof(MailDocument[])), new KeyValuePair<string, Type>("list", typeof(MailDocumentImpl[])) };
         }

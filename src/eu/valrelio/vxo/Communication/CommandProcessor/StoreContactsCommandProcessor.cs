@@ -25,7 +25,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         /// The "list" alias lets the serializer treat a list of strings as a String[] for the
         /// response.
         /// </summary>
-        override protected KeyValuePair<String, Type>[] getAdditionalAliasses()
+        override protected KeyValuePair<String, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<string, Type>[] {
                 new KeyValuePair<string, Type>("list", typeof(String[]))

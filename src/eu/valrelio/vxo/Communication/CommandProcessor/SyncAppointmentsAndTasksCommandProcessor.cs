@@ -22,7 +22,7 @@ namespace eu.valrelio.vxo.Communication.CommandProcessor
         }
 
 
-        protected override KeyValuePair<String, Type>[] getAdditionalAliasses()
+        protected override KeyValuePair<String, Type>[] getAdditionalAliases()
         {
             return new KeyValuePair<String, Type>[]{
                 new KeyValuePair<string,Type>("list", typeof(String[]))
