@@ -293,7 +293,7 @@ namespace eu.valrelio.vxo.Text {
                 mailMerge.DataSource.LastRecord = WD_DEFAULT_LAST_RECORD;
                 mailMerge.Execute();
                 
-                // The template is closed without saving (0), so the attached data source and merge
+                // The template is closed without saving, so the attached data source and merge
                 // settings are not written back into it.
                 mailMergeDoc.Close(WdSaveOptions.wdDoNotSaveChanges, Type.Missing, Type.Missing);
                 
