@@ -202,10 +202,6 @@ namespace eu.valrelio.vxo.Core
                         {
                             imageFileStream.Close();
                         }
-
-                        // The temporary image is deleted even when adding it to the PDF fails.
-                        // Scan files are therefore not left behind, but a failed page is lost.
-                        File.Delete(scanResult_imageFileName); // Bild aus Filesystem löschen
                     }
                 }
 
@@ -220,7 +216,8 @@ namespace eu.valrelio.vxo.Core
                 {
                     fileStream.Close();
                 }
-                // The images of pages not reached after a failed page are deleted too.
+                // Every scanned image is deleted here, also when a page fails: scan files are
+                // not left behind, but a failed page is lost. Bild aus Filesystem löschen.
                 foreach (string scanResult_imageFileName in scanResult_filenames)
                 {
                     File.Delete(scanResult_imageFileName);
